@@ -1,0 +1,11 @@
+namespace NFSe.Model;
+
+/// <summary>
+/// Identifies the service customer.
+/// </summary>
+public class IdentificacaoTomador
+{
+    public CpfCnpj CpfCnpj { get; set; }
+
+    public string InscricaoMunicipal { get; set; }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Single.Messages
+{
+    /// <summary>
+    /// Signal with no data that forces navigation back.
+    /// </summary>
+    public class ForceGoBackMsg
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows.Controls;
+using Microsoft.Extensions.DependencyInjection;
+using Single.ViewModel;
+
+namespace Single.View.Cadastros
+{
+    public partial class BuscaContaBancaria : Page
+    {
+        public BuscaContaBancaria()
+        {
+            InitializeComponent();
+            // The search view model comes from Services; if that provider is null, DataContext
+            // stays null.
+            this.DataContext = App.Current.Services?.GetService<BuscaContaBancariaViewModel>();
+        }
+    }
+}

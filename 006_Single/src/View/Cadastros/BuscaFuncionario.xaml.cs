@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+using Microsoft.Extensions.DependencyInjection;
+using Single.ViewModel;
+
+
+namespace Single.View.Cadastros
+{
+    public partial class BuscaFuncionario : Page
+    {
+        public BuscaFuncionario()
+        {
+            InitializeComponent();
+            // The search view model comes from Services; if that provider is null, DataContext
+            // stays null.
+            this.DataContext = App.Current.Services?.GetService<BuscaFuncionarioViewModel>();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Single.ViewModel;
+using System.Windows.Controls;
+
+namespace Single.View.Financeiro;
+
+/// <summary>
+/// Lógica interna para BuscaTransferencia.xaml
+/// </summary>
+public partial class BuscaTransferencia : Page
+{
+    public BuscaTransferencia()
+    {
+        InitializeComponent();
+        // The view model comes from the container and stays null when Services is null.
+        DataContext = App.Current.Services?.GetService<BuscaTransferenciaViewModel>();
+    }
+}

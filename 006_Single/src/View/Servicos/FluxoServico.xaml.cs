@@ -1,0 +1,20 @@
+using Microsoft.Extensions.DependencyInjection;
+using Single.ViewModel;
+using System.Windows.Controls;
+
+namespace Single.View.Servicos
+{
+    /// <summary>
+    /// Interação lógica para FluxoServico.xaml
+    /// </summary>
+    public partial class FluxoServico : Page
+    {
+        public FluxoServico()
+        {
+            InitializeComponent();
+
+            // If Services is null or the view model is not registered, DataContext stays null.
+            DataContext = App.Current.Services?.GetService<FluxoServicoViewModel>();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Dominio.DTO;
+using Single.Services;
+
+namespace Single.ViewModel
+{
+    /// <summary>
+    /// Permissions for this screen follow the Imobilizado submodule.
+    /// </summary>
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.Imobilizado)]
+    public class BuscaBemViewModel : BuscaBaseViewModel<BemDTO>
+    {
+        public BuscaBemViewModel(ISessionService session) : base(session)
+        {
+        }
+    }
+}

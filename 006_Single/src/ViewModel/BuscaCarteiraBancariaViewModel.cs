@@ -1,0 +1,16 @@
+using Dominio.DTO;
+using Single.Services;
+
+namespace Single.ViewModel
+{
+    /// <summary>
+    /// Permissions follow the CarteiraBancariaEDI submodule.
+    /// </summary>
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.CarteiraBancariaEDI)]
+    public class BuscaCarteiraBancariaViewModel : BuscaBaseViewModel<CarteiraBancariaDTO>
+    {
+        public BuscaCarteiraBancariaViewModel(ISessionService session) : base(session)
+        {
+        }
+    }
+}

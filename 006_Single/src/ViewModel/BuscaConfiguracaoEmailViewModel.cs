@@ -1,0 +1,16 @@
+using Dominio.DTO;
+using Single.Services;
+
+namespace Single.ViewModel
+{
+    /// <summary>
+    /// Permissions for this screen follow the ConfiguracaoEmail submodule.
+    /// </summary>
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Emails, Dominio.Enumerations.SubModules.ConfiguracaoEmail)]
+    public class BuscaConfiguracaoEmailViewModel : BuscaBaseViewModel<ConfiguracaoEmailDTO>
+    {
+        public BuscaConfiguracaoEmailViewModel(ISessionService session) : base(session)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Dominio.DTO;
+using Single.Services;
+
+namespace Single.ViewModel
+{
+    /// <summary>
+    /// Permissions for this screen follow the ConfiguracaoFiscalProduto submodule.
+    /// </summary>
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.ConfiguracaoFiscalProduto)]
+    public class BuscaConfiguracaoFiscalProdutoViewModel : BuscaBaseViewModel<ConfiguracaoFiscalProdutoDTO>
+    {
+        public BuscaConfiguracaoFiscalProdutoViewModel(ISessionService session) : base(session)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Dominio.DTO;
+using Single.Services;
+
+namespace Single.ViewModel
+{
+    /// <summary>
+    /// Permissions follow the PerfilUsuario submodule of Emails.
+    /// </summary>
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Emails, Dominio.Enumerations.SubModules.PerfilUsuario)]
+    public class BuscaPerfilUsuarioViewModel : BuscaBaseViewModel<PerfilUsuarioDTO>
+    {
+        public BuscaPerfilUsuarioViewModel(ISessionService session) : base(session)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Dominio.DTO;
+using Single.Services;
+
+namespace Single.ViewModel
+{
+    /// <summary>
+    /// Permissions for this screen follow the DocumentoFiscal submodule.
+    /// </summary>
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.DocumentoFiscal)]
+    public class BuscaSerieDocumentoFiscalViewModel : BuscaBaseViewModel<SerieDocumentoFiscalDTO>
+    {
+        public BuscaSerieDocumentoFiscalViewModel(ISessionService session) : base(session)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Dominio.DTO;
+using Single.Services;
+
+namespace Single.ViewModel
+{
+    /// <summary>
+    /// Permissions for this screen follow the TemplateEmail submodule.
+    /// </summary>
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.TemplateEmail)]
+    public class BuscaTemplateEmailViewModel : BuscaBaseViewModel<TemplateEmailDTO>
+    {
+        public BuscaTemplateEmailViewModel(ISessionService session) : base(session)
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Dominio.Attributes;
+using Dominio.DTO;
+using Dominio.Enumerations;
+using Single.Services;
+
+namespace Single.ViewModel;
+
+/// <summary>
+/// Search screen for TipoPagamentoDTO records with no extra filters beyond BuscaBaseViewModel.
+/// </summary>
+[Module(Modules.Fiscal, SubModules.TipoPagamento)]
+public class BuscaTipoPagamentoViewModel : BuscaBaseViewModel<TipoPagamentoDTO>
+{
+    public BuscaTipoPagamentoViewModel(ISessionService session) : base(session)
+    {
+
+    }
+
+}

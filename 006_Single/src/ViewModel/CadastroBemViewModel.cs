@@ -1,0 +1,148 @@
+using ApiClient;
+using Dominio.Attributes;
+using Dominio.DTO;
+using Dominio.Enumerations;
+using Dominio.Results;
+using Single.Extensions;
+using Single.Messages;
+using Single.Services;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace Single.ViewModel;
+
+[Module(Modules.Compras, SubModules.Bem)]
+public class CadastroBemViewModel : CadastroBaseViewModel<BemDTO>
+{
+    public CadastroBemViewModel(ISessionService session) : base(session)
+    {
+        ListaTipoBem = EnumExtensions.GetEnumListDescriptions<TipoBem>(typeof(TipoBem));
+    }
+
+    protected override void Loaded()
+    {
+        SetTitle();
+        Inserting = Entity?.IsNew ?? false;
+    }
+
+    protected override void SetTitle()
+    {
+        if (Entity?.IsNew ?? false)
+        {
+            Title = "Novo Cadastro";
+            return;
+        }
+        Title = Entity?.Descricao;
+    }
+
+    protected override async void SetEntity()
+    {
+        // Saved vehicles are refetched through the vehicle endpoint so the entity becomes a
+        // VeiculoDTO carrying Placa; base.SetEntity runs only after that fetch completes.
+        if (Entity?.IsNew == false && Entity.TipoBem == Dominio.Enumerations.TipoBem.VEICULO)
+        {
+            Entity = (await ApiHandler.BemController().GetVeiculo(Entity.Id)).Value;
+        }
+        base.SetEntity();
+    }
+
+    public override async Task<BemDTO> Save()
+    {
+        try
+        {
+            if (Inserting)
+            {
+                // The registration date is stamped before validation, so a failed validation still
+                // leaves it set on the entity.
+                Entity.DataCadastro = DateTime.Now;
+            }
+            if (!Validate())
+            {
+                return Entity;
+            }
+
+            // Lock is released in finally, so the screen unlocks even when a save call throws.
+            Lock(true);
+
+            if (Entity?.TipoBem == Dominio.Enumerations.TipoBem.GERAL)
+            {
+                Entity = (await _controller.Save(Entity, !Inserting)).Value;
+            }
+            else
+            {
+                // Any type other than GERAL goes through SaveVeiculo; if Entity is not a
+                // VeiculoDTO the cast passes null.
+                Entity = (await ApiHandler.BemController().SaveVeiculo(Entity as VeiculoDTO)).Value;
+            }
+
+            Notification("Salvo com sucesso!", Messages.NotificationMsg.NotificationType.None);
+
+            return Entity;
+
+        }
+        catch (Exception ex)
+        {
+
+        }
+        finally
+        {
+            Lock(false);
+        }
+        // Reached only when a save call throws; the exception is swallowed and the unsaved entity
+        // is returned.
+        return Entity;
+    }
+
+    public List<string> ListaTipoBem { get; set; }
+    public string TipoBem
+    {
+        get
+        {
+            return Entity.TipoBem.GetDescriptionFromEnum();
+        }
+        set
+        {
+            Entity.TipoBem = value.GetEnumFromDescription<TipoBem>();
+            if (Entity.TipoBem == Dominio.Enumerations.TipoBem.VEICULO)
+            {
+                // Changing the type replaces the whole entity with a blank one, so a description
+                // typed earlier is dropped; Placa then reads from a VeiculoDTO or yields null.
+                Entity = new VeiculoDTO();
+            }
+            else
+            {
+                Entity = new BemDTO();
+            }
+            RaisePropertyChanged("TipoBem");
+            RaisePropertyChanged(nameof(Placa));
+        }
+    }
+
+    public string Descricao
+    {
+        get
+        {
+            return Entity?.Descricao;
+        }
+        set
+        {
+            Entity.Descricao = value;
+            RaisePropertyChanged("Descricao");
+        }
+    }
+
+    public string Placa
+    {
+        get
+        {
+            return (Entity as VeiculoDTO)?.Placa;
+        }
+        set
+        {
+            (Entity as VeiculoDTO).Placa = value;
+            RaisePropertyChanged(nameof(Placa));
+        }
+    }
+
+}
