@@ -13,7 +13,6 @@ using Single.Model;
 using Single.Services;
 using System.Collections.ObjectModel;
 using System.Linq;
-using MahAppsNotifier = Single.Notification.Notifier;
 
 namespace Single.ViewModel
 {
