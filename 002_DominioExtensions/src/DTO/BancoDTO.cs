@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class BancoDTO : EntityDTO
+    {
+
+    }
+}

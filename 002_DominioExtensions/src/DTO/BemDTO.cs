@@ -1,0 +1,10 @@
+using Dominio.Enumerations;
+
+namespace Dominio.DTO
+{
+    public class BemDTO : EntityDTO
+    {
+        public string Descricao { get; set; }
+        public TipoBem TipoBem { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dominio.DTO
+{
+    public class CarteiraDTO : EntityDTO
+    {
+        public decimal Saldo { get; set; }
+        public string Descricao { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class CertificateDTO : EntityDTO
+    {
+        public byte[] Cert { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class CestDTO : EntityDTO
+    {
+        public string CodigoCest { get; set; }
+    }
+}

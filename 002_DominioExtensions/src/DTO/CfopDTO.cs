@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class CfopDTO : EntityDTO
+    {
+        public string CodigoCfop { get; set; }
+    }
+}

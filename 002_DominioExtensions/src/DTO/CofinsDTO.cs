@@ -1,0 +1,13 @@
+using Dominio.Enumerations;
+
+namespace Dominio.DTO
+{
+    public class CofinsDTO : EntityDTO
+    {
+        public CstCOFINS Cst { get; set; }
+        public decimal Percentual { get; set; }
+        public decimal PercentualSubstituido { get; set; }
+        public decimal Valor { get; set; }
+        public decimal ValorSubstituido { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class ContratacaoDTO : EntityDTO
+    {
+        public DateTime? DataAdmissao { get; set; }
+    }
+}

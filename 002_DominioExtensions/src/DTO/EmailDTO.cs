@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class EmailDTO : EntityDTO
+    {
+        public string Endereco { get; set; }
+    }
+}

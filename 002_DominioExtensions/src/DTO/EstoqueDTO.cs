@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class EstoqueDTO : EntityDTO
+    {
+        public string Descricao { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class GrupoEmpresarialDTO : EntityDTO
+    {
+        public string Nome { get; set; }
+    }
+}

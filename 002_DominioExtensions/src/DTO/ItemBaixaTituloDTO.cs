@@ -1,0 +1,9 @@
+namespace Dominio.DTO
+{
+    public class ItemBaixaTituloDTO : EntityDTO
+    {
+        public bool Cancelado { get; set; }
+        public ItemTituloDTO ItemTitulo { get; set; }
+        public LancamentoFinanceiroDTO LancamentoFinanceiro { get; set; }
+    }
+}

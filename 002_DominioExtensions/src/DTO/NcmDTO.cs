@@ -1,0 +1,8 @@
+namespace Dominio.DTO
+{
+    public class NcmDTO : EntityDTO
+    {
+        public string CodigoNcm { get; set; }
+        public string Descricao { get; set; }
+    }
+}

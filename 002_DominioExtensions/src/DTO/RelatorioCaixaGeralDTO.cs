@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class RelatorioCaixaGeralDTO : EntityDTO
+    {
+        public decimal SaldoFinal { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dominio.DTO
+{
+    public class SerieDocumentoFiscalDTO : EntityDTO
+    {
+        public int Serie { get; set; }
+        public int UltimoNumero { get; set; }
+    }
+}

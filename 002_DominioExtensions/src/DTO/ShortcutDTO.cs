@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class ShortcutDTO : EntityDTO
+    {
+        public int Page { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using Dominio.Enumerations;
+
+namespace Dominio.DTO
+{
+    public class TemplateEmailDTO : EntityDTO
+    {
+        public EntidadeRelatorio? Entidade { get; set; }
+        public string Descricao { get; set; }
+        public string Html { get; set; }
+        public string Subject { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dominio.DTO
+{
+    public class VeiculoDTO : BemDTO
+    {
+        public string Placa { get; set; }
+    }
+}

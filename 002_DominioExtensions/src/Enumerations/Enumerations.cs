@@ -1,0 +1,830 @@
+using System.ComponentModel;
+
+namespace Dominio.Enumerations
+{
+
+    public enum AdministradoraCartaoCorporativo
+    {
+        [Description("Itaucard")]
+        Itaucard
+    }
+
+    public enum BandeiraCartao
+    {
+        [Description("American Express")]
+        AMEX = 3,
+        [Description("Aura")]
+        AURA = 8,
+        [Description("Credsystem")]
+        CREDSYSTEM = 99,
+        [Description("Diners Club")]
+        DINERS = 5,
+        [Description("Discover")]
+        DISCOVER = 14,
+        [Description("Elo")]
+        ELO = 6,
+        [Description("GoodCard")]
+        GOODCARD = 15,
+        [Description("Hipercard")]
+        HIPERCARD = 7,
+        [Description("JCB")]
+        JCB = 18,
+        [Description("Mastercard")]
+        MASTERCARD = 2,
+        [Description("Sorocred")]
+        SOROCRED = 4,
+        [Description("ValeCard")]
+        VALECARD = 24,
+        [Description("Visa")]
+        VISA = 1,
+        [Description("VR")]
+        VR = 26
+    }
+
+    public enum ChartCategory
+    {
+
+    }
+
+    public enum CodigoRegimeTributario
+    {
+        [Description("Simples Nacional")]
+        SimplesNacional = 1
+    }
+
+    public enum CondicaoPagamento
+    {
+        [Description("A Prazo")]
+        APrazo,
+        [Description("À Vista")]
+        AVista
+    }
+
+    public enum CstCOFINS
+    {
+        [Description("49 - Outras operações de saída")]
+        OutrasOperacoes_49 = 49,
+        [Description("99 - Outras operações")]
+        Outros_99 = 99
+    }
+
+    public enum CstICMS
+    {
+        [Description("101 - Tributada pelo Simples Nacional com permissão de crédito")]
+        EmbutidoSimples_101 = 101,
+        [Description("102 - Tributada pelo Simples Nacional sem permissão de crédito")]
+        EmbutidoSimples_102 = 102,
+        [Description("103 - Isenção do ICMS no Simples Nacional para faixa de receita bruta")]
+        EmbutidoSimples_103 = 103,
+        [Description("201 - Tributada pelo Simples Nacional com permissão de crédito e com cobrança do ICMS por substituição tributária")]
+        EmbutidoSimples_201 = 201,
+        [Description("202 - Tributada pelo Simples Nacional sem permissão de crédito e com cobrança do ICMS por substituição tributária")]
+        EmbutidoSimples_202 = 202,
+        [Description("203 - Isenção do ICMS no Simples Nacional para faixa de receita bruta e com cobrança do ICMS por substituição tributária")]
+        EmbutidoSimples_203 = 203,
+        [Description("300 - Imune")]
+        EmbutidoSimples_300 = 300,
+        [Description("400 - Não tributada pelo Simples Nacional")]
+        EmbutidoSimples_400 = 400,
+        [Description("500 - ICMS cobrado anteriormente por substituição tributária ou por antecipação")]
+        EmbutidoSimples_500 = 500,
+        [Description("900 - Outros")]
+        EmbutidoSimples_900 = 900,
+        [Description("02 - Tributação monofásica própria sobre combustíveles")]
+        ST_02 = 2,
+        [Description("10 - Tributada e com cobrança do ICMS por substituição tributária")]
+        ST_10 = 10,
+        [Description("15 - Tributação monofásica própria e com responsabilidade pela retenção sobre combustíveis")]
+        ST_15 = 15,
+        [Description("20 - Com redução de base de cálculo")]
+        ST_20 = 20,
+        [Description("30 - Isenta ou não tributada e com cobrança do ICMS por substituição tributária")]
+        ST_30 = 30,
+        [Description("40 - Isenta")]
+        ST_40 = 40,
+        [Description("41 - Não tributada")]
+        ST_41 = 41,
+        [Description("50 - Suspensão")]
+        ST_50 = 50,
+        [Description("51 - Diferimento")]
+        ST_51 = 51,
+        [Description("53 - Tributação monofásica sobre combustíveis com recolhimento diferido")]
+        ST_53 = 53,
+        [Description("60 - ICMS cobrado anteriormente por substituição tributária")]
+        ST_60 = 60,
+        [Description("61 - Tributação monofásica sobre combustíveis cobrada anteriormente")]
+        ST_61 = 61,
+        [Description("70 - Com redução de base de cálculo e cobrança do ICMS por substituição tributária")]
+        ST_70 = 70,
+        [Description("90 - Outras")]
+        ST_90 = 90,
+        [Description("00 - Tributada integralmente")]
+        TribIntegralmente_00 = 0
+    }
+
+    public enum CstIPI
+    {
+        [Description("49 - Outras entradas")]
+        OutrasEntradas_49 = 49,
+        [Description("99 - Outras saídas")]
+        Outros_99 = 99
+    }
+
+    public enum CstPIS
+    {
+        [Description("49 - Outras operações de saída")]
+        OutrasOperacoes_49 = 49,
+        [Description("99 - Outras operações")]
+        Outros_99 = 99
+    }
+
+    public enum EntidadeRelatorio
+    {
+        [Description("Apenas movimento")]
+        ApenasMovimento,
+        [Description("Apenas serviço")]
+        ApenasServico,
+        [Description("Bens")]
+        Bens,
+        [Description("Boleto")]
+        Boleto,
+        [Description("Caixa")]
+        Caixa,
+        [Description("Carteira")]
+        Carteira,
+        [Description("Cliente")]
+        Cliente,
+        [Description("Contrato")]
+        Contrato,
+        [Description("Controle de documentação")]
+        ControleDocumentacao,
+        [Description("DANFE")]
+        DANFE,
+        [Description("Destinatários de e-mails")]
+        DestinatariosEmails,
+        [Description("Estoque")]
+        Estoque,
+        [Description("Fatura")]
+        Fatura,
+        [Description("Fatura de cartão corporativo")]
+        FaturaCartaoCorporativo,
+        [Description("Folha")]
+        Folha,
+        [Description("Fornecedor")]
+        Fornecedor,
+        [Description("Funcionário")]
+        Funcionario,
+        [Description("Parcela de título")]
+        ItemTitulo,
+        [Description("Lançamento financeiro")]
+        LancamentoFinanceiro,
+        [Description("Livro de registro de entradas e saídas")]
+        LivroRegistroEntradaSaida,
+        [Description("Manifestação do destinatário")]
+        ManifestacaoDestinatario,
+        [Description("Movimento")]
+        Movimento,
+        [Description("Movimento fiscal")]
+        MovimentoFiscal,
+        [Description("Mútuo")]
+        Mutuo,
+        [Description("NFS-e interna")]
+        NFSeInterno,
+        [Description("Lista de NFS-e")]
+        NFSeLIst,
+        [Description("NFS-e modelo 01")]
+        NFSeModelo01,
+        [Description("NF-e")]
+        NFe,
+        [Description("NFC-e")]
+        Nfce,
+        [Description("Nota de prestação de serviço")]
+        NotaPrestacaoServico,
+        [Description("Ordem de serviço")]
+        ORDEM_SERVICO,
+        [Description("Orçamento")]
+        Orcamento,
+        [Description("Pedido de compra")]
+        PedidoCompra,
+        [Description("Produto")]
+        Produto,
+        [Description("Reajuste")]
+        Reajuste,
+        [Description("Serviço")]
+        Servico,
+        [Description("Sócio")]
+        Socio,
+        [Description("Título")]
+        Titulo,
+        [Description("Transferência")]
+        Transferencia
+    }
+
+    public enum EspecieDocumentoBoleto
+    {
+
+    }
+
+    public enum ExigibilidadeIss
+    {
+        [Description("Exigível")]
+        Exigivel = 1
+    }
+
+    public enum FileType
+    {
+        Csv,
+        Imagem
+    }
+
+    public enum FinalidadeEmissaoNfe
+    {
+        [Description("NF-e normal")]
+        Normal = 1
+    }
+
+    public enum FormatoImpressaoDanfe
+    {
+
+    }
+
+    public enum FormatoRelatorio
+    {
+        Csv,
+        Pdf,
+        Xml,
+        Zip
+    }
+
+    public enum IdentificacaoAmbiente
+    {
+        [Description("Homologação")]
+        Homologacao = 2,
+        [Description("Produção")]
+        Producao = 1
+    }
+
+    public enum IdentificadorLocalDestinoOperacao
+    {
+        [Description("Operação interna")]
+        DentroDoEstado = 1,
+        [Description("Operação interestadual")]
+        ForaDoEstado = 2
+    }
+
+    public enum IncentivoFiscal
+    {
+        [Description("Não")]
+        NaoIncentivador = 2
+    }
+
+    public enum IndicadorIe
+    {
+        [Description("Contribuinte ICMS")]
+        Contribuinte = 1,
+        [Description("Contribuinte isento de inscrição")]
+        Isento = 2,
+        [Description("Não contribuinte")]
+        NaoContribuinte = 9
+    }
+
+    public enum IndicadorPagamento
+    {
+
+    }
+
+    public enum IndicadorPresencaComprador
+    {
+        [Description("Não se aplica")]
+        NaoAplica = 0
+    }
+
+    public enum IndicadorSincronizacao
+    {
+        [Description("Assíncrono")]
+        Assincrono = 0
+    }
+
+    public enum IssRetido
+    {
+        [Description("Não")]
+        NaoRetido = 2,
+        [Description("Sim")]
+        Retido = 1
+    }
+
+    public enum LayoutBoleto
+    {
+
+    }
+
+    public enum ModalidadeBaseIcms
+    {
+
+    }
+
+    public enum ModalidadeBaseIcmsSubstituido
+    {
+
+    }
+
+    public enum ModalidadeFrete
+    {
+        [Description("Por conta do destinatário (FOB)")]
+        ConformeDestinatario = 1,
+        [Description("Sem transporte")]
+        SemTransporte = 9
+    }
+
+    public enum ModalidadePagamento
+    {
+        [Description("Boleto bancário")]
+        BoletoBancario,
+        [Description("Cartão corporativo")]
+        CartaoCorporativo,
+        [Description("Cartão")]
+        CartaoDeCredito,
+        [Description("Carteira do cliente")]
+        CarteiraCliente,
+        [Description("Cashback")]
+        CashBack,
+        [Description("Cheque")]
+        Cheque,
+        [Description("Crédito")]
+        Credito,
+        [Description("Crédito loja")]
+        CreditoLoja,
+        [Description("Dinheiro")]
+        Dinheiro,
+        [Description("Duplicata mercantil")]
+        DuplicataMercantil,
+        [Description("Nota de crédito")]
+        NotaDeCredito,
+        [Description("Outros")]
+        Outros,
+        [Description("Pix")]
+        Pix,
+        [Description("Programa de fidelidade")]
+        ProgramaFidelidade,
+        [Description("A receber")]
+        Receber
+    }
+
+    public enum ModeloDocumentoFiscal
+    {
+        [Description("CT-e")]
+        CTe = 57,
+        [Description("MDF-e")]
+        MDFe = 58,
+        [Description("NFC-e")]
+        NFCe = 65,
+        [Description("NFS-e")]
+        NFSe = 99,
+        [Description("NF-e")]
+        NFe = 55,
+        [Description("Nota Fiscal modelo 1")]
+        NotaFiscal = 1
+    }
+
+    public enum Modules
+    {
+        [Description("Atalhos")]
+        Atalho,
+        [Description("Cadastros")]
+        Cadastros,
+        CadastrosGerais,
+        Compras,
+        [Description("Configurações")]
+        Configuracoes,
+        ContasReceberPagar,
+        Contratos,
+        Emails,
+        [Description("Estoque")]
+        Estoque,
+        Faturamento,
+        [Description("Financeiro")]
+        Financeiro,
+        [Description("Fiscal")]
+        Fiscal,
+        Int,
+        [Description("Movimento")]
+        Movimento,
+        [Description("Navegar")]
+        Navegar,
+        [Description("Nenhum")]
+        Nenhum,
+        [Description("PDV")]
+        PDV,
+        REGISTER,
+        [Description("Relatórios")]
+        Relatorios,
+        [Description("Sair")]
+        Sair,
+        [Description("Serviços")]
+        Servicos,
+        VENDA,
+        dbFluxoCaixa
+    }
+
+    public enum NaturezaCartao
+    {
+        [Description("Crédito")]
+        Credito,
+        [Description("Débito")]
+        Debito
+    }
+
+    public enum NaturezaMovimento
+    {
+        [Description("Entrada")]
+        Entrada = 0,
+        [Description("Saída")]
+        Saida = 1
+    }
+
+    public enum NaturezaPessoa
+    {
+        [Description("Empresa")]
+        Empresa,
+        [Description("MEI")]
+        MEI,
+        [Description("Pessoa Física")]
+        PessoaFisica,
+        [Description("Pessoa Jurídica")]
+        PessoaJuridica
+    }
+
+    public enum OperacaoConsumidor
+    {
+
+    }
+
+    public enum OperacaoFinanceiraCom
+    {
+        [Description("Ambos")]
+        Ambos,
+        [Description("Carteira")]
+        Carteira,
+        [Description("Cliente")]
+        Cliente,
+        [Description("Conta bancária")]
+        ContaBancaria,
+        [Description("Crédito")]
+        Credito,
+        [Description("Débito")]
+        Debito,
+        [Description("Exclusivo")]
+        Exclusivo,
+        [Description("Outros")]
+        Outros,
+        [Description("A receber")]
+        Receber
+    }
+
+    public enum OptanteSimplesNacional
+    {
+        [Description("Sim")]
+        SIM = 1
+    }
+
+    public enum OrigemLancamentoFinanceiro
+    {
+
+    }
+
+    public enum PeriodoDashboard
+    {
+        HOJE
+    }
+
+    public enum ProcessoEmissaoNfe
+    {
+
+    }
+
+    public enum ProvedorNfse
+    {
+        [Description("Indefinido")]
+        Indefinido,
+        [Description("Saatri")]
+        Saatri
+    }
+
+    public enum ProvedorPix
+    {
+
+    }
+
+    public enum RegimeEspecialTributacao
+    {
+        [Description("Microempreendedor Individual (MEI)")]
+        MicroempreendedorIndividual = 5
+    }
+
+    public enum RegimeTributario
+    {
+
+    }
+
+    public enum ResponsavelRetencao
+    {
+        [Description("Tomador")]
+        Tomador = 1
+    }
+
+    public enum SearchEntityStatus
+    {
+        [Description("Ativos")]
+        Ativo,
+        [Description("Inativos")]
+        Inativo,
+        [Description("Todos")]
+        Todos
+    }
+
+    public enum SituacaoLoteRps
+    {
+        [Description("Autorizado")]
+        Autorizado,
+        [Description("Processado com sucesso")]
+        Concluido,
+        [Description("Não encontrado")]
+        NaoEncontrado,
+        [Description("Não processado")]
+        NaoProcessado,
+        [Description("Não recebido")]
+        NaoRecebido,
+        [Description("Nenhum")]
+        Nenhum,
+        [Description("Processando")]
+        Processando,
+        [Description("Recebido")]
+        Recebido
+    }
+
+    public enum SituacaoMovimento
+    {
+        [Description("Cancelado")]
+        Cancelado,
+        [Description("Inutilizado")]
+        Inutilizado
+    }
+
+    public enum Status
+    {
+        [Description("Ativo")]
+        Ativo,
+        [Description("Inativo")]
+        Inativo
+    }
+
+    public enum StatusEmail
+    {
+        Lido
+    }
+
+    public enum StatusMesa
+    {
+        Aberta,
+        Fechada
+    }
+
+    public enum StatusNfse
+    {
+
+    }
+
+    public enum SubModules
+    {
+        Administradora,
+        BaixaTitulo,
+        Bem,
+        BillingImport,
+        Boleto,
+        BuscaTemplateEmail,
+        CONFIGURACAO_FISCAL,
+        CONFIGURACOES_NFE,
+        CONFIG_PIX,
+        Cartao,
+        CartaoCorporativo,
+        Carteira,
+        CarteiraBancaria,
+        CarteiraBancariaEDI,
+        CertificadosDigitais,
+        Cliente,
+        ConciliacaoBancaria,
+        ConfiguracaoBoleto,
+        ConfiguracaoEmail,
+        ConfiguracaoFiscalProduto,
+        ConfiguracaoPdv,
+        Configurações_GerenciamentoDeUsuarios,
+        ContaBancaria,
+        Contrato,
+        DocumentoFiscal,
+        Email,
+        Empresas,
+        EsqueceuSenha,
+        Estoque,
+        FLUXOBAIXATITULO,
+        Fatura,
+        FaturaCartao,
+        Faturamento,
+        FaturamentoTitulo,
+        Financeira,
+        Financeiro,
+        FluxoTitulo,
+        FormaPagamento,
+        Fornecedor,
+        Funcionario,
+        Imobilizado,
+        MDe,
+        MalaDireta,
+        ManifestacaoDestinatario,
+        Movimento,
+        MovimentoFinanceiro,
+        MutuoFinanceiro,
+        NFSe,
+        NFe,
+        NaturezaOperacao,
+        NaturezaServico,
+        NaturezaTitulo,
+        None,
+        Patrimonio,
+        Pdv,
+        PerfilUsuario,
+        Pix,
+        Produto,
+        RELATORIOVENDA,
+        ReajusteICMS,
+        RelacionamentoCFOP,
+        RelacionamentoICMS,
+        Relatorios,
+        Serie,
+        Servico,
+        Socio,
+        TemplateEmail,
+        TipoLancamentoFinanceiro,
+        TipoPagamento,
+        Titulo,
+        Transferencia,
+        TributacaoICMS,
+        TributacaoIPI,
+        TributacaoPIS,
+        Usuario
+    }
+
+    public enum TipoBaixa
+    {
+        [Description("Carteira")]
+        CarteiraDigital,
+        [Description("Conta corrente")]
+        ContaCorrente
+    }
+
+    public enum TipoBem
+    {
+        [Description("Geral")]
+        GERAL,
+        [Description("Veículo")]
+        VEICULO
+    }
+
+    public enum TipoDestinatario
+    {
+        Email,
+        WhatsApp
+    }
+
+    public enum TipoEmissaoNfe
+    {
+
+    }
+
+    public enum TipoEntidade
+    {
+        [Description("Administradora")]
+        Administradora,
+        [Description("Cliente")]
+        Cliente,
+        [Description("Empresa")]
+        Empresa,
+        [Description("Fornecedor")]
+        Fornecedor,
+        [Description("Funcionário")]
+        Funcionario,
+        [Description("Sócio")]
+        Socio
+    }
+
+    public enum TipoEventoNfe
+    {
+        CienciaEmissao = 210210,
+        ConfirmacaoDaOperacao = 210200,
+        Desconhecimento = 210220,
+        OperacaoNaoRealizada = 210240
+    }
+
+    public enum TipoLancamento
+    {
+        [Description("Crédito")]
+        Credito,
+        [Description("Débito")]
+        Debito
+    }
+
+    public enum TipoPessoa
+    {
+        CLIENTE,
+        FUNCIONARIO
+    }
+
+    public enum TipoPix
+    {
+        Bancario,
+        DINAMICO,
+        ESTATICO
+    }
+
+    public enum TipoProduto
+    {
+        [Description("Comercializado")]
+        Comercializado,
+        [Description("Diverso")]
+        Diverso,
+        Mercadorias,
+        [Description("Produto/serviço")]
+        ProdutoServico,
+        [Description("Serviço")]
+        Servico,
+        [Description("Uso e consumo")]
+        UsoConsumo
+    }
+
+    public enum TipoRelatorio
+    {
+        [Description("Listagem")]
+        Listagem,
+        [Description("Entidade")]
+        Entidade
+    }
+
+    public enum TipoSangria
+    {
+        Sangria,
+        Suprimento
+    }
+
+    public enum TipoTitulo
+    {
+        [Description("A pagar")]
+        Pagar,
+        [Description("A receber")]
+        Receber
+    }
+
+    public enum TipoVendaPdv
+    {
+        Ambos,
+        Movimento,
+        Nfce,
+        Nfe,
+        Orcamento,
+        Servico,
+        Venda
+    }
+
+    public enum Turno
+    {
+
+    }
+
+    public enum UnidadeMedida
+    {
+        Outros,
+        Unidade
+    }
+
+    public enum UserActions
+    {
+        Delete,
+        Insert,
+        None,
+        Update,
+        View
+    }
+
+    public enum VersaoNfe
+    {
+
+    }
+
+    public enum VersaoNfse
+    {
+        v202 = 202
+    }
+
+
+    public enum VersaoQrCode
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dominio.Info
+{
+    public class NewUserInfo
+    {
+        public Guid? IdPerfilUsuario { get; set; }
+        public string Email { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dominio.Info
+{
+    public class RetornoBoletoInfo
+    {
+        public byte[] Content { get; set; }
+        public Guid? IdConfiguracaoBoleto { get; set; }
+    }
+}

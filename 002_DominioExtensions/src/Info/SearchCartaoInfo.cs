@@ -1,0 +1,6 @@
+namespace Dominio.Info
+{
+    public class SearchCartaoInfo : SearchInfo
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dominio.Info
+{
+    public class SearchCestInfo : SearchInfo
+    {
+        public Guid? NcmId { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using Dominio.Enumerations;
+
+namespace Dominio.Info
+{
+    public class SearchCfopInfo : SearchInfo
+    {
+        public NaturezaMovimento? NaturezaMovimento { get; set; }
+    }
+}

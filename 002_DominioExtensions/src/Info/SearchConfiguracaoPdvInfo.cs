@@ -1,0 +1,7 @@
+namespace Dominio.Info
+{
+    public class SearchConfiguracaoPdvInfo : SearchInfo
+    {
+        public bool? Servico { get; set; }
+    }
+}

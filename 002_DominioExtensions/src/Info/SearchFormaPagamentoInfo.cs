@@ -1,0 +1,7 @@
+namespace Dominio.Info
+{
+    public class SearchFormaPagamentoInfo : SearchInfo
+    {
+
+    }
+}

@@ -1,0 +1,21 @@
+using Dominio.Enumerations;
+
+namespace Dominio.Info
+{
+    public class SearchMovimentoInfo : SearchInfo
+    {
+        public bool? Cancelados { get; set; }
+        public bool? SemOrigem { get; set; }
+        public DateTime? DataEmissaoFinal { get; set; }
+        public DateTime? DataEmissaoInicio { get; set; }
+        public DateTime? DataMovimentoFinal { get; set; }
+        public DateTime? DataMovimentoInicio { get; set; }
+        public Guid? IdEmitenteDestinatario { get; set; }
+        public Guid? IdFuncionario { get; set; }
+        public Guid? IdNaturezaOperacao { get; set; }
+        public Guid? IdProduto { get; set; }
+        public long? Codigo { get; set; }
+        public NaturezaMovimento? NaturezaMovimento { get; set; }
+        public string Numero { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Dominio.Info
+{
+    public class UsuarioEmpresaInfo
+    {
+        public Guid? IdEmpresa { get; set; }
+        public Guid? IdUsuario { get; set; }
+    }
+}
