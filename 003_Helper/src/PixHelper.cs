@@ -22,7 +22,7 @@ namespace Helper
                 Valor = valor
             };
 
-            if (pixDTO.TipoPix == TipoPix.Bancario)
+            if (pixDTO.TipoPix == TipoPix.ESTATICO)
             {
                 // The transaction identifier is a fresh GUID without dashes, so each call yields a
                 // different code even for the same amount and key.

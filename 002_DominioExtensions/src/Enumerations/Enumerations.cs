@@ -54,10 +54,10 @@ namespace Dominio.Enumerations
 
     public enum CondicaoPagamento
     {
-        [Description("A Prazo")]
-        APrazo,
         [Description("À Vista")]
-        AVista
+        AVista,
+        [Description("A Prazo")]
+        APrazo
     }
 
     public enum CstCOFINS
@@ -250,9 +250,9 @@ namespace Dominio.Enumerations
 
     public enum FormatoRelatorio
     {
-        Csv,
         Pdf,
         Xml,
+        Csv,
         Zip
     }
 
@@ -338,36 +338,36 @@ namespace Dominio.Enumerations
 
     public enum ModalidadePagamento
     {
-        [Description("Boleto bancário")]
-        BoletoBancario,
-        [Description("Cartão corporativo")]
-        CartaoCorporativo,
-        [Description("Cartão")]
-        CartaoDeCredito,
-        [Description("Carteira do cliente")]
-        CarteiraCliente,
-        [Description("Cashback")]
-        CashBack,
-        [Description("Cheque")]
-        Cheque,
-        [Description("Crédito")]
-        Credito,
-        [Description("Crédito loja")]
-        CreditoLoja,
         [Description("Dinheiro")]
         Dinheiro,
-        [Description("Duplicata mercantil")]
-        DuplicataMercantil,
-        [Description("Nota de crédito")]
-        NotaDeCredito,
-        [Description("Outros")]
-        Outros,
+        [Description("Cheque")]
+        Cheque,
+        [Description("Cartão")]
+        CartaoDeCredito,
+        [Description("Crédito loja")]
+        CreditoLoja,
+        [Description("Boleto bancário")]
+        BoletoBancario,
         [Description("Pix")]
         Pix,
         [Description("Programa de fidelidade")]
         ProgramaFidelidade,
+        [Description("Duplicata mercantil")]
+        DuplicataMercantil,
+        [Description("Carteira do cliente")]
+        CarteiraCliente,
+        [Description("Cartão corporativo")]
+        CartaoCorporativo,
+        [Description("Nota de crédito")]
+        NotaDeCredito,
+        [Description("Cashback")]
+        CashBack,
+        [Description("Crédito")]
+        Credito,
         [Description("A receber")]
-        Receber
+        Receber,
+        [Description("Outros")]
+        Outros
     }
 
     public enum ModeloDocumentoFiscal
@@ -388,6 +388,8 @@ namespace Dominio.Enumerations
 
     public enum Modules
     {
+        [Description("Nenhum")]
+        Nenhum,
         [Description("Atalhos")]
         Atalho,
         [Description("Cadastros")]
@@ -411,8 +413,6 @@ namespace Dominio.Enumerations
         Movimento,
         [Description("Navegar")]
         Navegar,
-        [Description("Nenhum")]
-        Nenhum,
         [Description("PDV")]
         PDV,
         REGISTER,
@@ -444,14 +444,14 @@ namespace Dominio.Enumerations
 
     public enum NaturezaPessoa
     {
-        [Description("Empresa")]
-        Empresa,
-        [Description("MEI")]
-        MEI,
         [Description("Pessoa Física")]
         PessoaFisica,
         [Description("Pessoa Jurídica")]
-        PessoaJuridica
+        PessoaJuridica,
+        [Description("MEI")]
+        MEI,
+        [Description("Empresa")]
+        Empresa
     }
 
     public enum OperacaoConsumidor
@@ -461,14 +461,14 @@ namespace Dominio.Enumerations
 
     public enum OperacaoFinanceiraCom
     {
-        [Description("Ambos")]
-        Ambos,
         [Description("Carteira")]
         Carteira,
-        [Description("Cliente")]
-        Cliente,
         [Description("Conta bancária")]
         ContaBancaria,
+        [Description("Ambos")]
+        Ambos,
+        [Description("Cliente")]
+        Cliente,
         [Description("Crédito")]
         Credito,
         [Description("Débito")]
@@ -507,7 +507,9 @@ namespace Dominio.Enumerations
         [Description("Indefinido")]
         Indefinido,
         [Description("Saatri")]
-        Saatri
+        Saatri,
+        [Description("WebISS")]
+        WebISS
     }
 
     public enum ProvedorPix
@@ -596,6 +598,7 @@ namespace Dominio.Enumerations
 
     public enum SubModules
     {
+        None,
         Administradora,
         BaixaTitulo,
         Bem,
@@ -648,7 +651,6 @@ namespace Dominio.Enumerations
         NaturezaOperacao,
         NaturezaServico,
         NaturezaTitulo,
-        None,
         Patrimonio,
         Pdv,
         PerfilUsuario,
@@ -702,18 +704,18 @@ namespace Dominio.Enumerations
 
     public enum TipoEntidade
     {
-        [Description("Administradora")]
-        Administradora,
         [Description("Cliente")]
         Cliente,
-        [Description("Empresa")]
-        Empresa,
         [Description("Fornecedor")]
         Fornecedor,
         [Description("Funcionário")]
         Funcionario,
         [Description("Sócio")]
-        Socio
+        Socio,
+        [Description("Empresa")]
+        Empresa,
+        [Description("Administradora")]
+        Administradora
     }
 
     public enum TipoEventoNfe
@@ -747,11 +749,11 @@ namespace Dominio.Enumerations
 
     public enum TipoProduto
     {
+        Mercadorias,
         [Description("Comercializado")]
         Comercializado,
         [Description("Diverso")]
         Diverso,
-        Mercadorias,
         [Description("Produto/serviço")]
         ProdutoServico,
         [Description("Serviço")]
@@ -776,21 +778,21 @@ namespace Dominio.Enumerations
 
     public enum TipoTitulo
     {
-        [Description("A pagar")]
-        Pagar,
         [Description("A receber")]
-        Receber
+        Receber,
+        [Description("A pagar")]
+        Pagar
     }
 
     public enum TipoVendaPdv
     {
-        Ambos,
-        Movimento,
-        Nfce,
-        Nfe,
+        Venda,
         Orcamento,
+        Movimento,
         Servico,
-        Venda
+        Nfe,
+        Nfce,
+        Ambos
     }
 
     public enum Turno
@@ -800,17 +802,17 @@ namespace Dominio.Enumerations
 
     public enum UnidadeMedida
     {
-        Outros,
-        Unidade
+        Unidade,
+        Outros
     }
 
     public enum UserActions
     {
-        Delete,
-        Insert,
         None,
+        View,
+        Insert,
         Update,
-        View
+        Delete
     }
 
     public enum VersaoNfe
