@@ -394,36 +394,26 @@ namespace Dominio.Enumerations
         Atalho,
         [Description("Cadastros")]
         Cadastros,
-        CadastrosGerais,
-        Compras,
         [Description("Configurações")]
         Configuracoes,
-        ContasReceberPagar,
-        Contratos,
-        Emails,
         [Description("Estoque")]
         Estoque,
-        Faturamento,
         [Description("Financeiro")]
         Financeiro,
         [Description("Fiscal")]
         Fiscal,
-        Int,
         [Description("Movimento")]
         Movimento,
         [Description("Navegar")]
         Navegar,
         [Description("PDV")]
         PDV,
-        REGISTER,
         [Description("Relatórios")]
         Relatorios,
         [Description("Sair")]
         Sair,
         [Description("Serviços")]
-        Servicos,
-        VENDA,
-        dbFluxoCaixa
+        Servicos
     }
 
     public enum NaturezaCartao
@@ -598,80 +588,115 @@ namespace Dominio.Enumerations
 
     public enum SubModules
     {
+        [Description("Nenhum")]
         None,
+        [Description("Administradoras")]
         Administradora,
+        [Description("Baixa de títulos")]
         BaixaTitulo,
-        Bem,
-        BillingImport,
+        [Description("Boletos")]
         Boleto,
+        [Description("Modelos de e-mail")]
         BuscaTemplateEmail,
-        CONFIGURACAO_FISCAL,
-        CONFIGURACOES_NFE,
-        CONFIG_PIX,
+        [Description("Cartões")]
         Cartao,
+        [Description("Cartões corporativos")]
         CartaoCorporativo,
+        [Description("Carteiras")]
         Carteira,
+        [Description("Carteiras bancárias")]
         CarteiraBancaria,
-        CarteiraBancariaEDI,
+        [Description("Certificados digitais")]
         CertificadosDigitais,
+        [Description("Clientes")]
         Cliente,
+        [Description("Conciliação bancária")]
         ConciliacaoBancaria,
-        ConfiguracaoBoleto,
-        ConfiguracaoEmail,
-        ConfiguracaoFiscalProduto,
-        ConfiguracaoPdv,
-        Configurações_GerenciamentoDeUsuarios,
+        [Description("Contas bancárias")]
         ContaBancaria,
+        [Description("Contratos")]
         Contrato,
-        DocumentoFiscal,
+        [Description("E-mail")]
         Email,
+        [Description("Empresas")]
         Empresas,
+        [Description("Esqueceu a senha")]
         EsqueceuSenha,
+        [Description("Estoque")]
         Estoque,
-        FLUXOBAIXATITULO,
+        [Description("Faturas")]
         Fatura,
+        [Description("Faturas de cartão")]
         FaturaCartao,
+        [Description("Faturamento")]
         Faturamento,
-        FaturamentoTitulo,
+        [Description("Configuração financeira")]
         Financeira,
-        Financeiro,
-        FluxoTitulo,
+        [Description("Formas de pagamento")]
         FormaPagamento,
+        [Description("Fornecedores")]
         Fornecedor,
+        [Description("Funcionários")]
         Funcionario,
-        Imobilizado,
+        [Description("Manifestação do destinatário")]
         MDe,
+        [Description("Mala direta")]
         MalaDireta,
-        ManifestacaoDestinatario,
+        [Description("Movimentos")]
         Movimento,
+        [Description("Movimento financeiro")]
         MovimentoFinanceiro,
+        [Description("Mútuo financeiro")]
         MutuoFinanceiro,
+        [Description("NFS-e")]
         NFSe,
+        [Description("NF-e")]
         NFe,
+        [Description("Naturezas de operação")]
         NaturezaOperacao,
+        [Description("Naturezas de serviço")]
         NaturezaServico,
+        [Description("Naturezas de título")]
         NaturezaTitulo,
+        [Description("Patrimônio")]
         Patrimonio,
+        [Description("PDV")]
         Pdv,
+        [Description("Perfis de usuário")]
         PerfilUsuario,
+        [Description("Pix")]
         Pix,
+        [Description("Produtos")]
         Produto,
-        RELATORIOVENDA,
+        [Description("Reajuste de ICMS")]
         ReajusteICMS,
+        [Description("Relacionamento CFOP")]
         RelacionamentoCFOP,
+        [Description("Relacionamento ICMS")]
         RelacionamentoICMS,
+        [Description("Relatórios")]
         Relatorios,
+        [Description("Séries")]
         Serie,
+        [Description("Serviços")]
         Servico,
+        [Description("Sócios")]
         Socio,
-        TemplateEmail,
+        [Description("Tipos de lançamento financeiro")]
         TipoLancamentoFinanceiro,
+        [Description("Tipos de pagamento")]
         TipoPagamento,
+        [Description("Títulos")]
         Titulo,
+        [Description("Transferências")]
         Transferencia,
+        [Description("Tributação ICMS")]
         TributacaoICMS,
+        [Description("Tributação IPI")]
         TributacaoIPI,
+        [Description("Tributação PIS/COFINS")]
         TributacaoPIS,
+        [Description("Usuários")]
         Usuario
     }
 
@@ -742,13 +767,13 @@ namespace Dominio.Enumerations
 
     public enum TipoPix
     {
-        Bancario,
         DINAMICO,
         ESTATICO
     }
 
     public enum TipoProduto
     {
+        [Description("Mercadorias")]
         Mercadorias,
         [Description("Comercializado")]
         Comercializado,
@@ -822,6 +847,7 @@ namespace Dominio.Enumerations
 
     public enum VersaoNfse
     {
+        [Description("2.02")]
         v202 = 202
     }
 

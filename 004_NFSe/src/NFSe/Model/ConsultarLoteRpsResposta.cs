@@ -6,7 +6,7 @@ namespace NFSe.Model;
 [XmlRoot(Namespace = "http://www.abrasf.org.br/nfse.xsd")]
 public class ConsultarLoteRpsResposta
 {
-    [XmlIgnore] public SituacaoLote? Situacao { get; set; }
+    [XmlIgnore] public SituacaoLote? Situacao { get; set; } = SituacaoLote.NaoRecebido; // a reply without <Situacao> reads as "1", as SituacaoStr writes it
 
     /// <summary>
     /// When unset, Situacao is written as "1"; parsing a non-numeric value throws.

@@ -1,0 +1,9 @@
+namespace NFSe.Model;
+
+/// <summary>
+/// Written as its ABRASF code.
+/// </summary>
+public enum CodigoCancelamentoNfse
+{
+    ErroEmissao = 1
+}

@@ -1,0 +1,6 @@
+namespace NFSe.Model;
+
+public class Nfse
+{
+    public InfNfse InfNfse { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace NFSe.Model;
+
+public class RetSubstituicao
+{
+    public NfseSubstituidora NfseSubstituidora { get; set; }
+}
