@@ -215,6 +215,7 @@ namespace SingleApi
             ["POST configuracaofiscalproduto/aplicartodos"] = c => ((JsonArray)EntityStore.Search(c.Store.Read("produtos"), c.Obj["SearchProdutoInfo"]?.DeepClone().AsObject().Also(i => i["Take"] = 0))["Items"]!)
                 .All(p => Set(c, "produtos", J.Id(p), "ConfiguracaoFiscal", c.Store.Find("configuracaofiscalproduto", J.Id(c.Obj["ConfiguracaoFiscal"])))),
 
+            ["POST configuracaonfe/autorizados"] = c => ByEmpresa(c, "configuracaonfe") is JsonObject conf && (conf["Autorizados"] = c.Body?.DeepClone()) is var _,
             ["POST configuracaonfse/atividademunicipio"] = c => Link(c, "configuracaonfse", "AtividadesMunicipio", J.Id(c.Obj["ConfiguracaoId"]), Ref(c, "atividademunicipio", c.Obj["AtividadeMunicipioId"])),
             ["POST configuracaonfse/cnae"] = c => Link(c, "configuracaonfse", "Cnaes", J.Id(c.Obj["ConfiguracaoId"]), Ref(c, "cnae", c.Obj["CnaeId"])),
             ["POST configuracaonfse/clienteretencao"] = c => Link(c, "configuracaonfse", "ClientesRetencao", J.Id(c.Obj["ConfiguracaoId"]),

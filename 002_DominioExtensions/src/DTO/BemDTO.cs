@@ -6,5 +6,7 @@ namespace Dominio.DTO
     {
         public string Descricao { get; set; }
         public TipoBem TipoBem { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

@@ -8,6 +8,6 @@ namespace Dominio.DTO
         public DateTime DataFechamento { get; set; }
         public PdvDTO Pdv { get; set; }
         public Turno Turno { get; set; }
-        public decimal SaldoInicial { get; set; }
+        public LancamentoFinanceiroDTO SaldoInicial { get; set; }
     }
 }

@@ -10,5 +10,7 @@ namespace Dominio.DTO
         public int DiaVencimento { get; set; }
         public List<ItemCartaoCorporativoDTO> Itens { get; set; }
         public string Descricao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

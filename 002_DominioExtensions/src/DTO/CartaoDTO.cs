@@ -9,5 +9,7 @@ namespace Dominio.DTO
         public List<ItemCartaoDTO> Itens { get; set; }
         public NaturezaCartao? NaturezaCartao { get; set; }
         public string Descricao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

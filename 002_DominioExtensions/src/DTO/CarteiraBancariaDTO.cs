@@ -6,5 +6,7 @@ namespace Dominio.DTO
         public string CodigoCarteira { get; set; }
         public string Descricao { get; set; }
         public string Variacao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

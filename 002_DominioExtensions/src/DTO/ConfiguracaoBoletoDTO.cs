@@ -25,5 +25,7 @@ namespace Dominio.DTO
             UltimoNumero++;
             return UltimoNumero.ToString().PadLeft(TamanhoNossoNumero, '0');
         }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

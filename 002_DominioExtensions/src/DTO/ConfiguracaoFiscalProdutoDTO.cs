@@ -14,5 +14,7 @@ namespace Dominio.DTO
         public TributacaoICMSDTO TributacaoICMS { get; set; }
         public TributacaoIPIDTO TributacaoIPI { get; set; }
         public TributacaoPISCOFINSDTO TributacaoPISCOFINS { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

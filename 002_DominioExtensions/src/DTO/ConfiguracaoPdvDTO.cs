@@ -30,5 +30,7 @@ namespace Dominio.DTO
         public NaturezaServicoDTO NaturezaServicoVenda { get; set; }
         public string Descricao { get; set; }
         public TipoVendaPdv TipoVenda { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

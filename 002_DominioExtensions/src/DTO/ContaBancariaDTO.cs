@@ -8,5 +8,7 @@ namespace Dominio.DTO
         public string Agencia { get; set; }
         public string Conta { get; set; }
         public string Descricao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

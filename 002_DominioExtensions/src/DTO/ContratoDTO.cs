@@ -13,5 +13,7 @@ namespace Dominio.DTO
         public string Descricao { get; set; }
         public string Observacoes { get; set; }
         public TipoPagamentoDTO TipoPagamento { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

@@ -11,5 +11,7 @@ namespace Dominio.DTO
         public int IntervaloDias { get; set; }
         public int Parcelas { get; set; }
         public string Descricao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

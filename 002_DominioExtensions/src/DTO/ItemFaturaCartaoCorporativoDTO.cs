@@ -8,5 +8,7 @@ namespace Dominio.DTO
         public ItemTituloDTO ItemTitulo { get; set; }
         public string Descricao { get; set; }
         public Guid? IdFatura { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

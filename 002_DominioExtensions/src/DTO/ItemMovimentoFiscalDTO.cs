@@ -4,11 +4,11 @@ namespace Dominio.DTO
     {
         public CestDTO Cest { get; set; }
         public CfopDTO Cfop { get; set; }
-        public CofinsDTO Cofins { get; set; }
-        public IcmsDTO Icms { get; set; }
-        public IpiDTO Ipi { get; set; }
+        public CofinsDTO Cofins { get; set; } = new();
+        public IcmsDTO Icms { get; set; } = new();
+        public IpiDTO Ipi { get; set; } = new();
         public NcmDTO Ncm { get; set; }
-        public PisDTO Pis { get; set; }
+        public PisDTO Pis { get; set; } = new();
         public decimal ValorFrete { get; set; }
         public decimal ValorTributos { get; set; }
     }

@@ -22,5 +22,7 @@ namespace Dominio.DTO
         public string Descricao { get; set; }
         public string DescricaoPdv { get; set; }
         public TipoEntidade? EmitenteDestinatario { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

@@ -13,5 +13,7 @@ namespace Dominio.DTO
         public string Descricao { get; set; }
         public string DescricaoPdv { get; set; }
         public string TextoPadrao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

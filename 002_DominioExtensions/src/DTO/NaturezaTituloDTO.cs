@@ -14,5 +14,7 @@ namespace Dominio.DTO
         public TipoLancamentoFinanceiroDTO TipoLancamentoFinanceiroJuros { get; set; }
         public TipoLancamentoFinanceiroDTO TipoLancamentoFinanceiroMora { get; set; }
         public TipoTitulo? TipoTitulo { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

@@ -4,5 +4,7 @@ namespace Dominio.DTO
     {
         public string CodigoNcm { get; set; }
         public string Descricao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

@@ -11,7 +11,7 @@ namespace Dominio.DTO
         public bool Autorizada { get; set; }
         public DateTime? DataRecebimento { get; set; }
         public IdentificadorLocalDestinoOperacao? IdentificadorLocalDestinoOperacao { get; set; }
-        public IndicadorPagamento IndicadorPagamento { get; set; }
+        public IndicadorPagamento? IndicadorPagamento { get; set; }
         public IndicadorPresencaComprador? IndicadorPresencaComprador { get; set; }
         public int Numero { get; set; }
         public int SequenciaEvento { get; set; }

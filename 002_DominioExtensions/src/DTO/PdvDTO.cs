@@ -9,5 +9,7 @@ namespace Dominio.DTO
         public string Descricao { get; set; }
         public string Estacao { get; set; }
         public string Identifier { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

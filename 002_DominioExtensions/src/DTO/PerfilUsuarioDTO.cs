@@ -5,5 +5,7 @@ namespace Dominio.DTO
         public List<AcaoUsuarioDTO> AcoesUsuario { get; set; }
         public bool Administrador { get; set; }
         public string Descricao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

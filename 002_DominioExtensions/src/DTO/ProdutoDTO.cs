@@ -21,5 +21,7 @@ namespace Dominio.DTO
         public TipoProduto TipoProduto { get; set; }
         public UnidadeMedida UnidadeMedida { get; set; }
         public string EnquadramentoIPI { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

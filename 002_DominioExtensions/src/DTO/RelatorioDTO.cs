@@ -24,5 +24,7 @@ namespace Dominio.DTO
             if (Zip) return FormatoRelatorio.Zip;
             return FormatoRelatorio.Pdf;
         }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

@@ -6,7 +6,7 @@ namespace Dominio.DTO
     {
         public IdentificacaoAmbiente tpAmb { get; set; }
         public string chNFe { get; set; }
-        public TipoEventoNfe tpEvento { get; set; }
+        public TipoEventoNfe? tpEvento { get; set; }
         public string CNPJDest { get; set; }
         public string CPFDest { get; set; }
         public string cOrgao { get; set; }

@@ -6,7 +6,7 @@ namespace Dominio.DTO
     {
         public Guid MovimentoId { get; set; }
         public int? cUF { get; set; }
-        public ModeloDocumentoFiscal mod { get; set; }
+        public ModeloDocumentoFiscal? mod { get; set; }
         public string CNPJ { get; set; }
         public string IdStr { get; set; }
         public int? ano { get; set; }

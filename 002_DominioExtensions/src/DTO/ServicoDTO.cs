@@ -22,5 +22,7 @@ namespace Dominio.DTO
         public string Descricao { get; set; }
         public CaixaDTO Caixa { get; set; }
         public PdvDTO Pdv { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

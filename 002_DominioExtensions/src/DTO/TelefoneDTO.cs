@@ -14,7 +14,7 @@ namespace Dominio.DTO
         /// <summary>
         /// Digits only, area code first, as the NF-e phone field takes them.
         /// </summary>
-        public string ToFoneNfe() => new string($"{DDD}{Numero}".Where(char.IsDigit).ToArray());
+        public long? ToFoneNfe() => long.TryParse(new string($"{DDD}{Numero}".Where(char.IsDigit).ToArray()), out long fone) ? fone : null;
 
         public override string ToString() => string.IsNullOrWhiteSpace(Observacao) ? ToStringSemObs() : $"{ToStringSemObs()} - {Observacao}";
     }

@@ -8,5 +8,7 @@ namespace Dominio.DTO
         public string Descricao { get; set; }
         public string Html { get; set; }
         public string Subject { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

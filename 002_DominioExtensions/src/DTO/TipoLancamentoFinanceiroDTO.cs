@@ -7,5 +7,7 @@ namespace Dominio.DTO
         public OperacaoFinanceiraCom OperacaoFinanceiraCom { get; set; }
         public string Descricao { get; set; }
         public TipoLancamento? TipoLancamento { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

@@ -12,5 +12,7 @@ namespace Dominio.DTO
         public decimal ICMSEntrada { get; set; }
         public decimal ICMSSaida { get; set; }
         public string Descricao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

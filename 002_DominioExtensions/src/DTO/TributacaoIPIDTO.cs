@@ -9,5 +9,7 @@ namespace Dominio.DTO
         public decimal Percentual { get; set; }
         public decimal PercentualSubstituido { get; set; }
         public string Descricao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

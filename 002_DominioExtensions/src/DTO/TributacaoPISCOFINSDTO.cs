@@ -17,5 +17,7 @@ namespace Dominio.DTO
         public decimal PISEntrada { get; set; }
         public decimal PISSaida { get; set; }
         public string Descricao { get; set; }
+
+        public override string ToString() => $"{Codigo} - {Descricao}";
     }
 }

@@ -534,20 +534,24 @@ namespace Dominio.Enumerations
         Todos
     }
 
+    /// <summary>
+    /// NaoRecebido, NaoProcessado and Concluido carry the ABRASF codes of the lot situation (1, 2, 4),
+    /// so the provider's answer converts by cast.
+    /// </summary>
     public enum SituacaoLoteRps
     {
+        [Description("Nenhum")]
+        Nenhum = 0,
+        [Description("Não recebido")]
+        NaoRecebido = 1,
+        [Description("Não processado")]
+        NaoProcessado = 2,
+        [Description("Processado com sucesso")]
+        Concluido = 4,
         [Description("Autorizado")]
         Autorizado,
-        [Description("Processado com sucesso")]
-        Concluido,
         [Description("Não encontrado")]
         NaoEncontrado,
-        [Description("Não processado")]
-        NaoProcessado,
-        [Description("Não recebido")]
-        NaoRecebido,
-        [Description("Nenhum")]
-        Nenhum,
         [Description("Processando")]
         Processando,
         [Description("Recebido")]
@@ -842,7 +846,8 @@ namespace Dominio.Enumerations
 
     public enum VersaoNfe
     {
-
+        [Description("4.00")]
+        v400 = 400
     }
 
     public enum VersaoNfse

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using NFe.Servicos;
-using Single.Repository;
 using System.Windows.Controls.Primitives;
 using CommunityToolkit.Mvvm.Messaging;
 

@@ -82,7 +82,7 @@ namespace Single.Controls
             {
                 OperacaoComTitulo = false,
                 OperacaoFinanceiraCom = Dominio.Enumerations.OperacaoFinanceiraCom.Outros,
-                TipoLancamento = _value is null ? null : (_value.Value > 0 ? Dominio.Enumerations.TipoLancamento.ENTRADA : Dominio.Enumerations.TipoLancamento.SAIDA)
+                TipoLancamento = _value is null ? null : (_value.Value > 0 ? Dominio.Enumerations.TipoLancamento.Credito : Dominio.Enumerations.TipoLancamento.Debito)
 
             });
             // On failure TiposLancamento and TipoLancamento stay unset.

@@ -1,6 +1,5 @@
 using ApiClient;
 using Dominio;
-using Dominio.DTO.Enums;
 using Single.Helper;
 using System;
 using System.ComponentModel;

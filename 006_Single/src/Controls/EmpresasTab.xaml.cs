@@ -1,11 +1,7 @@
-using ApiClient.Controllers.Interfaces;
 using Dominio.DTO;
 using Dominio.Info;
 using Dominio.Results;
 using Microsoft.Extensions.DependencyInjection;
-using Single.EntityFindDialog.Models;
-using Single.EntityFolder.Models;
-using Single.MovementFolder.Models;
 using Single.Services;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

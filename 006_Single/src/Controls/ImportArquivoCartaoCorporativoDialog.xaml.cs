@@ -6,7 +6,6 @@ using Dominio.DTO;
 using Dominio.Info;
 using ExcelDataReader;
 using Microsoft.Win32;
-using Single.Enums;
 using Single.Interfaces;
 using Single.Messages;
 using System;

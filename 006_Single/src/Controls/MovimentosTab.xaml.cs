@@ -1,17 +1,13 @@
 using ApiClient;
 using ApiClient.Controllers;
 using CommunityToolkit.Mvvm.Input;
-using Dominio.Controls;
 using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Info;
 using Dominio.Results;
 using Microsoft.Extensions.DependencyInjection;
-using Single.EntityFindDialog.Models;
-using Single.EntityFolder.Models;
 using Single.Extensions;
 using Single.Helper;
-using Single.MovementFolder.Models;
 using Single.Services;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -170,7 +166,7 @@ public partial class MovimentosTab : TabItem, INotifyPropertyChanged
         {
             ISearchInfo = s,
             Entidade = EntidadeRelatorio.Movimento,
-            Tipo = TipoRelatorio.Pdf
+            Tipo = TipoRelatorio.Listagem
         });
     }
 

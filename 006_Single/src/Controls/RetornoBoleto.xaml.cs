@@ -46,7 +46,7 @@ public partial class RetornoBoleto : System.ComponentModel.INotifyPropertyChange
             dets.Add(det);
         Detalhes = dets;
         if (Detalhes.Count > 0)
-            DetalheRetornoBoletos.FillItems(Detalhes);
+            Detalhes.FillItems();
     }
 
     public RelayCommand SaveCommand { get; set; }

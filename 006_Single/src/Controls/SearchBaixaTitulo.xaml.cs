@@ -1,5 +1,4 @@
 using ApiClient;
-using ApiClient.Common;
 using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.Info;

@@ -120,7 +120,7 @@ namespace Single.Controls
                 {
                     if (value.OperacaoFinanceiraCom == Dominio.Enumerations.OperacaoFinanceiraCom.Carteira)
                         Carteira = null;
-                    if (value.OperacaoFinanceiraCom == Dominio.Enumerations.OperacaoFinanceiraCom.Conta)
+                    if (value.OperacaoFinanceiraCom == Dominio.Enumerations.OperacaoFinanceiraCom.ContaBancaria)
                         ContaBancaria = null;
                     if (value.OperacaoFinanceiraCom == Dominio.Enumerations.OperacaoFinanceiraCom.Exclusivo)
                     {

@@ -3,8 +3,6 @@ using ApiClient.Controllers;
 using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Info;
-using Single.AppContexts;
-using Single.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -121,9 +119,9 @@ namespace Single.Controls
 
                 // Choosing a kind clears the item already picked for that same kind and keeps the
                 // other kind's item. Clearing the kind clears both.
-                if (origem == TipoBaixa.Carteira)
+                if (origem == TipoBaixa.CarteiraDigital)
                     CarteiraOrigem = null;
-                else if (origem == TipoBaixa.Conta)
+                else if (origem == TipoBaixa.ContaCorrente)
                     ContaOrigem = null;
                 else if (origem == null)
                 {
@@ -148,9 +146,9 @@ namespace Single.Controls
 
                 // Same rule as Origem: the same-kind item is cleared, and a blank kind clears
                 // both.
-                if (destino == TipoBaixa.Carteira)
+                if (destino == TipoBaixa.CarteiraDigital)
                     CarteiraDestino = null;
-                if (destino == TipoBaixa.Conta)
+                if (destino == TipoBaixa.ContaCorrente)
                     ContaDestino = null;
                 else if (destino == null)
                 {

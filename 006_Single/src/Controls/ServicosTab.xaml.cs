@@ -173,7 +173,7 @@ namespace Single.Controls
             {
                 ISearchInfo = searchServico.GetSearchInfo(),
                 Entidade = EntidadeRelatorio.Servico,
-                Tipo = TipoRelatorio.Pdf
+                Tipo = TipoRelatorio.Listagem
             };
 
             DialogHelper.Relatorio(relatorioInfo);
@@ -192,7 +192,7 @@ namespace Single.Controls
 
             // The user must pick an active service nature. Cancelling returns without opening the
             // form or refreshing.
-            var naturezaServico = DialogHelper.Search<NaturezaServicoDTO>(sessionService, new SearchNaturezaOperacaoInfo { Status = SearchEntityStatus.Active });
+            var naturezaServico = DialogHelper.Search<NaturezaServicoDTO>(sessionService, new SearchNaturezaOperacaoInfo { Status = SearchEntityStatus.Ativo });
 
             if (naturezaServico is null)
                 return;

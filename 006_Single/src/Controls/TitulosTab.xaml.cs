@@ -161,7 +161,7 @@ namespace Single.Controls
             {
                 ISearchInfo = searchTitulo.GetSearchInfo(),
                 Entidade = EntidadeRelatorio.Titulo,
-                Tipo = TipoRelatorio.Pdf
+                Tipo = TipoRelatorio.Listagem
             };
 
             DialogHelper.Relatorio(relatorioInfo);
@@ -207,7 +207,7 @@ namespace Single.Controls
 
             // Only active natures are offered, narrowed to this entity type. Cancelling returns
             // without opening the form or refreshing.
-            var naturezaTitulo = DialogHelper.Search<NaturezaTituloDTO>(sessionService, new SearchNaturezaTituloInfo { Status = SearchEntityStatus.Active, TipoEntidade = tipoEntidade });
+            var naturezaTitulo = DialogHelper.Search<NaturezaTituloDTO>(sessionService, new SearchNaturezaTituloInfo { Status = SearchEntityStatus.Ativo, TipoEntidade = tipoEntidade });
 
             if (naturezaTitulo is null)
                 return;

@@ -20,7 +20,7 @@ namespace Single.Converters
 
             // Fallback for brands not listed below; any nature other than CREDITO gets the debit
             // icon.
-            var logo = cartao.NaturezaCartao == NaturezaCartao.CREDITO ?
+            var logo = cartao.NaturezaCartao == NaturezaCartao.Credito ?
                 new Uri("/Resources/credit-card.png", UriKind.Relative) :
                 new Uri("/Resources/debit-card.png", UriKind.Relative);
 

@@ -33,7 +33,7 @@ namespace Single.Converters
                     case Dominio.Enumerations.ModalidadePagamento.NotaDeCredito:
                         return new Uri("/Resources/nota-credito.png", UriKind.Relative);
 
-                    case Dominio.Enumerations.ModalidadePagamento.Boleto:
+                    case Dominio.Enumerations.ModalidadePagamento.BoletoBancario:
                         return new Uri("/Resources/boleto.png", UriKind.Relative);
 
                     case Dominio.Enumerations.ModalidadePagamento.Cheque:

@@ -1,5 +1,6 @@
 using Dominio.DTO;
 using Dominio.Enumerations;
+using Dominio.Extensions;
 using NFe.Utils;
 using NFSe.Config;
 using Serilog;
@@ -41,8 +42,8 @@ namespace Single.Extensions
                     IdentificacaoPrestador = new NFSe.Model.IdentificacaoPrestador()
                     {
                         CpfCnpj = new(){
-                            Cnpj = (empresa.Natureza == NaturezaPessoa.Juridica || empresa.Natureza == NaturezaPessoa.MEI) ? empresa.DocIdentificacao.RemoveSpecialChars() : null,
-                            Cpf = empresa.Natureza == NaturezaPessoa.Fisica ? empresa.DocIdentificacao.RemoveSpecialChars() : null,
+                            Cnpj = (empresa.Natureza == NaturezaPessoa.PessoaJuridica || empresa.Natureza == NaturezaPessoa.MEI) ? empresa.DocIdentificacao.RemoveSpecialChars() : null,
+                            Cpf = empresa.Natureza == NaturezaPessoa.PessoaFisica ? empresa.DocIdentificacao.RemoveSpecialChars() : null,
                         },
                         InscricaoMunicipal = empresa.InscricaoMunicipal
                     },
@@ -114,7 +115,7 @@ namespace Single.Extensions
                 //httpS: //{cidade.NomeSemacento ignore space and lower letter}{estado.Lower}.webiss.com.br/externo/nfse/visualizar/
             }
             
-            if (configuracaoNfse.ProvedorNfse == ProvedorNfse.Sateri)
+            if (configuracaoNfse.ProvedorNfse == ProvedorNfse.Saatri)
             {
                 //https://{cidade.NomeSemacento ignore space and lower letter}.saatri.com.br/servicos/nfse.svc
 

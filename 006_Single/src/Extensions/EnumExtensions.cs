@@ -84,6 +84,8 @@ namespace Single.Extensions
         /// <summary>
         /// Descriptions are returned in Enum.GetValues order, which is sorted by underlying value.
         /// </summary>
+        public static List<string> GetEnumListDescriptions(this Type enumeration) => GetEnumListDescriptions<Enum>(enumeration);
+
         public static List<string> GetEnumListDescriptions<T>(this Type enumeration) where T : Enum
         {
             IEnumerable<T> values = Enum.GetValues(enumeration).Cast<T>();

@@ -240,7 +240,7 @@ namespace Single.Extensions
 
             // Only merchandise is checked and has its Errors replaced, including with an empty
             // list when all checks pass.
-            if (itemVenda.Produto?.TipoProduto == TipoProduto.Mercadoria)
+            if (itemVenda.Produto?.TipoProduto == TipoProduto.Mercadorias)
             {
                 var errors = new List<string>();
 

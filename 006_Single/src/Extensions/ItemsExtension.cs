@@ -9,7 +9,7 @@ namespace Single.Extensions
         /// Removes earlier filler rows before padding, so repeated calls never accumulate fillers.
         /// Real items beyond count are kept; for example, 3 items with count 5 gives 2 fillers.
         /// </summary>
-        public static void FillItems<T>(this ICollection<T> items, int count) where T : EntityDTO, new()
+        public static void FillItems<T>(this ICollection<T> items, int count = 8) where T : EntityDTO, new()
         {
             foreach (var item in items.Where(x => x.Filler).ToList())
             {

@@ -1,6 +1,5 @@
 using ApiClient;
 using Dominio.DTO;
-using Dominio.DTO.Exceptions;
 using Dominio.Enumerations;
 using Dominio.Extensions;
 using NFe.Classes;
@@ -138,7 +137,7 @@ namespace Single.Extensions
                 {
                     ModeloDocumentoFiscal = (ModeloDocumentoFiscal)nFe.infNFe.ide.mod,
                     Serie = nFe.infNFe.ide.serie,
-                    RegimeTributarioEmitente = nFe.infNFe.emit.CRT
+                    RegimeTributarioEmitente = (CodigoRegimeTributario)nFe.infNFe.emit.CRT
                 },
                 Itens = []
             };
@@ -236,7 +235,7 @@ namespace Single.Extensions
                                 // Card payments on a document the company did not issue are
                                 // rebooked under the first DuplicataMercantil type. If none
                                 // exists, tipoPagamento becomes null and the entry is skipped.
-                                if (tipoPagamento != null && tipoPagamento.ModalidadePagamento == ModalidadePagamento.CartaoCredito)
+                                if (tipoPagamento != null && tipoPagamento.ModalidadePagamento == ModalidadePagamento.CartaoDeCredito)
                                 {
                                     if (movimento.NaturezaOperacao?.EmpresaEmitente == false)
                                         tipoPagamento = tiposPagamento?.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.DuplicataMercantil);
@@ -729,9 +728,9 @@ namespace Single.Extensions
             return formaPagamento switch
             {
                 FormaPagamento.fpDinheiro => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.Dinheiro),
-                FormaPagamento.fpCartaoCredito => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.CartaoCredito && x.NaturezaCartao == NaturezaCartao.Crédito),
-                FormaPagamento.fpCartaoDebito => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.CartaoCredito && x.NaturezaCartao == NaturezaCartao.Débito),
-                FormaPagamento.fpPagamentoInstantaneoPIXEstatico => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.PIX),
+                FormaPagamento.fpCartaoCredito => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.CartaoDeCredito && x.NaturezaCartao == NaturezaCartao.Credito),
+                FormaPagamento.fpCartaoDebito => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.CartaoDeCredito && x.NaturezaCartao == NaturezaCartao.Debito),
+                FormaPagamento.fpPagamentoInstantaneoPIXEstatico => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.Pix),
                 FormaPagamento.fpCreditoEmLoja => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.CreditoLoja),
                 FormaPagamento.fpBoletoBancario => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.BoletoBancario),
                 FormaPagamento.fpCheque => tiposPagamento.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.Cheque),

@@ -92,7 +92,7 @@ public static partial class NFeExtensions
         // For NFC-e the destination is always forced to inside the state. For other models it
         // follows the issuer and recipient UF, and a missing UF on both sides (null == null) also
         // counts as inside the state.
-        if (movimento.NaturezaOperacao?.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCE)
+        if (movimento.NaturezaOperacao?.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe)
         {
             movimento.MovimentoFiscal.Nfe.IdentificadorLocalDestinoOperacao = IdentificadorLocalDestinoOperacao.DentroDoEstado;
         }
@@ -100,7 +100,7 @@ public static partial class NFeExtensions
         {
             // This value is written back into the movement's fiscal data so Identificacao can copy
             // it into idDest; it must be set before Identificacao runs.
-            movimento.MovimentoFiscal.Nfe.IdentificadorLocalDestinoOperacao = (movimento.Emitente?.Endereco?.UF == movimento.Destinatario?.Endereco?.UF || movimento.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCE)
+            movimento.MovimentoFiscal.Nfe.IdentificadorLocalDestinoOperacao = (movimento.Emitente?.Endereco?.UF == movimento.Destinatario?.Endereco?.UF || movimento.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe)
                 ? IdentificadorLocalDestinoOperacao.DentroDoEstado
                 : IdentificadorLocalDestinoOperacao.ForaDoEstado;
         }
@@ -172,16 +172,16 @@ public static partial class NFeExtensions
                 movimento.DataMovimento > DateTime.Now
                     ? DateTime.Now
                     : (DateTimeOffset?)(movimento.DataMovimento ?? DateTime.Now),
-            finNFe = movimento.MovimentoFiscal.Nfe.FinalidadeEmissaoNfe,
-            tpAmb = movimento.MovimentoFiscal.Nfe.IdentificacaoAmbiente,
-            tpNF = movimento.NaturezaMovimento,
-            procEmi = movimento.MovimentoFiscal.Nfe.ProcessoEmissaoNfe,
+            finNFe = (NFe.Classes.Informacoes.Identificacao.Tipos.FinalidadeNFe)movimento.MovimentoFiscal.Nfe.FinalidadeEmissaoNfe,
+            tpAmb = (TipoAmbiente)movimento.MovimentoFiscal.Nfe.IdentificacaoAmbiente,
+            tpNF = (NFe.Classes.Informacoes.Identificacao.Tipos.TipoNFe)movimento.NaturezaMovimento,
+            procEmi = (NFe.Classes.Informacoes.Identificacao.Tipos.ProcessoEmissao)movimento.MovimentoFiscal.Nfe.ProcessoEmissaoNfe,
             indFinal = movimento.MovimentoFiscal.Nfe.OperacaoConsumidor != null ? (ConsumidorFinal?)movimento.MovimentoFiscal.Nfe.OperacaoConsumidor.GetValueOrDefault() : null,
             indPres =
                 movimento.MovimentoFiscal.Nfe.IndicadorPresencaComprador != null ? (PresencaComprador?)movimento.MovimentoFiscal.Nfe.IndicadorPresencaComprador.GetValueOrDefault() : null,
-            tpEmis = movimento.MovimentoFiscal.Nfe.TipoEmissaoNfe,
+            tpEmis = (NFe.Classes.Informacoes.Identificacao.Tipos.TipoEmissao)movimento.MovimentoFiscal.Nfe.TipoEmissaoNfe,
             verProc = ((Assembly.GetEntryAssembly()?.GetName()?.Version ?? new Version(0, 0, 1, 0)).ToString()),
-            tpImp = movimento.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCE
+            tpImp = movimento.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe
                 ? TipoImpressao.tiNFCe
                 : (TipoImpressao)movimento.MovimentoFiscal.Nfe.FormatoImpressaoDanfe,
             idDest = movimento.MovimentoFiscal.Nfe.IdentificadorLocalDestinoOperacao != null ? (DestinoOperacao?)movimento.MovimentoFiscal.Nfe.IdentificadorLocalDestinoOperacao.GetValueOrDefault() : null,
@@ -193,7 +193,7 @@ public static partial class NFeExtensions
 
 
         // NFC-e carries no exit/entry date, so it is cleared after the generic assignment above.
-        if (movimento.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCE)
+        if (movimento.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe)
         {
             nfe.infNFe.ide.dhSaiEnt = null;
         }
@@ -238,11 +238,11 @@ public static partial class NFeExtensions
         // nature leaves all document fields unset.
         switch (movimento.Emitente.Natureza)
         {
-            case NaturezaPessoa.FISICA:
+            case NaturezaPessoa.PessoaFisica:
                 nfe.infNFe.emit.CPF = movimento.Emitente.DocIdentificacao.RemoveSpecialChars();
                 break;
 
-            case NaturezaPessoa.JURIDICA:
+            case NaturezaPessoa.PessoaJuridica:
                 nfe.infNFe.emit.CNPJ = movimento.Emitente.DocIdentificacao.RemoveSpecialChars();
                 nfe.infNFe.emit.IE = movimento.Emitente.DocRegistro.RemoveSpecialChars();
                 nfe.infNFe.emit.xFant = movimento.Emitente.Fantasia;
@@ -291,7 +291,7 @@ public static partial class NFeExtensions
         // when the recipient is not marked as a non-contributor; a null indicator still sends IE.
         switch (movimento.Destinatario.Natureza)
         {
-            case NaturezaPessoa.FISICA:
+            case NaturezaPessoa.PessoaFisica:
                 nfe.infNFe.dest.CPF = movimento.Destinatario.DocIdentificacao.RemoveSpecialChars();
                 break;
 
@@ -318,7 +318,7 @@ public static partial class NFeExtensions
 
         // NFC-e includes the recipient address only when there is transport data; other models
         // include it whenever an address exists.
-        if (movimento.Destinatario.Endereco != null && (movimento.MovimentoFiscal?.ModeloDocumentoFiscal != ModeloDocumentoFiscal.NFCE || movimento.MovimentoFiscal.Transporte != null))
+        if (movimento.Destinatario.Endereco != null && (movimento.MovimentoFiscal?.ModeloDocumentoFiscal != ModeloDocumentoFiscal.NFCe || movimento.MovimentoFiscal.Transporte != null))
         {
             var codigoIbgeMunicipio = MunicipiosHelper.GetCodigoIBGEMunicipio(movimento.Destinatario.Endereco.UF, movimento.Destinatario.Endereco.Cidade);
             nfe.infNFe.dest.enderDest = new NFe.Classes.Informacoes.Destinatario.enderDest
@@ -358,9 +358,9 @@ public static partial class NFeExtensions
                 // Billing (cobr) is built only for non-NFC-e, deferred (PRAZO) items not paid by
                 // credit card. Each matching item replaces fat but appends its instalments to the
                 // same dup list.
-                if (movimento.MovimentoFiscal.ModeloDocumentoFiscal != ModeloDocumentoFiscal.NFCE &&
-                    item.FormaPagamento.CondicaoPagamento == CondicaoPagamento.PRAZO &&
-                    item.TipoPagamento.ModalidadePagamento != ModalidadePagamento.CARTAOCREDITO)
+                if (movimento.MovimentoFiscal.ModeloDocumentoFiscal != ModeloDocumentoFiscal.NFCe &&
+                    item.FormaPagamento.CondicaoPagamento == CondicaoPagamento.APrazo &&
+                    item.TipoPagamento.ModalidadePagamento != ModalidadePagamento.CartaoDeCredito)
                 {
                     nfe.infNFe.cobr ??= new NFe.Classes.Informacoes.Cobranca.cobr();
                     nfe.infNFe.cobr.fat ??= new NFe.Classes.Informacoes.Cobranca.fat();
@@ -399,7 +399,7 @@ public static partial class NFeExtensions
                     var detPag = new NFe.Classes.Informacoes.Pagamento.detPag
                     {
                         tPag = item.TipoPagamento.FromTipoPagamento(),
-                        indPag = item.FormaPagamento.CondicaoPagamento == CondicaoPagamento.PRAZO ? IndicadorPagamentoDetalhePagamento.ipDetPgPrazo : IndicadorPagamentoDetalhePagamento.ipDetPgVista,
+                        indPag = item.FormaPagamento.CondicaoPagamento == CondicaoPagamento.APrazo ? IndicadorPagamentoDetalhePagamento.ipDetPgPrazo : IndicadorPagamentoDetalhePagamento.ipDetPgVista,
                         vPag = item.Valor
                     };
 
@@ -459,8 +459,8 @@ public static partial class NFeExtensions
                 {
                     nfe.infNFe.transp.transporta = new transporta
                     {
-                        CNPJ = movimento.MovimentoFiscal.Transporte.Fornecedor.Natureza == NaturezaPessoa.JURIDICA ? movimento.MovimentoFiscal.Transporte.Fornecedor.DocIdentificacao.RemoveSpecialChars() : null,
-                        CPF = movimento.MovimentoFiscal.Transporte.Fornecedor.Natureza == NaturezaPessoa.FISICA ? movimento.MovimentoFiscal.Transporte.Fornecedor.DocIdentificacao.RemoveSpecialChars() : null,
+                        CNPJ = movimento.MovimentoFiscal.Transporte.Fornecedor.Natureza == NaturezaPessoa.PessoaJuridica ? movimento.MovimentoFiscal.Transporte.Fornecedor.DocIdentificacao.RemoveSpecialChars() : null,
+                        CPF = movimento.MovimentoFiscal.Transporte.Fornecedor.Natureza == NaturezaPessoa.PessoaFisica ? movimento.MovimentoFiscal.Transporte.Fornecedor.DocIdentificacao.RemoveSpecialChars() : null,
                         IE = movimento.MovimentoFiscal.Transporte.Fornecedor.DocRegistro.RemoveSpecialChars(),
                         UF = movimento.MovimentoFiscal.Transporte.Fornecedor.Endereco?.UF,
                         xEnder = movimento.MovimentoFiscal.Transporte.Fornecedor.Endereco?.Logradouro,
@@ -523,7 +523,7 @@ public static partial class NFeExtensions
 
                     // Electronic models (NF-e/NFC-e) are referenced by access key; model-1 paper
                     // notes are referenced by their fields.
-                    if (movimentoReferenciado.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFeEletronica || movimentoReferenciado.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCE)
+                    if (movimentoReferenciado.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFe || movimentoReferenciado.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe)
                     {
                         documentoReferenciado.refNFe = movimentoReferenciado.MovimentoFiscal.Nfe.Chave;
                     }
@@ -559,7 +559,7 @@ public static partial class NFeExtensions
         foreach (var autorizado in autorizados ?? new())
         {
             var autorizadoXml = new autXML();
-            if (autorizado.Natureza == NaturezaPessoa.FISICA)
+            if (autorizado.Natureza == NaturezaPessoa.PessoaFisica)
             {
                 autorizadoXml.CPF = autorizado.DocIdentificacao.RemoveSpecialChars();
             }
@@ -666,13 +666,13 @@ public static partial class NFeExtensions
     {
         return tipoPagamento.ModalidadePagamento switch
         {
-            ModalidadePagamento.DINHEIRO => FormaPagamento.fpDinheiro,
-            ModalidadePagamento.CARTAOCREDITO => tipoPagamento.NaturezaCartao == NaturezaCartao.Credito ? FormaPagamento.fpCartaoCredito : FormaPagamento.fpCartaoDebito,
-            ModalidadePagamento.PIX => FormaPagamento.fpPagamentoInstantaneoPIXEstatico,
-            ModalidadePagamento.CREDITOLOJA => FormaPagamento.fpCreditoEmLoja,
-            ModalidadePagamento.BOLETO => FormaPagamento.fpBoletoBancario,
-            ModalidadePagamento.CHEQUE => FormaPagamento.fpCheque,
-            ModalidadePagamento.FIDELIDADE => FormaPagamento.fpProgramadefidelidade,
+            ModalidadePagamento.Dinheiro => FormaPagamento.fpDinheiro,
+            ModalidadePagamento.CartaoDeCredito => tipoPagamento.NaturezaCartao == NaturezaCartao.Credito ? FormaPagamento.fpCartaoCredito : FormaPagamento.fpCartaoDebito,
+            ModalidadePagamento.Pix => FormaPagamento.fpPagamentoInstantaneoPIXEstatico,
+            ModalidadePagamento.CreditoLoja => FormaPagamento.fpCreditoEmLoja,
+            ModalidadePagamento.BoletoBancario => FormaPagamento.fpBoletoBancario,
+            ModalidadePagamento.Cheque => FormaPagamento.fpCheque,
+            ModalidadePagamento.ProgramaFidelidade => FormaPagamento.fpProgramadefidelidade,
             _ => FormaPagamento.fpOutro,
         };
     }

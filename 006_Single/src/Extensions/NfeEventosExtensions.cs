@@ -156,7 +156,7 @@ public static class NfeEventosExtensions
         emailDest = retornoEvento.infEvento.emailDest,
         nProt = retornoEvento.infEvento.nProt,
         nSeqEvento = retornoEvento.infEvento.nSeqEvento,
-        tpAmb = retornoEvento.infEvento.tpAmb,
+        tpAmb = (IdentificacaoAmbiente)retornoEvento.infEvento.tpAmb,
         tpEvento = (Dominio.Enumerations.TipoEventoNfe?)retornoEvento.infEvento.tpEvento,
         verAplic = retornoEvento.infEvento.verAplic,
         xEvento = retornoEvento.infEvento.xEvento,
@@ -179,7 +179,7 @@ public static class NfeEventosExtensions
         nFIni = retornoInutilizacao.Retorno.infInut.nNFIni,
         nProt = retornoInutilizacao.Retorno.infInut.nProt,
         serie = retornoInutilizacao.Retorno.infInut.serie,
-        tpAmb = retornoInutilizacao.Retorno.infInut.tpAmb,
+        tpAmb = (IdentificacaoAmbiente)retornoInutilizacao.Retorno.infInut.tpAmb,
         verAplic = retornoInutilizacao.Retorno.infInut.verAplic,
         xMotivo = retornoInutilizacao.Retorno.infInut.xMotivo,
 

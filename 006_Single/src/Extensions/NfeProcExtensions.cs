@@ -15,19 +15,19 @@ public static class NfeProcExtensions
         {
             Chave = nfeProc.NFe.infNFe.Id.Replace("NFe", string.Empty),
             DataContingencia = nfeProc.NFe.infNFe.ide.dhCont.LocalDateTime,
-            FinalidadeEmissaoNfe = nfeProc.NFe.infNFe.ide.finNFe,
-            FormatoImpressaoDanfe = nfeProc.NFe.infNFe.ide.tpImp,
-            IdentificacaoAmbiente = nfeProc.NFe.infNFe.ide.tpAmb,
+            FinalidadeEmissaoNfe = (Dominio.Enumerations.FinalidadeEmissaoNfe)nfeProc.NFe.infNFe.ide.finNFe,
+            FormatoImpressaoDanfe = (Dominio.Enumerations.FormatoImpressaoDanfe)nfeProc.NFe.infNFe.ide.tpImp,
+            IdentificacaoAmbiente = (Dominio.Enumerations.IdentificacaoAmbiente)nfeProc.NFe.infNFe.ide.tpAmb,
             IdentificadorLocalDestinoOperacao = (Dominio.Enumerations.IdentificadorLocalDestinoOperacao?)nfeProc.NFe.infNFe.ide.idDest,
             IndicadorPagamento = (Dominio.Enumerations.IndicadorPagamento?)nfeProc.NFe.infNFe.ide.indPag,
             IndicadorPresencaComprador = (Dominio.Enumerations.IndicadorPresencaComprador?)nfeProc.NFe.infNFe.ide.indPres,
             JustificativaContingencia = nfeProc.NFe.infNFe.ide.xJust,
             OperacaoConsumidor = (Dominio.Enumerations.OperacaoConsumidor?)nfeProc.NFe.infNFe.ide.indFinal,
             Numero = int.Parse(nfeProc.NFe.infNFe.ide.cNF),
-            ProcessoEmissaoNfe = nfeProc.NFe.infNFe.ide.procEmi,
-            TipoEmissaoNfe = nfeProc.NFe.infNFe.ide.tpEmis,
-            RegimeTributario = nfeProc.NFe.infNFe.emit.CRT,
-            ModeloDocumento = nfeProc.NFe.infNFe.ide.mod,
+            ProcessoEmissaoNfe = (Dominio.Enumerations.ProcessoEmissaoNfe)nfeProc.NFe.infNFe.ide.procEmi,
+            TipoEmissaoNfe = (Dominio.Enumerations.TipoEmissaoNfe)nfeProc.NFe.infNFe.ide.tpEmis,
+            RegimeTributario = (Dominio.Enumerations.CodigoRegimeTributario)nfeProc.NFe.infNFe.emit.CRT,
+            ModeloDocumento = (Dominio.Enumerations.ModeloDocumentoFiscal)nfeProc.NFe.infNFe.ide.mod,
             QrCode = nfeProc.NFe.infNFeSupl?.qrCode,
             LinkConsulta = nfeProc.NFe.infNFeSupl?.urlChave
         };
@@ -68,7 +68,7 @@ public static class NfeProcExtensions
             dhRecbto = nfe.DataRecebimento ?? DateTime.Now,
             digVal = nfe.DigestValue,
             nProt = nfe.NumeroProtocolo,
-            tpAmb = nfe.IdentificacaoAmbiente,
+            tpAmb = (DFe.Classes.Flags.TipoAmbiente)nfe.IdentificacaoAmbiente,
             verAplic = nfe.VersaoAplicacao,
             xMotivo = nfe.xMotivo
         }

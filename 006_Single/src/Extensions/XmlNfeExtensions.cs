@@ -19,7 +19,7 @@ namespace Single.Extensions
                 protNFe = xmlNfe.Nfe.ToProtNfe()
             };
 
-            return ExtNfeProc.ObterXmlString(nfeProc);
+            return NFe.Utils.NFe.ExtNfeProc.ObterXmlString(nfeProc);
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace Single.Extensions
                 IndicadorIe = (string.IsNullOrWhiteSpace(nFe.infNFe.emit.IE) ? IndicadorIe.NaoContribuinte : IndicadorIe.Contribuinte),
                 Nome = nFe.infNFe.emit.xNome,
                 Fantasia = nFe.infNFe.emit.xFant,
-                Natureza = (string.IsNullOrWhiteSpace(nFe.infNFe.emit.CNPJ) ? NaturezaPessoa.Fisica : NaturezaPessoa.Juridica),
+                Natureza = (string.IsNullOrWhiteSpace(nFe.infNFe.emit.CNPJ) ? NaturezaPessoa.PessoaFisica : NaturezaPessoa.PessoaJuridica),
                 Endereco = new EnderecoDTO()
                 {
                     Bairro = nFe.infNFe.emit.enderEmit?.xBairro,
@@ -64,7 +64,7 @@ namespace Single.Extensions
                 DocRegistro = nFe.infNFe.dest.IE,
                 IndicadorIe = (string.IsNullOrWhiteSpace(nFe.infNFe.dest.IE) ? IndicadorIe.NaoContribuinte : IndicadorIe.Contribuinte),
                 Nome = nFe.infNFe.dest.xNome,
-                Natureza = (string.IsNullOrWhiteSpace(nFe.infNFe.dest.CNPJ) ? NaturezaPessoa.Fisica : NaturezaPessoa.Juridica),
+                Natureza = (string.IsNullOrWhiteSpace(nFe.infNFe.dest.CNPJ) ? NaturezaPessoa.PessoaFisica : NaturezaPessoa.PessoaJuridica),
                 Endereco = new EnderecoDTO()
                 {
                     Bairro = nFe.infNFe.dest.enderDest?.xBairro,

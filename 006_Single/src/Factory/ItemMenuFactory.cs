@@ -23,8 +23,8 @@ namespace Single.Factory
             {
                 Modules.Nenhum => new List<ItemMenuGroup>(),
                 Modules.Atalho => Atalhos(session),
-                Modules.Cadastro => Cadastros(session),
-                Modules.Config => Configuracoes(session),
+                Modules.Cadastros => Cadastros(session),
+                Modules.Configuracoes => Configuracoes(session),
                 Modules.Estoque => Produtos(session),
                 Modules.Financeiro => Financeiro(session),
                 Modules.Fiscal => Fiscal(session),
@@ -49,22 +49,22 @@ namespace Single.Factory
                 // Each module builder has already run SetAtalhos, so the items kept here also
                 // carry Atalho = true. Matching is by Page alone, so a shortcut whose Page is in
                 // no module is dropped without notice.
-                var shorcutsCad = Cadastros(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == x.Page)).ToList();
-                var shorcutsConfigs = Configuracoes(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == x.Page)).ToList();
-                var shorcutsProd = Produtos(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == x.Page)).ToList();
-                var shorcutsFin = Financeiro(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == x.Page)).ToList();
-                var shorcutsFisc = Fiscal(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == x.Page)).ToList();
-                var shorcutsMov = Movimentos(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == x.Page)).ToList();
-                var shorcutsRel = Relatorios(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == x.Page)).ToList();
-                var shorcutsServ = Servicos(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == x.Page)).ToList();
+                var shorcutsCad = Cadastros(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == (int?)x.Page)).ToList();
+                var shorcutsConfigs = Configuracoes(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == (int?)x.Page)).ToList();
+                var shorcutsProd = Produtos(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == (int?)x.Page)).ToList();
+                var shorcutsFin = Financeiro(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == (int?)x.Page)).ToList();
+                var shorcutsFisc = Fiscal(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == (int?)x.Page)).ToList();
+                var shorcutsMov = Movimentos(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == (int?)x.Page)).ToList();
+                var shorcutsRel = Relatorios(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == (int?)x.Page)).ToList();
+                var shorcutsServ = Servicos(session).SelectMany(x => x.Items ?? new List<ItemMenu>()).Where(x => session.Usuario.UserSettings.Shortcuts.Any(y => y.Page == (int?)x.Page)).ToList();
 
                 // A group is added only when it holds at least one shortcut, so the user never
                 // sees an empty header. Groups always appear in this fixed module order, whatever
                 // order the shortcuts were saved in.
                 if (shorcutsCad.Count > 0)
-                    itemMenuGroup.Add(new ItemMenuGroup { Descricao = Modules.Cadastro.GetDescriptionFromEnum(), Items = shorcutsCad.ToList() });
+                    itemMenuGroup.Add(new ItemMenuGroup { Descricao = Modules.Cadastros.GetDescriptionFromEnum(), Items = shorcutsCad.ToList() });
                 if (shorcutsConfigs.Count > 0)
-                    itemMenuGroup.Add(new ItemMenuGroup { Descricao = Modules.Config.GetDescriptionFromEnum(), Items = shorcutsConfigs.ToList() });
+                    itemMenuGroup.Add(new ItemMenuGroup { Descricao = Modules.Configuracoes.GetDescriptionFromEnum(), Items = shorcutsConfigs.ToList() });
                 if (shorcutsProd.Count > 0)
                     itemMenuGroup.Add(new ItemMenuGroup { Descricao = Modules.Estoque.GetDescriptionFromEnum(), Items = shorcutsProd.ToList() });
                 if (shorcutsFin.Count > 0)
@@ -91,7 +91,7 @@ namespace Single.Factory
         {
             foreach (var item in items.SelectMany(x => x.Items ?? new List<ItemMenu>()))
             {
-                item.Atalho = session?.Usuario?.UserSettings?.Shortcuts?.Any(x => x.Page == item.Page) ?? false;
+                item.Atalho = session?.Usuario?.UserSettings?.Shortcuts?.Any(x => x.Page == (int?)item.Page) ?? false;
             }
         }
 
@@ -111,11 +111,11 @@ namespace Single.Factory
                 Descricao = "Pessoas",
                 Items = new List<ItemMenu>
                 {
-                    new() { SubModule = SubModules.Cliente, Modulo = Modules.Cadastro, Page = Pages.BuscaCliente, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Cliente}|View") ?? false },
-                    new() { SubModule = SubModules.Fornecedor, Modulo = Modules.Cadastro, Page = Pages.BuscaFornecedor, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Fornecedor}|View") ?? false },
-                    new() { SubModule = SubModules.Funcionario, Modulo = Modules.Cadastro, Page = Pages.BuscaFuncionario, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Funcionario}|View") ?? false },
-                    new() { SubModule = SubModules.Socio, Modulo = Modules.Cadastro, Page = Pages.BuscaSocio, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Socio}|View") ?? false },
-                    new() { SubModule = SubModules.Administradora, Modulo = Modules.Cadastro, Page = Pages.BuscaAdministradora, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Administradora}|View") ?? false },
+                    new() { SubModule = SubModules.Cliente, Modulo = Modules.Cadastros, Page = Pages.BuscaCliente, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Cliente}|View") ?? false },
+                    new() { SubModule = SubModules.Fornecedor, Modulo = Modules.Cadastros, Page = Pages.BuscaFornecedor, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Fornecedor}|View") ?? false },
+                    new() { SubModule = SubModules.Funcionario, Modulo = Modules.Cadastros, Page = Pages.BuscaFuncionario, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Funcionario}|View") ?? false },
+                    new() { SubModule = SubModules.Socio, Modulo = Modules.Cadastros, Page = Pages.BuscaSocio, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Socio}|View") ?? false },
+                    new() { SubModule = SubModules.Administradora, Modulo = Modules.Cadastros, Page = Pages.BuscaAdministradora, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Administradora}|View") ?? false },
                 }
             };
             // A group is marked selected exactly when none of its items is enabled; an empty item
@@ -130,10 +130,10 @@ namespace Single.Factory
                 Descricao = "Produtos",
                 Items = new List<ItemMenu>
                 {
-                    new() { SubModule = SubModules.Produto, Modulo = Modules.Cadastro, Page = Pages.BuscaProduto, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Produto}|View") ?? false },
-                    new() { SubModule = SubModules.Servico, Modulo = Modules.Cadastro, Page = Pages.BuscaSocio, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Servico}|View") ?? false },
-                    new() { SubModule = SubModules.Estoque, Modulo = Modules.Cadastro, Page = Pages.BuscaEstoque, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Estoque}|View") ?? false },
-                    new() { SubModule = SubModules.Patrimonio, Modulo = Modules.Cadastro, Page = Pages.BuscaBem, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Patrimonio}|View") ?? false },
+                    new() { SubModule = SubModules.Produto, Modulo = Modules.Cadastros, Page = Pages.BuscaProduto, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Produto}|View") ?? false },
+                    new() { SubModule = SubModules.Servico, Modulo = Modules.Cadastros, Page = Pages.BuscaSocio, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Servico}|View") ?? false },
+                    new() { SubModule = SubModules.Estoque, Modulo = Modules.Cadastros, Page = Pages.BuscaEstoque, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Estoque}|View") ?? false },
+                    new() { SubModule = SubModules.Patrimonio, Modulo = Modules.Cadastros, Page = Pages.BuscaBem, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Patrimonio}|View") ?? false },
                 }
             };
             groupProduto.IsSelected = groupProduto.Items.All(x => !x.IsEnabled);
@@ -145,11 +145,11 @@ namespace Single.Factory
                 Descricao = "Financeiros",
                 Items = new List<ItemMenu>
                 {
-                    new() { SubModule = SubModules.NaturezaTitulo, Modulo = Modules.Cadastro, Page = Pages.BuscaNaturezaTitulo, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.NaturezaTitulo}|View") ?? false },
-                    new() { SubModule = SubModules.TipoLancamento, Modulo = Modules.Cadastro, Page = Pages.BuscaTipoLancamentoFinanceiro, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.TipoLancamento}|View") ?? false },
-                    new() { SubModule = SubModules.Carteira, Modulo = Modules.Cadastro, Page = Pages.BuscaCarteira, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Carteira}|View") ?? false },
-                    new() { SubModule = SubModules.ContaBancaria, Modulo = Modules.Cadastro, Page = Pages.BuscaContaBancaria, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.ContaBancaria}|View") ?? false },
-                    new() { SubModule = SubModules.CarteiraBancaria, Modulo = Modules.Cadastro, Page = Pages.BuscaCarteiraBancaria, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.CarteiraBancaria}|View") ?? false },
+                    new() { SubModule = SubModules.NaturezaTitulo, Modulo = Modules.Cadastros, Page = Pages.BuscaNaturezaTitulo, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.NaturezaTitulo}|View") ?? false },
+                    new() { SubModule = SubModules.TipoLancamentoFinanceiro, Modulo = Modules.Cadastros, Page = Pages.BuscaTipoLancamentoFinanceiro, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.TipoLancamentoFinanceiro}|View") ?? false },
+                    new() { SubModule = SubModules.Carteira, Modulo = Modules.Cadastros, Page = Pages.BuscaCarteira, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Carteira}|View") ?? false },
+                    new() { SubModule = SubModules.ContaBancaria, Modulo = Modules.Cadastros, Page = Pages.BuscaContaBancaria, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.ContaBancaria}|View") ?? false },
+                    new() { SubModule = SubModules.CarteiraBancaria, Modulo = Modules.Cadastros, Page = Pages.BuscaCarteiraBancaria, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.CarteiraBancaria}|View") ?? false },
                 }
             };
             groupFinanceiro.IsSelected = groupFinanceiro.Items.All(x => !x.IsEnabled);
@@ -161,10 +161,10 @@ namespace Single.Factory
                 Descricao = "Movimentação",
                 Items = new List<ItemMenu>
                 {
-                    new() { SubModule = SubModules.NaturezaOperacao, Modulo = Modules.Cadastro, Page = Pages.BuscaNaturezaOperacao, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.NaturezaOperacao}|View") ?? false },
-                    new() { SubModule = SubModules.FormaPagamento, Modulo = Modules.Cadastro, Page = Pages.BuscaFormaPagamento, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.NaturezaOperacao}|View") ?? false },
-                    new() { SubModule = SubModules.TipoPagemento, Modulo = Modules.Cadastro, Page = Pages.BuscaTipoPagamento, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.TipoPagemento}|View") ?? false },
-                    new() { SubModule = SubModules.Cartao, Modulo = Modules.Cadastro, Page = Pages.BuscaCartao, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Cartao}|View") ?? false },
+                    new() { SubModule = SubModules.NaturezaOperacao, Modulo = Modules.Cadastros, Page = Pages.BuscaNaturezaOperacao, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.NaturezaOperacao}|View") ?? false },
+                    new() { SubModule = SubModules.FormaPagamento, Modulo = Modules.Cadastros, Page = Pages.BuscaFormaPagamento, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.NaturezaOperacao}|View") ?? false },
+                    new() { SubModule = SubModules.TipoPagamento, Modulo = Modules.Cadastros, Page = Pages.BuscaTipoPagamento, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.TipoPagamento}|View") ?? false },
+                    new() { SubModule = SubModules.Cartao, Modulo = Modules.Cadastros, Page = Pages.BuscaCartao, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Cartao}|View") ?? false },
                 }
             };
             groupMov.IsSelected = groupMov.Items.All(x => !x.IsEnabled);
@@ -175,11 +175,11 @@ namespace Single.Factory
                 Descricao = "Fiscal",
                 Items = new List<ItemMenu>
                 {
-                    new() { SubModule = SubModules.ICMS, Modulo = Modules.Cadastro, Page = Pages.BuscaTributacaoICMS, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.ICMS}|View") ?? false },
-                    new() { SubModule = SubModules.PISCOFINS, Modulo = Modules.Cadastro, Page = Pages.BuscaTributacaoPISCOFINS, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.PISCOFINS}|View") ?? false },
-                    new() { SubModule = SubModules.IPI, Modulo = Modules.Cadastro, Page = Pages.BuscaTributacaoIPI, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.IPI}|View") ?? false },
-                    new() { SubModule = SubModules.RelacionamentoCFOP, Modulo = Modules.Cadastro, Page = Pages.BuscaConfiguracaoFiscalProduto, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.RelacionamentoCFOP}|View") ?? false },
-                    new() { SubModule = SubModules.Serie, Modulo = Modules.Cadastro, Page = Pages.BuscaSerieDocumentoFiscal, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Serie}|View") ?? false },
+                    new() { SubModule = SubModules.TributacaoICMS, Modulo = Modules.Cadastros, Page = Pages.BuscaTributacaoICMS, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.TributacaoICMS}|View") ?? false },
+                    new() { SubModule = SubModules.TributacaoPIS, Modulo = Modules.Cadastros, Page = Pages.BuscaTributacaoPISCOFINS, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.TributacaoPIS}|View") ?? false },
+                    new() { SubModule = SubModules.TributacaoIPI, Modulo = Modules.Cadastros, Page = Pages.BuscaTributacaoIPI, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.TributacaoIPI}|View") ?? false },
+                    new() { SubModule = SubModules.RelacionamentoCFOP, Modulo = Modules.Cadastros, Page = Pages.BuscaConfiguracaoFiscalProduto, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.RelacionamentoCFOP}|View") ?? false },
+                    new() { SubModule = SubModules.Serie, Modulo = Modules.Cadastros, Page = Pages.BuscaSerieDocumentoFiscal, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Serie}|View") ?? false },
                 }
             };
             // The NCM search is added only for super or support users. No IsEnabled is set, so it
@@ -188,7 +188,7 @@ namespace Single.Factory
             // exists.
             if (session != null && session.Usuario?.SuperUserOrSuporte() == true) 
             {
-                groupFisc.Items.Add(new() { SubModule = SubModules.None, Modulo = Modules.Cadastro, Page = Pages.BuscaNcm, Atalho = true });
+                groupFisc.Items.Add(new() { SubModule = SubModules.None, Modulo = Modules.Cadastros, Page = Pages.BuscaNcm, Atalho = true });
             }
             // Runs after the optional NCM item so that item counts in the all-disabled test.
             groupFisc.IsSelected = groupFisc.Items.All(x => !x.IsEnabled);
@@ -200,7 +200,7 @@ namespace Single.Factory
                 Descricao = "Serviços",
                 Items = new List<ItemMenu>
                 {
-                    new() { SubModule = SubModules.NaturezaServico, Modulo = Modules.Cadastro, Page = Pages.BuscaNaturezaServico, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.NaturezaServico}|View") ?? false },
+                    new() { SubModule = SubModules.NaturezaServico, Modulo = Modules.Cadastros, Page = Pages.BuscaNaturezaServico, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.NaturezaServico}|View") ?? false },
                 }
             };
             groupServico.IsSelected = groupServico.Items.All(x => !x.IsEnabled);
@@ -212,8 +212,8 @@ namespace Single.Factory
                 Descricao = "Relatórios",
                 Items = new List<ItemMenu>
                 {
-                    new() { SubModule = SubModules.BuscaTemplateEmail, Modulo = Modules.Cadastro, Page = Pages.BuscaTemplateEmail, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.BuscaTemplateEmail}|View") ?? false },
-                    new() { SubModule = SubModules.Relatorios, Modulo = Modules.Cadastro, Page = Pages.BuscaRelatorio, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Relatorios}|View") ?? false },
+                    new() { SubModule = SubModules.BuscaTemplateEmail, Modulo = Modules.Cadastros, Page = Pages.BuscaTemplateEmail, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.BuscaTemplateEmail}|View") ?? false },
+                    new() { SubModule = SubModules.Relatorios, Modulo = Modules.Cadastros, Page = Pages.BuscaRelatorio, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Relatorios}|View") ?? false },
                 }
             };
             groupRelatorio.IsSelected = groupRelatorio.Items.All(x => !x.IsEnabled);
@@ -240,18 +240,18 @@ namespace Single.Factory
                 Descricao = "Configurações",
                 Items = new List<ItemMenu>
                 {
-                    new() { SubModule = SubModules.Boleto, Modulo = Modules.Config, Page = Pages.BuscaConfiguracaoBoleto, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.Boleto}|View") ?? false },
-                    new() { SubModule = SubModules.NFe, Modulo = Modules.Config, Page = Pages.ConfiguracaoNfe, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.NFe}|View") ?? false },
-                    new() { SubModule = SubModules.NFSe, Modulo = Modules.Config, Page = Pages.ConfiguracaoNfse, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.NFSe}|View") ?? false },
-                    new() { SubModule = SubModules.Financeira, Modulo = Modules.Config, Page = Pages.ConfiguracaoFinanceira, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastro}|{SubModules.Financeira}|View") ?? false },
-                    new() { SubModule = SubModules.Email, Modulo = Modules.Config, Page = Pages.BuscaConfiguracaoEmail, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.Email}|View") ?? false },
-                    new() { SubModule = SubModules.Pdv, Modulo = Modules.Config, Page = Pages.BuscaConfiguracaoPdv, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.Pdv}|View") ?? false },
-                    new() { SubModule = SubModules.Pix, Modulo = Modules.Config, Page = Pages.ConfiguracaoPix, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.Pix}|View") ?? false },
-                    new() { SubModule = SubModules.PerfilUsuario, Modulo = Modules.Config, Page = Pages.BuscaPerfilUsuario, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.PerfilUsuario}|View") ?? false },
-                    new() { SubModule = SubModules.Usuario, Modulo = Modules.Config, Page = Pages.GerenciamentoUsuario, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.Usuario}|View") ?? false },
-                    new() { SubModule = SubModules.Pdv, Modulo = Modules.Config, Page = Pages.GerenciamentoPdv, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.Pdv}|View") ?? false },
-                    new() { SubModule = SubModules.Empresa, Modulo = Modules.Config, Page = Pages.Empresa, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.Empresa}|View") ?? false },
-                    new() { SubModule = SubModules.EsqueceuSenha, Modulo = Modules.Config, IsEnabled = session?.CanAcaoUsuario($"{Modules.Config}|{SubModules.EsqueceuSenha}|View") ?? false },
+                    new() { SubModule = SubModules.Boleto, Modulo = Modules.Configuracoes, Page = Pages.BuscaConfiguracaoBoleto, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Boleto}|View") ?? false },
+                    new() { SubModule = SubModules.NFe, Modulo = Modules.Configuracoes, Page = Pages.ConfiguracaoNfe, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.NFe}|View") ?? false },
+                    new() { SubModule = SubModules.NFSe, Modulo = Modules.Configuracoes, Page = Pages.ConfiguracaoNfse, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.NFSe}|View") ?? false },
+                    new() { SubModule = SubModules.Financeira, Modulo = Modules.Configuracoes, Page = Pages.ConfiguracaoFinanceira, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Financeira}|View") ?? false },
+                    new() { SubModule = SubModules.Email, Modulo = Modules.Configuracoes, Page = Pages.BuscaConfiguracaoEmail, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Email}|View") ?? false },
+                    new() { SubModule = SubModules.Pdv, Modulo = Modules.Configuracoes, Page = Pages.BuscaConfiguracaoPdv, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Pdv}|View") ?? false },
+                    new() { SubModule = SubModules.Pix, Modulo = Modules.Configuracoes, Page = Pages.ConfiguracaoPix, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Pix}|View") ?? false },
+                    new() { SubModule = SubModules.PerfilUsuario, Modulo = Modules.Configuracoes, Page = Pages.BuscaPerfilUsuario, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.PerfilUsuario}|View") ?? false },
+                    new() { SubModule = SubModules.Usuario, Modulo = Modules.Configuracoes, Page = Pages.GerenciamentoUsuario, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Usuario}|View") ?? false },
+                    new() { SubModule = SubModules.Pdv, Modulo = Modules.Configuracoes, Page = Pages.GerenciamentoPdv, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Pdv}|View") ?? false },
+                    new() { SubModule = SubModules.Empresas, Modulo = Modules.Configuracoes, Page = Pages.Empresa, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Empresas}|View") ?? false },
+                    new() { SubModule = SubModules.EsqueceuSenha, Modulo = Modules.Configuracoes, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.EsqueceuSenha}|View") ?? false },
                 }
             };
             itemMenuGroup.Add(groupConfiguracoes);
@@ -435,7 +435,7 @@ namespace Single.Factory
                 Items = new List<ItemMenu>
                 {
                     new() { SubModule = SubModules.Servico, Modulo = Modules.Servicos, Page = Pages.FluxoServico, IsEnabled = session?.Empresa?.Servico == true ? session.CanAcaoUsuario($"{Modules.Servicos}|{SubModules.Servico}|View") : false },
-                    new() { SubModule = SubModules.Nfse, Modulo = Modules.Servicos, Page = Pages.Nfse, IsEnabled = session?.Empresa?.Servico == true ? session.CanAcaoUsuario($"{Modules.Servicos}|{SubModules.Nfse}|View") : false },
+                    new() { SubModule = SubModules.NFSe, Modulo = Modules.Servicos, Page = Pages.Nfse, IsEnabled = session?.Empresa?.Servico == true ? session.CanAcaoUsuario($"{Modules.Servicos}|{SubModules.NFSe}|View") : false },
                 }
             };
             itemMenuGroup.Add(groupServicos);
@@ -793,7 +793,7 @@ namespace Single.Factory
             }
             else if (type == typeof(ReajusteICMSViewModel))
             {
-                return "View/Cadastros/ReajusteICMS.xaml";
+                return "View/Fiscal/ReajusteICMS.xaml";
             }
             else if (type == typeof(LancamentoFinanceiroViewModel))
             {
@@ -833,19 +833,19 @@ namespace Single.Factory
             }
             else if (type == typeof(ConfiguracaoNfseViewModel))
             {
-                return "View/Configuracaoes/ConfiguracaoNfse.xaml";
+                return "View/Configuracoes/ConfiguracaoNfse.xaml";
             }
             else if (type == typeof(ConfiguracaoNfeViewModel))
             {
-                return "View/Configuracaoes/ConfiguracaoNfe.xaml";
+                return "View/Configuracoes/ConfiguracaoNfe.xaml";
             }
             else if (type == typeof(CadastroConfiguracaoPdvViewModel))
             {
-                return "View/Configuracaoes/CadastroConfiguracaoPdv.xaml";
+                return "View/Configuracoes/CadastroConfiguracaoPdv.xaml";
             }
             else if (type == typeof(CadastroPerfilUsuarioViewModel))
             {
-                return "View/Configuracaoes/CadastroPerfilUsuario.xaml";
+                return "View/Configuracoes/CadastroPerfilUsuario.xaml";
             }
             else
             {

@@ -67,7 +67,7 @@ namespace Single.Helper
         /// </summary>
         public static async Task<Result<List<LancamentoFinanceiroDTO>>> AddLancamento(ISessionService session, TipoLancamentoConciliacao tipoLancamentoConciliacao, DateTime data, decimal? valor, ContaBancariaDTO conta, string descricao)
         {
-            if (tipoLancamentoConciliacao == TipoLancamentoConciliacao.Transacao)
+            if (tipoLancamentoConciliacao == TipoLancamentoConciliacao.Lancamento)
             {
                 var lancamentoFinanceiro = DialogHelper.CadastroRapidoLancamentoFinanceiro(data, valor, conta, descricao);
                 if (lancamentoFinanceiro == null) return Result<List<LancamentoFinanceiroDTO>>.Fail(new Error());

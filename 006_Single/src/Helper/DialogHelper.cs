@@ -10,7 +10,6 @@ using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Info;
 using Dominio.Log;
-using Dominio.Model;
 using Microsoft.Win32;
 using Single.Controls;
 using Single.Factory;
@@ -352,7 +351,7 @@ namespace Single.Helper
             {
                 MainWindow.THIS?.SetModal(true);
 
-                var dialog = new Pix(pixDTO, printer, visualizando)
+                var dialog = new View.Pagamento.Pix(pixDTO, printer, visualizando)
                     { Owner = MainWindow.THIS, ShowInTaskbar = false };
 
                 var result = dialog.ShowDialog() ?? false;
@@ -526,7 +525,7 @@ namespace Single.Helper
             return result ? viewModel.GetSelectedItem() : null;
         }
         
-        public static FaturaCartaoCorporativo ImportArquivoCartaoCorporativo(ISessionService sessionService, CartaoCorporativoDTO cartaoCorporativo, FaturaCartaoCorporativo fatura)
+        public static Single.Model.FaturaCartaoCorporativo ImportArquivoCartaoCorporativo(ISessionService sessionService, CartaoCorporativoDTO cartaoCorporativo, Single.Model.FaturaCartaoCorporativo fatura)
         {
             try
             {
@@ -578,7 +577,7 @@ namespace Single.Helper
 
                 // A null searchInfo means: only active records, first page, 100 rows per page.
                 // Callers that need other filters or paging must pass their own.
-                searchInfo ??= new SearchInfo { Status = SearchEntityStatus.ATIVO, Page = 1, Take = 100 };
+                searchInfo ??= new SearchInfo { Status = SearchEntityStatus.Ativo, Page = 1, Take = 100 };
 
                 var viewModel = new SearchDialogViewModel<T>(sessionService);
 

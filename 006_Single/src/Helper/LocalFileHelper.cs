@@ -71,7 +71,7 @@ public class LocalFileHelper
                 string? key = entry.Key.ToString();
                 // Every resource except these two is treated as a schema and written as
                 // "<key>.xsd", overwriting existing copies.
-                if (key != "municipios" && key != "DataGridItemTemplate")
+                if (key != "municipios" && key != "DataGridItemTemplate" && key != "ufs" && key != "AutoCompleteItemTemplate")
                 {
                     File.WriteAllText(PATHSCHEMAS + "\\" + key + ".xsd", entry.Value?.ToString());
                 }

@@ -20,7 +20,6 @@ using NFe.Utils;
 using NFe.Utils.InformacoesSuplementares;
 using NFe.Utils.NFe;
 using NFe.Utils.Tcp;
-using Single.Config;
 using Single.Extensions;
 using Single.ModelView;
 using Single.Model;
@@ -95,7 +94,7 @@ public class NfeHelper
 
         // NFC-e takes the current moment as its movement and emission date, because ToNfe below
         // builds the document from these values.
-        if (movimento.MovimentoFiscal?.ModeloDocumentoFiscal == ModeloDocumentoFiscal.Nfce)
+        if (movimento.MovimentoFiscal?.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe)
         {
             movimento.DataMovimento = DateTime.Now;
             movimento.DataEmissao = DateTime.Now;
@@ -105,7 +104,7 @@ public class NfeHelper
         _viewer?.Gerando();
 
         // Without a fiscal model, the NF-e service configuration is used.
-        var config = GetConfiguracaoServico(movimento.MovimentoFiscal?.ModeloDocumentoFiscal ?? ModeloDocumentoFiscal.Nfe);
+        var config = GetConfiguracaoServico(movimento.MovimentoFiscal?.ModeloDocumentoFiscal ?? ModeloDocumentoFiscal.NFe);
 
         var nfe = movimento.ToNfe(ConfiguracaoNfe);
         if (nfe == null)
@@ -127,11 +126,11 @@ public class NfeHelper
 
             _viewer?.Assinado(movimento.MovimentoFiscal.Nfe.Chave);
 
-            if (movimento.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.Nfce)
+            if (movimento.MovimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe)
             {
                 nfe.infNFeSupl = new infNFeSupl();
-                nfe.infNFeSupl.urlChave = ExtinfNFeSupl.ObterUrlConsulta(nfe.infNFeSupl, nfe, VersaoQrCode.QrCodeVersao2);
-                nfe.infNFeSupl.qrCode = ExtinfNFeSupl.ObterUrlQrCode(nfe.infNFeSupl, nfe, VersaoQrCode.QrCodeVersao2, ConfiguracaoNfe?.CIdToken, ConfiguracaoNfe?.CSC);
+                nfe.infNFeSupl.urlChave = ExtinfNFeSupl.ObterUrlConsulta(nfe.infNFeSupl, nfe, NFe.Utils.InformacoesSuplementares.VersaoQrCode.QrCodeVersao2);
+                nfe.infNFeSupl.qrCode = ExtinfNFeSupl.ObterUrlQrCode(nfe.infNFeSupl, nfe, NFe.Utils.InformacoesSuplementares.VersaoQrCode.QrCodeVersao2, ConfiguracaoNfe?.CIdToken, ConfiguracaoNfe?.CSC);
                 movimento.MovimentoFiscal.Nfe.LinkConsulta = nfe.infNFeSupl.urlChave;
                 movimento.MovimentoFiscal.Nfe.QrCode = nfe.infNFeSupl.qrCode;
             }
@@ -164,10 +163,10 @@ public class NfeHelper
             // per-model setting from the configuration decides.
             IndicadorSincronizacao ind = IndicadorSincronizacao.Assincrono;
 
-            if (movimento.MovimentoFiscal?.ModeloDocumentoFiscal == ModeloDocumentoFiscal.Nfe)
+            if (movimento.MovimentoFiscal?.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFe)
                 ind = ConfiguracaoNfe.IndicadorSincronizacaoNfe;
 
-            if (movimento.MovimentoFiscal?.ModeloDocumentoFiscal == ModeloDocumentoFiscal.Nfce)
+            if (movimento.MovimentoFiscal?.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe)
                 ind = ConfiguracaoNfe.IndicadorSincronizacaoNfce;
 
             try
@@ -185,7 +184,7 @@ public class NfeHelper
             RetornoNFeAutorizacao retornoNFe;
             try
             {
-                retornoNFe = servicoNFe.NFeAutorizacao(1, ind, new List<NFe.Classes.NFe>(1) { nfe });
+                retornoNFe = servicoNFe.NFeAutorizacao(1, ind == IndicadorSincronizacao.Assincrono ? indSinc.Assincrono : indSinc.Sincrono, new List<NFe.Classes.NFe>(1) { nfe });
             }
             catch (Exception ex)
             {
@@ -353,7 +352,7 @@ public class NfeHelper
             // Voids a range made of this movement's number alone, in the current two-digit year.
             // For example, 2025 gives 25. A missing number is parsed as 0, and a non-numeric one
             // throws.
-            var retornoNFe = servicoNFe.NfeInutilizacao(movimento.Emitente?.DocIdentificacao?.RemoveSpecialChars(), DateTime.Now.Year % 100, movimento.MovimentoFiscal.ModeloDocumentoFiscal, movimento.MovimentoFiscal.Serie, int.Parse(movimento.Numero ?? "0"), int.Parse(movimento.Numero ?? "0"), justificativa);
+            var retornoNFe = servicoNFe.NfeInutilizacao(movimento.Emitente?.DocIdentificacao?.RemoveSpecialChars(), DateTime.Now.Year % 100, ConfiguracaoNfeExtensions.GetModeloDocumento(movimento.MovimentoFiscal.ModeloDocumentoFiscal), movimento.MovimentoFiscal.Serie, int.Parse(movimento.Numero ?? "0"), int.Parse(movimento.Numero ?? "0"), justificativa);
 
             var resultProcess = await ProcessaRetorno(retornoNFe, movimento.Id);
 
@@ -415,7 +414,7 @@ public class NfeHelper
 
     public async Task<Result<bool>> ManifestacaoDestinatario(TipoEventoNfe tipoEvento, string chave)
     {
-        var config = GetConfiguracaoServico(ModeloDocumentoFiscal.Nfe);
+        var config = GetConfiguracaoServico(ModeloDocumentoFiscal.NFe);
 
         string? justificativa = null;
         if (tipoEvento == TipoEventoNfe.OperacaoNaoRealizada)
@@ -431,7 +430,7 @@ public class NfeHelper
         {
             // Recipient events always use sequence 1 and the company's own document number. Only
             // "operation not performed" needs a justification.
-            var retornoNFe = servicoNFe.RecepcaoEventoManifestacaoDestinatario(1, 1, chave, tipoEvento, _session.Empresa?.DocIdentificacao?.RemoveSpecialChars(), justificativa);
+            var retornoNFe = servicoNFe.RecepcaoEventoManifestacaoDestinatario(1, 1, chave, (TipoEvento)tipoEvento, _session.Empresa?.DocIdentificacao?.RemoveSpecialChars(), justificativa);
 
             var resultProcess = await ProcessaRetorno(retornoNFe);
 
@@ -446,7 +445,7 @@ public class NfeHelper
 
     public async Task<Result<ManifestacaoDestinatarioDTO>> DownloadXML(ManifestacaoDestinatarioDTO manifestacao, string chave)
     {
-        var config = GetConfiguracaoServico(ModeloDocumentoFiscal.Nfe);
+        var config = GetConfiguracaoServico(ModeloDocumentoFiscal.NFe);
 
         using var servicoNFe = new ServicosNFe(config);
         try
@@ -519,7 +518,7 @@ public class NfeHelper
     /// </summary>
     public async Task<Result<RetornoNfeDistDFeDTO>> NfeDistDFeInteresse(string ultNsu)
     {
-        var config = GetConfiguracaoServico(ModeloDocumentoFiscal.Nfe);
+        var config = GetConfiguracaoServico(ModeloDocumentoFiscal.NFe);
 
         try
         {
@@ -551,7 +550,7 @@ public class NfeHelper
     {
         var result = await Task.Run(() =>
             {
-                var config = GetConfiguracaoServico(ModeloDocumentoFiscal.Nfe);
+                var config = GetConfiguracaoServico(ModeloDocumentoFiscal.NFe);
                 using var servicoNFe = new ServicosNFe(config);
                 var consulta = servicoNFe.ConsultaGtin(gtin);
                 if (consulta.retConsGtin.cStat == 9490)
@@ -713,7 +712,7 @@ public class NfeHelper
     /// </summary>
     private ConfiguracaoServico? GetConfiguracaoServico(ModeloDocumentoFiscal modeloDocumento)
     {
-        if (modeloDocumento == ModeloDocumentoFiscal.Nfce)
+        if (modeloDocumento == ModeloDocumentoFiscal.NFCe)
         {
             return ConfiguracaoNfe?.ToConfiguracaoServicoNfce(_session);
         }

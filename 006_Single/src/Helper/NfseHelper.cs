@@ -142,7 +142,7 @@ namespace Single.Helper
                 var consulta = await provider?.ConsultarLoteRps(protocolo);
                 var info = new Dominio.Info.ConsultaRpsInfo()
                 {
-                    SituacaoLote = consulta.Situacao.Value,
+                    SituacaoLote = (Dominio.Enumerations.SituacaoLoteRps)consulta.Situacao.Value,
                     Protocolo = protocolo,
                 };
 
@@ -296,7 +296,7 @@ namespace Single.Helper
 
             IProvider provider = null;
 
-            if (configuracaoNfse.ProvedorNfse == Dominio.Enumerations.ProvedorNfse.WebIss)
+            if (configuracaoNfse.ProvedorNfse == Dominio.Enumerations.ProvedorNfse.WebISS)
             {
                 provider = new NFSe.Providers.WebIss(configNfse);
             }

@@ -15,7 +15,7 @@ namespace Single.Helper
         /// An empty printer name opens the print dialog, and cancelling it returns false without an
         /// error. Copies are applied only when a printer name is given.
         /// </summary>
-        public static Result<bool> PrintPdf(MemoryStream memoryStream, string printer, int copies)
+        public static Result<bool> PrintPdf(MemoryStream memoryStream, string printer, int copies = 1)
         {
             try
             {

@@ -2,7 +2,6 @@ using Dominio;
 using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Extensions;
-using Single.Enumerations;
 using Single.Helper;
 
 namespace Single.Model

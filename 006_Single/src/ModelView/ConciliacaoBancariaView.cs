@@ -38,7 +38,7 @@ public class ConciliacaoBancariaView : INotifyPropertyChanged
         // a null account leaves the account filter unset.
         Result<SearchedInfo<LancamentoFinanceiroDTO>> result = await ApiHandler.LancamentoFinanceiroController().Search(new SearchLancamentoFinanceiroInfo()
         {
-            OperacaoFinanceiraCom = Enumerations.OperacaoFinanceiraCom.Ambos,
+            OperacaoFinanceiraCom = Dominio.Enumerations.OperacaoFinanceiraCom.Ambos,
             IdConta = ContaBancaria?.Id,
             Datas = [Data],
             Cancelados = false

@@ -1,5 +1,4 @@
 using System;
-using Single.ModelView.Base;
 
 namespace Single.ModelView;
 

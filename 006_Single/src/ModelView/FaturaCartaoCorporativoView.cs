@@ -10,11 +10,6 @@ using Serilog;
 namespace Single.ModelView
 {
     /// <summary>
-    /// Raised only when an invoice row becomes the checked one and it has a Fatura.
-    /// </summary>
-    public delegate void CheckedFaturaCartaoCorporativoDelegate(FaturaCartaoCorporativoView view);
-
-    /// <summary>
     /// Row for one corporate card invoice in a list where at most one row is checked at a time; it
     /// also offers the due months to choose from.
     /// </summary>

@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace Single.ModelView
 {
-    public delegate void CheckedItemCartaoCorporativoDelegate(ItemCartaoCorporativoView view);
-
     /// <summary>
     /// Row for one corporate card item grouping its entries, with single selection within the
     /// parent list.

@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.Input;
 using Dominio.DTO;
 using Dominio.Enumerations;
-using Dominio.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -59,7 +59,7 @@ namespace Single.ModelView
                 if (Linked == false)
                 {
                     // Lancamentos
-                    if (Lancamento?.TipoLancamentoFinanceiro?.TipoLancamento == TipoLancamento.Receita)
+                    if (Lancamento?.TipoLancamentoFinanceiro?.TipoLancamento == TipoLancamento.Credito)
                         return Lancamento?.Valor * sinal ?? 0;
                     else
                         return Lancamento?.Valor ?? 0;
@@ -67,7 +67,7 @@ namespace Single.ModelView
                 else
                     return LancamentosLinked?.Sum(x =>
                     {
-                        if (x.TipoLancamentoFinanceiro?.TipoLancamento == TipoLancamento.Receita)
+                        if (x.TipoLancamentoFinanceiro?.TipoLancamento == TipoLancamento.Credito)
                         {
                             return x.Valor;
                         }

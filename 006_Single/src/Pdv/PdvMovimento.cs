@@ -2,11 +2,8 @@ using ApiClient;
 using ApiClient.Controllers;
 using Dominio;
 using Dominio.DTO;
-using Dominio.DTO.NFe;
-using Dominio.Empty;
 using Dominio.Enumerations;
 using Dominio.Extensions;
-using Dominio.Helper;
 using Dominio.Info;
 using Dominio.Interface;
 using Dominio.Results;
@@ -202,7 +199,7 @@ public class PdvMovimento : PdvAbstract
             Search = textSearch,
             Page = 1,
             Take = 20,
-            Status = SearchEntityStatus.Active
+            Status = SearchEntityStatus.Ativo
         });
 
         if (resultEstoque.IsFail)
@@ -380,7 +377,7 @@ public class PdvMovimento : PdvAbstract
             {
                 Entidade = EntidadeRelatorio.DANFE,
                 Padrao = true,
-                Tipo = TipoRelatorio.Fixo,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = movimento,
                 FormatoRelatorio = FormatoRelatorio.Pdf
             };
@@ -390,7 +387,7 @@ public class PdvMovimento : PdvAbstract
             {
                 // Only NFC-e goes straight to the configured printer; NF-e and unconfigured
                 // printers fall through to the report viewer.
-                if (ignoreDefaultPrinter == false && movimento.MovimentoFiscal!.ModeloDocumentoFiscal == ModeloDocumentoFiscal.Nfce)
+                if (ignoreDefaultPrinter == false && movimento.MovimentoFiscal!.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe)
                 {
 
                     if (string.IsNullOrWhiteSpace(Session.Settings?.Printer) == false)
@@ -412,7 +409,7 @@ public class PdvMovimento : PdvAbstract
                 Entidade = movimento.NaturezaOperacao?.Orcamento ?? false ? EntidadeRelatorio.Orcamento : EntidadeRelatorio.Movimento,
                 Relatorio = string.IsNullOrWhiteSpace(Session.Settings?.Printer) == false ? "Cupom" : null,
                 Padrao = true,
-                Tipo = TipoRelatorio.Fixo,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = movimento,
                 FormatoRelatorio = FormatoRelatorio.Pdf
             };

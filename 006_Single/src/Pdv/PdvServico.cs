@@ -229,7 +229,7 @@ namespace Single.Pdv
                 Search = textSearch,
                 Page = 1,
                 Take = 20,
-                Status = SearchEntityStatus.Active
+                Status = SearchEntityStatus.Ativo
             });
 
             if (!result.IsSuccess) return Result<List<ItemVenda>>.Fail(result.Error);
@@ -244,7 +244,7 @@ namespace Single.Pdv
                     Page = 1,
                     Take = (20 - itens.Count),
                     Servico = true,
-                    Status = SearchEntityStatus.Active
+                    Status = SearchEntityStatus.Ativo
                 });
 
                 if (produtos.IsSuccess)
@@ -280,7 +280,7 @@ namespace Single.Pdv
                     Page = 1,
                     Take = (searchInfo.Take - searched.Items.Count),
                     Servico = true,
-                    Status = SearchEntityStatus.Active
+                    Status = SearchEntityStatus.Ativo
                 });
 
                 if (produtos.IsSuccess)

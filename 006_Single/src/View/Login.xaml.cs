@@ -10,7 +10,6 @@ using Single.Model;
 using Microsoft.Extensions.DependencyInjection;
 using Single.Helper;
 using ApiClient;
-using Single.Properties;
 using CommunityToolkit.Mvvm.Messaging;
 
 namespace Single.View

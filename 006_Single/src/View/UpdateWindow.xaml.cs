@@ -1,5 +1,4 @@
 using MahApps.Metro.Controls;
-using Single.Models;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;

@@ -14,7 +14,7 @@ using Single.Services;
 
 namespace Single.ViewModel
 {
-    [Module(Modules.PDV, SubModules.PDV)]
+    [Module(Modules.PDV, SubModules.Pdv)]
     public class AbrirCaixaViewModel : ViewModelBase
     {
         Turno turno;

@@ -133,17 +133,17 @@ public class BaixaTituloViewModel : ViewModelBase
    {
       var resultContas = await ApiHandler.ContaBancariaController().Search(new SearchInfo
       {
-         Status = SearchEntityStatus.Liberado
+         Status = SearchEntityStatus.Ativo
       });
 
       var resultCarteiras = await ApiHandler.CarteiraController().Search(new SearchInfo
       {
-         Status = SearchEntityStatus.Liberado
+         Status = SearchEntityStatus.Ativo
       });
 
       var resultTiposLancamento = await ApiHandler.TipoLancamentoFinanceiroController().Search(new SearchTipoLancamentoFinanceiroInfo
       {
-         Status = SearchEntityStatus.Liberado,
+         Status = SearchEntityStatus.Ativo,
          OperacaoFinanceiraCom = OperacaoFinanceiraCom.Receber
       });
 
@@ -203,7 +203,7 @@ public class BaixaTituloViewModel : ViewModelBase
       {
          Items.Add(new BaixaTituloView
          {
-            TipoBaixa = tipoBaixa,
+            TipoBaixa = tipoBaixa.Value,
             Carteira = Carteira,
             Conta = ContaBancaria,
             Valor = Valor,

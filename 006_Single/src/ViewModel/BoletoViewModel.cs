@@ -84,7 +84,7 @@ namespace Single.ViewModel
             base.Loaded();
             var configuracaes = await ApiHandler.ConfiguracaoBoletoController().Search(new SearchInfo()
             {
-                Status = SearchEntityStatus.Normal,
+                Status = SearchEntityStatus.Ativo,
             });
 
             if (ProccessResult(configuracaes))
@@ -295,9 +295,9 @@ namespace Single.ViewModel
 
             DialogHelper.Relatorio(new RelatorioInfo
             {
-                Entidade = EntidadeRelatorio.BOLETO,
-                FormatoRelatorio = FormatoRelatorio.PDF,
-                Tipo = TipoRelatorio.OBJETO,
+                Entidade = EntidadeRelatorio.Boleto,
+                FormatoRelatorio = FormatoRelatorio.Pdf,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = (EntityIdDTO)itemTituloFluxo.ItemTitulo,
             });
         }
@@ -407,7 +407,7 @@ namespace Single.ViewModel
                 SemRemessa = semRemessa,
                 Vencidos = Vencidos,
                 ComBoleto = boleto,
-                TipoTitulo = TipoTitulo.RECEBIMENTO,
+                TipoTitulo = TipoTitulo.Receber,
                 Page = CurrentPage,
                 Take = 30,
             };

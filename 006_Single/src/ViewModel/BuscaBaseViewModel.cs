@@ -17,6 +17,7 @@ namespace Single.ViewModel
     public class BuscaBaseViewModel<T> : PaginationBaseViewModel<T> where T : EntityDTO, new()
     {
         protected bool _loaded;
+        protected ApiClient.Controllers.IController<T> akr => Controller;
 
         public BuscaBaseViewModel(ISessionService session) : base(session)
         {
@@ -62,7 +63,7 @@ namespace Single.ViewModel
                 return;
             // The report uses the same search info as the grid, so it lists what the current
             // filters select.
-            DialogHelper.Relatorio(new Dominio.Info.RelatorioInfo() { ISearchInfo = GetSearchInfo(), Entidade = entidade, Tipo = Dominio.Enumerations.TipoRelatorio.Lista });
+            DialogHelper.Relatorio(new Dominio.Info.RelatorioInfo() { ISearchInfo = GetSearchInfo(), Entidade = entidade, Tipo = Dominio.Enumerations.TipoRelatorio.Listagem });
         }
 
         [Dominio.Attributes.UserAction(Dominio.Enumerations.UserActions.Update)]
@@ -177,7 +178,7 @@ namespace Single.ViewModel
             {
                 ativos = value;
                 if (value == true)
-                    Status = SearchEntityStatus.Ativos;
+                    Status = SearchEntityStatus.Ativo;
                 RaisePropertyChanged("Ativos");
             }
         }
@@ -190,7 +191,7 @@ namespace Single.ViewModel
             {
                 inativos = value;
                 if (value == true)
-                    Status = SearchEntityStatus.Inativos;
+                    Status = SearchEntityStatus.Inativo;
                 RaisePropertyChanged("Inativos");
             }
         }

@@ -6,7 +6,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions for this screen follow the Imobilizado submodule.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.Imobilizado)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.Patrimonio)]
     public class BuscaBemViewModel : BuscaBaseViewModel<BemDTO>
     {
         public BuscaBemViewModel(ISessionService session) : base(session)

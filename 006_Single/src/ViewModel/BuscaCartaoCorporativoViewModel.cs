@@ -8,7 +8,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions follow the CartaoCorporativo submodule of ContasReceberPagar.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.ContasReceberPagar, Dominio.Enumerations.SubModules.CartaoCorporativo)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Financeiro, Dominio.Enumerations.SubModules.CartaoCorporativo)]
     public class BuscaCartaoCorporativoViewModel : BuscaBaseViewModel<CartaoCorporativoDTO>
     {
         private PessoaDTO pessoa;
@@ -16,7 +16,7 @@ namespace Single.ViewModel
         public BuscaCartaoCorporativoViewModel(ISessionService session) : base(session)
         {
             // The person picker lists only active employees and clients, forty per page.
-            SearchPessoaInfo = new SearchPessoaInfo { Status = SearchEntityStatus.Ativos, TiposPessoa = [TipoEntidade.Funcionario, TipoEntidade.Cliente], Take = 40, Page = 1 };
+            SearchPessoaInfo = new SearchPessoaInfo { Status = SearchEntityStatus.Ativo, TiposPessoa = [TipoEntidade.Funcionario, TipoEntidade.Cliente], Take = 40, Page = 1 };
         }
 
         /// <summary>

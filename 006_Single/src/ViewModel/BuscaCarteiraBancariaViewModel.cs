@@ -6,7 +6,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions follow the CarteiraBancariaEDI submodule.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.CarteiraBancariaEDI)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.CarteiraBancaria)]
     public class BuscaCarteiraBancariaViewModel : BuscaBaseViewModel<CarteiraBancariaDTO>
     {
         public BuscaCarteiraBancariaViewModel(ISessionService session) : base(session)

@@ -6,7 +6,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions for this screen follow the ConfiguracaoBoleto submodule.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Emails, Dominio.Enumerations.SubModules.ConfiguracaoBoleto)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Configuracoes, Dominio.Enumerations.SubModules.Boleto)]
     public class BuscaConfiguracaoBoletoViewModel : BuscaBaseViewModel<ConfiguracaoBoletoDTO>
     {
         public BuscaConfiguracaoBoletoViewModel(ISessionService session) : base(session)

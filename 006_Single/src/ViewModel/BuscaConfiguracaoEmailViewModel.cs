@@ -6,7 +6,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions for this screen follow the ConfiguracaoEmail submodule.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Emails, Dominio.Enumerations.SubModules.ConfiguracaoEmail)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Configuracoes, Dominio.Enumerations.SubModules.Email)]
     public class BuscaConfiguracaoEmailViewModel : BuscaBaseViewModel<ConfiguracaoEmailDTO>
     {
         public BuscaConfiguracaoEmailViewModel(ISessionService session) : base(session)

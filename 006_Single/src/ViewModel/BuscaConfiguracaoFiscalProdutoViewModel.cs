@@ -6,7 +6,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions for this screen follow the ConfiguracaoFiscalProduto submodule.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.ConfiguracaoFiscalProduto)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.RelacionamentoCFOP)]
     public class BuscaConfiguracaoFiscalProdutoViewModel : BuscaBaseViewModel<ConfiguracaoFiscalProdutoDTO>
     {
         public BuscaConfiguracaoFiscalProdutoViewModel(ISessionService session) : base(session)

@@ -10,7 +10,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Listed under the Emails module for permissions.
     /// </summary>
-    [Module(Modules.Emails, SubModules.ConfiguracaoPdv)]
+    [Module(Modules.Configuracoes, SubModules.Pdv)]
     public class BuscaConfiguracaoPdvViewModel : BuscaBaseViewModel<ConfiguracaoPdvDTO>
     {
         public BuscaConfiguracaoPdvViewModel(ISessionService session) : base(session)

@@ -12,7 +12,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions for this screen follow the Contrato submodule.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Contratos, Dominio.Enumerations.SubModules.Contrato)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Servicos, Dominio.Enumerations.SubModules.Contrato)]
     public class BuscaContratoViewModel : BuscaBaseViewModel<ContratoDTO>
     {
         public BuscaContratoViewModel(ISessionService session) : base(session)

@@ -6,7 +6,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions follow the PerfilUsuario submodule of Emails.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Emails, Dominio.Enumerations.SubModules.PerfilUsuario)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Configuracoes, Dominio.Enumerations.SubModules.PerfilUsuario)]
     public class BuscaPerfilUsuarioViewModel : BuscaBaseViewModel<PerfilUsuarioDTO>
     {
         public BuscaPerfilUsuarioViewModel(ISessionService session) : base(session)

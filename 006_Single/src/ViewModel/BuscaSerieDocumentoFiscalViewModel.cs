@@ -6,7 +6,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions for this screen follow the DocumentoFiscal submodule.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.DocumentoFiscal)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.Serie)]
     public class BuscaSerieDocumentoFiscalViewModel : BuscaBaseViewModel<SerieDocumentoFiscalDTO>
     {
         public BuscaSerieDocumentoFiscalViewModel(ISessionService session) : base(session)

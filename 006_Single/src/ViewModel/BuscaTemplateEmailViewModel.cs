@@ -6,7 +6,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Permissions for this screen follow the TemplateEmail submodule.
     /// </summary>
-    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.TemplateEmail)]
+    [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.BuscaTemplateEmail)]
     public class BuscaTemplateEmailViewModel : BuscaBaseViewModel<TemplateEmailDTO>
     {
         public BuscaTemplateEmailViewModel(ISessionService session) : base(session)

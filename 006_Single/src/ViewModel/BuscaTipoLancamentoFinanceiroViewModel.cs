@@ -9,7 +9,7 @@ namespace Single.ViewModel;
 /// Search screen for TipoLancamentoFinanceiroDTO records; all filtering and paging comes from
 /// BuscaBaseViewModel.
 /// </summary>
-[Module(Modules.Fiscal, SubModules.TipoLancamentoFinanceiro)]
+[Module(Modules.Cadastros, SubModules.TipoLancamentoFinanceiro)]
 public class BuscaTipoLancamentoFinanceiroViewModel : BuscaBaseViewModel<TipoLancamentoFinanceiroDTO>
 {
     public BuscaTipoLancamentoFinanceiroViewModel(ISessionService session) : base(session)

@@ -8,7 +8,7 @@ namespace Single.ViewModel;
 /// <summary>
 /// Search screen for TipoPagamentoDTO records with no extra filters beyond BuscaBaseViewModel.
 /// </summary>
-[Module(Modules.Fiscal, SubModules.TipoPagamento)]
+[Module(Modules.Cadastros, SubModules.TipoPagamento)]
 public class BuscaTipoPagamentoViewModel : BuscaBaseViewModel<TipoPagamentoDTO>
 {
     public BuscaTipoPagamentoViewModel(ISessionService session) : base(session)

@@ -86,11 +86,11 @@ public class BuscaTransferenciaViewModel : BuscaBaseViewModel<TransferenciaDTO>
 
             if (origem != null)
             {
-                if (origem == TipoBaixa.CONTA_BANCARIA)
+                if (origem == TipoBaixa.ContaCorrente)
                 {
                     CarteiraOrigem = null;
                 }
-                else if (origem == TipoBaixa.CAIXA)
+                else if (origem == TipoBaixa.CarteiraDigital)
                 {
                     ContaOrigem = null;
                 }
@@ -124,12 +124,12 @@ public class BuscaTransferenciaViewModel : BuscaBaseViewModel<TransferenciaDTO>
 
             if (destino != null)
             {
-                if (destino == TipoBaixa.CONTA_BANCARIA)
+                if (destino == TipoBaixa.ContaCorrente)
                 {
                     CarteiraDestino = null;                    
                 }
 
-                if (destino == TipoBaixa.CAIXA)
+                if (destino == TipoBaixa.CarteiraDigital)
                 {
                     ContaDestino = null;
                 }

@@ -8,7 +8,7 @@ namespace Single.ViewModel;
 /// <summary>
 /// Search screen for TributacaoICMSDTO records, relying only on BuscaBaseViewModel.
 /// </summary>
-[Module(Modules.Fiscal, SubModules.TributacaoICMS)]
+[Module(Modules.Cadastros, SubModules.TributacaoICMS)]
 public class BuscaTributacaoICMSViewModel : BuscaBaseViewModel<TributacaoICMSDTO>
 {
     public BuscaTributacaoICMSViewModel(ISessionService session) : base(session)

@@ -8,7 +8,7 @@ namespace Single.ViewModel;
 /// <summary>
 /// Search screen for TributacaoIPIDTO records, relying only on BuscaBaseViewModel.
 /// </summary>
-[Module(Modules.Fiscal, SubModules.TributacaoIPI)]
+[Module(Modules.Cadastros, SubModules.TributacaoIPI)]
 public class BuscaTributacaoIPIViewModel : BuscaBaseViewModel<TributacaoIPIDTO>
 {
     public BuscaTributacaoIPIViewModel(ISessionService session) : base(session)

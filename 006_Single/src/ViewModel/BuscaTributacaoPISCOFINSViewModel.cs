@@ -8,7 +8,7 @@ namespace Single.ViewModel;
 /// <summary>
 /// Search screen for TributacaoPISCOFINSDTO records, registered under the PIS submodule.
 /// </summary>
-[Module(Modules.Fiscal, SubModules.TributacaoPIS)]
+[Module(Modules.Cadastros, SubModules.TributacaoPIS)]
 public class BuscaTributacaoPISCOFINSViewModel : BuscaBaseViewModel<TributacaoPISCOFINSDTO>
 {
     public BuscaTributacaoPISCOFINSViewModel(ISessionService session) : base(session)

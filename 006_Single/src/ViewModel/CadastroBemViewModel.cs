@@ -12,7 +12,7 @@ using System.Threading.Tasks;
 
 namespace Single.ViewModel;
 
-[Module(Modules.Compras, SubModules.Bem)]
+[Module(Modules.Cadastros, SubModules.Patrimonio)]
 public class CadastroBemViewModel : CadastroBaseViewModel<BemDTO>
 {
     public CadastroBemViewModel(ISessionService session) : base(session)

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Dominio.DTO;
 using Dominio.Enumerations;
-using Dominio.Messages;
 using Single.Extensions;
 using Single.Helper;
 using Single.Messages;

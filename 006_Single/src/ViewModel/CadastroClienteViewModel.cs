@@ -2,7 +2,6 @@ using ApiClient;
 using CommunityToolkit.Mvvm.Input;
 using Dominio.DTO;
 using Dominio.Info;
-using Dominio.Messages;
 using Single.Extensions;
 using Single.Helper;
 using Single.Messages;

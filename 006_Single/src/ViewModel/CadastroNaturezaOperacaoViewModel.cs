@@ -278,7 +278,7 @@ namespace Single.ViewModel
                 // that case no change notification is raised for those three fields.
                 if (value)
                 {
-                    ModeloDocumento = ModeloDocumentoFiscal.SefazNFe.GetDescriptionFromEnum();
+                    ModeloDocumento = ModeloDocumentoFiscal.NFe.GetDescriptionFromEnum();
                     FinalidadeEmissaoNfe = Dominio.Enumerations.FinalidadeEmissaoNfe.Normal.GetDescriptionFromEnum();
                     IndicadorPresencaComprador = Dominio.Enumerations.IndicadorPresencaComprador.NaoAplica.GetDescriptionFromEnum();
                 }

@@ -9,7 +9,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Service-nature screen. A service involving goods must point to a goods operation nature.
     /// </summary>
-    [Module(Modules.Financeiro, SubModules.NaturezaServico)]
+    [Module(Modules.Cadastros, SubModules.NaturezaServico)]
     public class CadastroNaturezaServicoViewModel : CadastroBaseViewModel<NaturezaServicoDTO>
     {
         public CadastroNaturezaServicoViewModel(ISessionService session) : base(session)

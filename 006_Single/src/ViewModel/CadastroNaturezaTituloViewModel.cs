@@ -189,7 +189,7 @@ namespace Single.ViewModel
             {
                 // Receber maps to Entrada and any other title type maps to Saida; the filter is
                 // null only when Entity is null, because TipoTitulo is compared directly.
-                TipoLancamento? TipoLancamento = Entity?.TipoTitulo != null ? Entity?.TipoTitulo == Dominio.Enumerations.TipoTitulo.Receber ? Dominio.Enumerations.TipoLancamento.Entrada : Dominio.Enumerations.TipoLancamento.Saida : (Dominio.Enumerations.TipoLancamento?)null;
+                TipoLancamento? TipoLancamento = Entity?.TipoTitulo != null ? Entity?.TipoTitulo == Dominio.Enumerations.TipoTitulo.Receber ? Dominio.Enumerations.TipoLancamento.Credito : Dominio.Enumerations.TipoLancamento.Debito : (Dominio.Enumerations.TipoLancamento?)null;
 
                 // A new filter is built on every read, starting at page 1 with up to 50 rows; the
                 // setter ignores its value and only raises a notification.
@@ -197,7 +197,7 @@ namespace Single.ViewModel
                 {
                     Page = 1,
                     Take = 50,
-                    Status = SearchEntityStatus.ToggleButtonValue,
+                    Status = SearchEntityStatus.Ativo,
                     OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
                     TipoLancamento = TipoLancamento
                 };
@@ -212,13 +212,13 @@ namespace Single.ViewModel
         {
             get
             {
-                TipoLancamento? TipoLancamento = Entity?.TipoTitulo != null ? Entity?.TipoTitulo == Dominio.Enumerations.TipoTitulo.Receber ? Dominio.Enumerations.TipoLancamento.Entrada : Dominio.Enumerations.TipoLancamento.Saida : (Dominio.Enumerations.TipoLancamento?)null;
+                TipoLancamento? TipoLancamento = Entity?.TipoTitulo != null ? Entity?.TipoTitulo == Dominio.Enumerations.TipoTitulo.Receber ? Dominio.Enumerations.TipoLancamento.Credito : Dominio.Enumerations.TipoLancamento.Debito : (Dominio.Enumerations.TipoLancamento?)null;
 
                 return new SearchTipoLancamentoFinanceiroInfo()
                 { 
                     Page = 1,
                     Take = 50,
-                    Status = SearchEntityStatus.ToggleButtonValue,
+                    Status = SearchEntityStatus.Ativo,
                     OperacaoFinanceiraCom = OperacaoFinanceiraCom.Carteira,
                     TipoLancamento = TipoLancamento
                 };
@@ -240,7 +240,7 @@ namespace Single.ViewModel
                 { 
                  Page= 1,
                  Take = 50,
-                 Status = SearchEntityStatus.ToggleButtonValue,
+                 Status = SearchEntityStatus.Ativo,
                  OperacaoFinanceiraCom = OperacaoFinanceiraCom.Cliente
                 };
             }

@@ -1,9 +1,7 @@
 using Dominio.DTO;
 using Dominio.Enumerations;
-using Single.Enuns;
 using Single.Factory;
 using Single.Model;
-using Single.Model.Reports;
 using Single.ModelView;
 using Single.Services;
 using System.Collections.ObjectModel;

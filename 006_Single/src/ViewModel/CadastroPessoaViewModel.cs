@@ -7,6 +7,7 @@ using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.Results;
 using Single.Extensions;
+using EnumExtensions = Single.Extensions.EnumExtensions;
 using Single.Helper;
 using Single.Services;
 using System;

@@ -8,10 +8,10 @@ using Dominio.Info;
 using Dominio.Results;
 using NFe.Classes.Servicos.ConsultaGtin;
 using Single.Extensions;
+using EnumExtensions = Single.Extensions.EnumExtensions;
 using Single.Helper;
 using Single.Model;
 using Single.Services;
-using Single.Stores;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Threading.Tasks;
@@ -337,7 +337,7 @@ namespace Single.ViewModel
                     // "12345678000199/Produtos/42" followed by the extension.
                     var path = $"{Session.Empresa?.DocIdentificacao.RemoveSpecialChars()}/Produtos/{Entity?.Id}.{extensao}";
 
-                    var retorno = await new AmazonHelper().UploadFile(path, Dominio.Enumerations.FileType.IMG, File.ReadAllBytes(Imagem));
+                    var retorno = await new AmazonHelper().UploadFile(path, Dominio.Enumerations.FileType.Imagem, File.ReadAllBytes(Imagem));
 
                     // If the upload fails, edit mode stays open so the user can retry.
                     if (!this.ProccessResult(retorno)) return;

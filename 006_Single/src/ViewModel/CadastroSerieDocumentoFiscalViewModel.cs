@@ -1,5 +1,4 @@
 using Dominio.DTO;
-using Dominio.Entities;
 using Single.Services;
 using System;
 

@@ -68,7 +68,7 @@ namespace Single.ViewModel
                 Entity.ModalidadePagamento = value.GetEnumFromDescription<ModalidadePagamento>();
                 // Only card payments carry a card type; any other modality clears it and turns
                 // change (Troco) off.
-                if (Entity.ModalidadePagamento != Dominio.Enumerations.ModalidadePagamento.Cartao)
+                if (Entity.ModalidadePagamento != Dominio.Enumerations.ModalidadePagamento.CartaoDeCredito)
                 {
                     Entity.NaturezaCartao = null;
                     Troco = false;
@@ -77,7 +77,7 @@ namespace Single.ViewModel
                 {
                     // Picking card always resets the card type to credit, overwriting an earlier
                     // choice.
-                    Entity.NaturezaCartao = Dominio.Enumerations.NaturezaCartao.Crédito;
+                    Entity.NaturezaCartao = Dominio.Enumerations.NaturezaCartao.Credito;
                 }
                 RaisePropertyChanged();
                 // The card type was changed directly on the entity above, so its binding must be

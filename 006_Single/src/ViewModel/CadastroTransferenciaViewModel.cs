@@ -5,6 +5,7 @@ using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.Info;
 using Single.Extensions;
+using EnumExtensions = Single.Extensions.EnumExtensions;
 using Single.Helper;
 using Single.Messages;
 using Single.Services;
@@ -123,8 +124,8 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
         if (Entity != null && !Entity.IsNew || Entity?.LancamentoFinanceiroDestino != null || Entity?.LancamentoFinanceiroOrigem != null)
         {
             // A posting without a bank account is read as a wallet posting.
-            origem = Entity.LancamentoFinanceiroOrigem?.ContaBancaria == null ? TipoBaixa.Carteira : TipoBaixa.Conta;
-            destino = Entity.LancamentoFinanceiroDestino?.ContaBancaria == null ? TipoBaixa.Carteira : TipoBaixa.Conta;
+            origem = Entity.LancamentoFinanceiroOrigem?.ContaBancaria == null ? TipoBaixa.CarteiraDigital : TipoBaixa.ContaCorrente;
+            destino = Entity.LancamentoFinanceiroDestino?.ContaBancaria == null ? TipoBaixa.CarteiraDigital : TipoBaixa.ContaCorrente;
 
             // When only one side has a posting, the missing side takes the other side's type so
             // both selectors show a value.
@@ -134,10 +135,10 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
             RaisePropertyChanged(nameof(Origem));
             RaisePropertyChanged(nameof(Destino));
 
-            if (origem == TipoBaixa.Conta) _contaOrigem = Entity.LancamentoFinanceiroOrigem?.ContaBancaria;
+            if (origem == TipoBaixa.ContaCorrente) _contaOrigem = Entity.LancamentoFinanceiroOrigem?.ContaBancaria;
             else _carteiraOrigem = Entity.LancamentoFinanceiroOrigem?.Carteira;
 
-            if (destino == TipoBaixa.Conta) _contaDestino = Entity.LancamentoFinanceiroDestino?.ContaBancaria;
+            if (destino == TipoBaixa.ContaCorrente) _contaDestino = Entity.LancamentoFinanceiroDestino?.ContaBancaria;
             else _carteiraDestino = Entity.LancamentoFinanceiroDestino?.Carteira;
 
             // For a saved branch transfer the list is narrowed to that one branch, so the
@@ -157,7 +158,7 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
 
     private void SelectOrigem()
     {
-        if (origem == TipoBaixa.Carteira)
+        if (origem == TipoBaixa.CarteiraDigital)
         {
             CarteiraDTO? carteira = DialogHelper.Search<CarteiraDTO>(Session);
             if (carteira != null) _carteiraOrigem = carteira;
@@ -172,13 +173,13 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
 
     private void SelectDestino()
     {
-        if (destino == TipoBaixa.Carteira)
+        if (destino == TipoBaixa.CarteiraDigital)
         {
             // For a branch transfer the search is limited to the selected branch's active wallets,
             // 30 per page; otherwise IdEmpresa is null.
-            CarteiraDTO? carteira = DialogHelper.Search<CarteiraDTO>(Session, new()
+            CarteiraDTO? carteira = DialogHelper.Search<CarteiraDTO>(Session, new SearchInfo()
             {
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 Page = 1,
                 Take = 30,
                 IdEmpresa = EntreFiliais ? SelectedFilial?.Id : null,
@@ -187,9 +188,9 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
         }
         else
         {
-            ContaBancariaDTO? conta = DialogHelper.Search<ContaBancariaDTO>(Session, new()
+            ContaBancariaDTO? conta = DialogHelper.Search<ContaBancariaDTO>(Session, new SearchInfo()
             {
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 Page = 1,
                 Take = 30,
                 IdEmpresa = EntreFiliais ? SelectedFilial?.Id : null,
@@ -223,7 +224,7 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
 
             // The posting type comes from the company's financial configuration, one per side and
             // per wallet/account kind.
-            if (origem == TipoBaixa.Conta) Entity.LancamentoFinanceiroOrigem.TipoLancamentoFinanceiro = configuracao.TipoLancamentoFinanceiroTransferenciaOrigemConta;
+            if (origem == TipoBaixa.ContaCorrente) Entity.LancamentoFinanceiroOrigem.TipoLancamentoFinanceiro = configuracao.TipoLancamentoFinanceiroTransferenciaOrigemConta;
             else Entity.LancamentoFinanceiroOrigem.TipoLancamentoFinanceiro = configuracao.TipoLancamentoFinanceiroTransferenciaOrigemCarteira;
 
             Entity.LancamentoFinanceiroDestino = new()
@@ -235,7 +236,7 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
                 IdEmpresa = EntreFiliais ? SelectedFilial?.Id : null,
             };
 
-            if (destino == TipoBaixa.Carteira) Entity.LancamentoFinanceiroDestino.TipoLancamentoFinanceiro = configuracao.TipoLancamentoFinanceiroTransferenciaDestinoCarteira;
+            if (destino == TipoBaixa.CarteiraDigital) Entity.LancamentoFinanceiroDestino.TipoLancamentoFinanceiro = configuracao.TipoLancamentoFinanceiroTransferenciaDestinoCarteira;
             else Entity.LancamentoFinanceiroDestino.TipoLancamentoFinanceiro = configuracao.TipoLancamentoFinanceiroTransferenciaDestinoConta;
         }
         else
@@ -316,7 +317,7 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
             // Switching type drops the selection of the other kind, so at most one of wallet or
             // account is kept for a side.
             origem = value.GetEnumFromDescription<TipoBaixa>();
-            if (origem == TipoBaixa.Carteira) _contaOrigem = null;
+            if (origem == TipoBaixa.CarteiraDigital) _contaOrigem = null;
             else _carteiraOrigem = null;
             RaisePropertyChanged(nameof(Origem));
             RaisePropertyChanged(nameof(CarteiraContaOrigem));
@@ -330,7 +331,7 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
         set
         {
             destino = value.GetEnumFromDescription<TipoBaixa>();
-            if (destino == TipoBaixa.Carteira) _contaDestino = null;
+            if (destino == TipoBaixa.CarteiraDigital) _contaDestino = null;
             else _carteiraDestino = null;
             RaisePropertyChanged(nameof(Destino));
             RaisePropertyChanged(nameof(CarteiraContaDestino));
@@ -351,7 +352,7 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
     {
         get
         {
-            if (origem == TipoBaixa.Conta) return _contaOrigem?.ToStr;
+            if (origem == TipoBaixa.ContaCorrente) return _contaOrigem?.ToStr;
             else return _carteiraOrigem?.ToStr;
         }
         // Any non-blank text is ignored; the only effect of writing is clearing both selections
@@ -371,7 +372,7 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
     {
         get
         {
-            if (destino == TipoBaixa.Conta) return _contaDestino?.ToStr;
+            if (destino == TipoBaixa.ContaCorrente) return _contaDestino?.ToStr;
             else return _carteiraDestino?.ToStr;
         }
         set

@@ -2,6 +2,7 @@ using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Extensions;
 using Single.Extensions;
+using EnumExtensions = Single.Extensions.EnumExtensions;
 using Single.Services;
 
 namespace Single.ViewModel;

@@ -3,6 +3,7 @@ using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.Interface;
 using Single.Extensions;
+using EnumExtensions = Single.Extensions.EnumExtensions;
 using Single.Services;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,6 +9,7 @@ using Dominio.Results;
 using Dominio.Extensions;
 using Dominio.Info;
 using Single.Extensions;
+using EnumExtensions = Single.Extensions.EnumExtensions;
 using Single.Messages;
 using Single.Services;
 using System.Collections.ObjectModel;
@@ -211,7 +212,7 @@ namespace Single.ViewModel
             return new SearchClienteInfo()
             {
                 Search = SearchText,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 Page = CurrentPage,
                 SemPadrao = true,
                 Take = 20
@@ -786,7 +787,7 @@ namespace Single.ViewModel
             // Natureza is filled only when empty. Its setter also clears DocIdentificacao, which
             // is why the document is restored after this step.
             if (string.IsNullOrWhiteSpace(Natureza))
-                Natureza = NaturezaPessoa.Default.GetDescriptionFromEnum();
+                Natureza = NaturezaPessoa.PessoaFisica.GetDescriptionFromEnum();
             RaisePropertyChanged(nameof(Natureza));
             RaisePropertyChanged(nameof(IndicadorIe));
 

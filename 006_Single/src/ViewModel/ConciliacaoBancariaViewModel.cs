@@ -4,6 +4,7 @@ using Dominio.Attributes;
 using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Info;
+using Dominio.Results;
 using ExcelDataReader;
 using Single.Extensions;
 using Single.Helper;
@@ -26,7 +27,7 @@ namespace Single.ViewModel
     /// <summary>
     /// Access to this screen is governed by the finance module and billing import submodule.
     /// </summary>
-    [Module(Modules.FINANCEIRO, SubModules.BillingImport)]
+    [Module(Modules.Financeiro, SubModules.ConciliacaoBancaria)]
     public class ConciliacaoBancariaViewModel : ViewModelBase
     {
         private ObservableCollection<ConciliacaoBancariaView> conciliacoes;
@@ -231,7 +232,7 @@ namespace Single.ViewModel
             var result = await ApiHandler.LancamentoFinanceiroController().Get(lancamentoConciliacao.Lancamento.Id);
             if(ProccessResult(result))
             {
-                result.Value!.CadastroDialog();
+                DialogHelper.CadastroDialog(result.Value!);
             }
         }
 
@@ -433,7 +434,7 @@ namespace Single.ViewModel
 
         protected override async void Loaded()
         {
-            var result = await ApiHandler.ContaBancariaController().Search(new SearchInfo { Status = SearchEntityStatus.Active });
+            var result = await ApiHandler.ContaBancariaController().Search(new SearchInfo { Status = SearchEntityStatus.Ativo });
             if(ProccessResult(result))
             {
                 var contas = new ObservableCollection<ContaBancariaDTO>();

@@ -27,7 +27,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 TipoTitulo = TipoTitulo.Pagar,
             };
             // Paying the card bill takes money out of a current account, so this lookup offers
@@ -36,8 +36,8 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
-                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaCorrente,
+                Status = SearchEntityStatus.Ativo,
+                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
                 TipoLancamento = TipoLancamento.Debito
             };
             // Interest and late-fee lookups are limited to current-account types. All four of them
@@ -46,32 +46,32 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
-                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaCorrente,
+                Status = SearchEntityStatus.Ativo,
+                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
                 TipoLancamento = TipoLancamento.Credito
             };
             SearchTipoLancamentoFinanceiroJurosAPagar = new SearchTipoLancamentoFinanceiroInfo
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
-                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaCorrente,
+                Status = SearchEntityStatus.Ativo,
+                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
                 TipoLancamento = TipoLancamento.Credito
             };
             SearchTipoLancamentoFinanceiroMoraAReceber = new SearchTipoLancamentoFinanceiroInfo
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
-                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaCorrente,
+                Status = SearchEntityStatus.Ativo,
+                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
                 TipoLancamento = TipoLancamento.Credito
             };
             SearchTipoLancamentoFinanceiroMoraAPagar = new SearchTipoLancamentoFinanceiroInfo
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
-                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaCorrente,
+                Status = SearchEntityStatus.Ativo,
+                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
                 TipoLancamento = TipoLancamento.Credito
             };
             // Card fees and bank slip fees are both charged against the current account, so their
@@ -80,16 +80,16 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
-                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaCorrente,
+                Status = SearchEntityStatus.Ativo,
+                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
                 TipoLancamento = TipoLancamento.Debito
             };
             SearchTipoLancamentoFinanceiroTarifaBoleto = new SearchTipoLancamentoFinanceiroInfo
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
-                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaCorrente,
+                Status = SearchEntityStatus.Ativo,
+                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
                 TipoLancamento = TipoLancamento.Debito
             };
             // Opening and closing balance types, cash withdrawal and cash top-up are all wallet
@@ -98,7 +98,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Carteira,
                 TipoLancamento = TipoLancamento.Credito
             };
@@ -106,7 +106,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Carteira,
                 TipoLancamento = TipoLancamento.Debito
             };
@@ -114,7 +114,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Carteira,
                 TipoLancamento = TipoLancamento.Credito
             };
@@ -122,7 +122,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Carteira,
                 TipoLancamento = TipoLancamento.Debito
             };
@@ -130,7 +130,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Carteira,
                 TipoLancamento = TipoLancamento.Debito
             };
@@ -138,7 +138,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Carteira,
                 TipoLancamento = TipoLancamento.Credito
             };
@@ -148,7 +148,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Carteira,
                 TipoLancamento = TipoLancamento.Debito
             };
@@ -156,7 +156,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Carteira,
                 TipoLancamento = TipoLancamento.Credito
             };
@@ -166,7 +166,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Ambos,
                 TipoLancamento = TipoLancamento.Debito
             };
@@ -174,7 +174,7 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.Active,
+                Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.Ambos,
                 TipoLancamento = TipoLancamento.Credito
             };

@@ -4,7 +4,6 @@ using Dominio.Attributes;
 using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Info;
-using Dominio.Models;
 using Dominio.Results;
 using Single.Extensions;
 using Single.Services;
@@ -12,7 +11,7 @@ using System.Collections.ObjectModel;
 
 namespace Single.ViewModel
 {
-	[Module(Modules.ESTOQUE, SubModules.CONFIGURACAO_FISCAL)]
+	[Module(Modules.Fiscal, SubModules.RelacionamentoICMS)]
 	public class ConfiguracaoFiscalProdutoViewModel : ViewModelBase
 	{
 		/// <summary>

@@ -4,7 +4,6 @@ using CommunityToolkit.Mvvm.Input;
 using Dominio.Attributes;
 using Dominio.DTO;
 using Dominio.Enumerations;
-using Dominio.Models;
 using Dominio.Results;
 using Single.Extensions;
 using Single.Helper;
@@ -12,7 +11,7 @@ using Single.Services;
 
 namespace Single.ViewModel;
 
-[Module(Modules.MODULO_FISCAL, SubModules.CONFIGURACOES_NFE)]
+[Module(Modules.Configuracoes, SubModules.NFe)]
 public class ConfiguracaoNfeViewModel : CadastroBaseViewModel<ConfiguracaoNfeDTO>
 {
     public ConfiguracaoNfeViewModel(ISessionService session) : base(session)

@@ -17,7 +17,7 @@ using EnumExtension = Single.Extensions.EnumExtensions;
 
 namespace Single.ViewModel
 {
-    [Module(Modules.Configurações, SubModules.Empresas)]
+    [Module(Modules.Configuracoes, SubModules.NFSe)]
     public class ConfiguracaoNfseViewModel : CadastroBaseViewModel<ConfiguracaoNfseDTO>
     {
         public ConfiguracaoNfseViewModel(ISessionService session) : base(session)
@@ -45,9 +45,9 @@ namespace Single.ViewModel
             {
                 Page = 1,
                 Take = 50,
-                Status = SearchEntityStatus.APENAS_ATIVOS,
-                OperacaoFinanceiraCom = OperacaoFinanceiraCom.Contas,
-                TipoLancamento = TipoLancamento.Receita
+                Status = SearchEntityStatus.Ativo,
+                OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
+                TipoLancamento = TipoLancamento.Credito
             };
         }
 

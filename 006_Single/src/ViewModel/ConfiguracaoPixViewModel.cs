@@ -4,15 +4,11 @@ using ControlzEx.Standard;
 using Dominio.Attributes;
 using Dominio.DTO;
 using Dominio.Enumerations;
-using Dominio.Inteface;
 using Dominio.Results;
-using Single.AbstractClass;
-using Single.Configurations;
 using Single.Extensions;
 using Single.Helper;
 using Single.Messages;
 using Single.Services;
-using Single.View.Registration;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
@@ -20,7 +16,7 @@ using System.Windows;
 
 namespace Single.ViewModel
 {
-    [Module(Modules.REGISTER, SubModules.CONFIG_PIX)]
+    [Module(Modules.Configuracoes, SubModules.Pix)]
     public class ConfiguracaoPixViewModel : CadastroBaseViewModel<ConfiguracaoPixDTO>
     {
         public ConfiguracaoPixViewModel(ISessionService session) :

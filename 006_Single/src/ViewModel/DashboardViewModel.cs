@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using Dominio;
 using Dominio.DTO;
 using Dominio.Enumerations;
-using Single.Configurations;
 using Single.Extensions;
 using Single.Helper;
 using Single.Messages;

@@ -5,7 +5,6 @@ using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.ModelFile;
-using Single.DTO;
 using Single.Extensions;
 using Single.Helper;
 using Single.Services;
@@ -16,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace Single.ViewModel
 {
-    [Module(Modules.CadastrosGerais, SubModules.Empresa)]
+    [Module(Modules.Configuracoes, SubModules.Empresas)]
     public class EmpresaViewModel : CadastroPessoaViewModel<EmpresaDTO>
     {
         public EmpresaViewModel(ISessionService session) : base(session)
@@ -224,7 +223,7 @@ namespace Single.ViewModel
                 // The object key is the company's document with special characters removed, then
                 // "<Id>-box" plus the original extension, e.g. "<doc>/7-box.png"; a new pick for
                 // the same company and extension reuses the same key.
-                var result = await amazonHelper.UploadFile($"{Session.Empresa?.DocIdentificacao.RemoveSpecialChars()}/{Session.Empresa?.Id}-box{Extension}", FileType.IMG, System.IO.File.ReadAllBytes(TempImagemBox));
+                var result = await amazonHelper.UploadFile($"{Session.Empresa?.DocIdentificacao.RemoveSpecialChars()}/{Session.Empresa?.Id}-box{Extension}", FileType.Imagem, System.IO.File.ReadAllBytes(TempImagemBox));
                 if (this.ProccessResult(result) && result.Value != null)
                 {
                     // The setter writes the new path to both Entity and Session.Empresa, so the
@@ -251,7 +250,7 @@ namespace Single.ViewModel
                 var file = new Dominio.ModelFile.File()
                 {
                     Name = $"{Session.Empresa?.DocIdentificacao.RemoveSpecialChars()}/{Session.Empresa?.Id}-banner{Extension}",
-                    Type = FileType.IMG,
+                    Type = FileType.Imagem,
                     Stream = System.IO.File.ReadAllBytes(TempImagemBanner)
                 };
 

@@ -18,7 +18,7 @@ using System.Windows;
 using System.Windows.Data;
 
 namespace Single.ViewModel;
-[ModuleAttribute(Modules.Financeiro, SubModules.CartaoCorporativo)]
+[ModuleAttribute(Modules.Financeiro, SubModules.FaturaCartao)]
 public class FaturaCartaoCorporativoViewModel : ViewModelBase
 {
     private Model.FaturaCartaoCorporativo? _fatura;
@@ -481,8 +481,8 @@ public class FaturaCartaoCorporativoViewModel : ViewModelBase
         {
             Page = 1,
             Take = 50,
-            Status = SearchEntityStatus.Ativos,
-            TipoTitulo = TipoTitulo.AReceber
+            Status = SearchEntityStatus.Ativo,
+            TipoTitulo = TipoTitulo.Receber
         };
         set
         {
@@ -553,7 +553,7 @@ public class FaturaCartaoCorporativoViewModel : ViewModelBase
     {
         // Take and Page of 0 are passed in the search for active cards. The first card returned is
         // selected, which triggers loading its statements.
-        var res = await _controller.Search<SearchCartaoCorporativoInfo>(new() { Take = 0, Page = 0, Status = SearchEntityStatus.Ativos });
+        var res = await _controller.Search<SearchCartaoCorporativoInfo>(new() { Take = 0, Page = 0, Status = SearchEntityStatus.Ativo });
         var items = res.Value!.Items;
 
         Cartoes = new ObservableCollection<CartaoCorporativoDTO>(items);
@@ -1475,7 +1475,7 @@ public class FaturaCartaoCorporativoViewModel : ViewModelBase
         DialogHelper.Relatorio(new()
         {
             Entidade = EntidadeRelatorio.FaturaCartaoCorporativo,
-            Tipo = TipoRelatorio.PDF,
+            Tipo = TipoRelatorio.Entidade,
             Entity = faturaCartao
         });
     }

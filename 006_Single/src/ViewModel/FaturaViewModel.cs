@@ -18,7 +18,7 @@ using System.Linq;
 using System.Threading.Tasks;
 namespace Single.ViewModel
 {
-    [Module(Modules.FINANCEIRO, SubModules.FATURA)]
+    [Module(Modules.Servicos, SubModules.Fatura)]
     public class FaturaViewModel : BuscaBaseViewModel<FaturaDTO>
     {
         #region Fields
@@ -211,10 +211,10 @@ namespace Single.ViewModel
             {
                 DialogHelper.Relatorio(new RelatorioInfo()
                 {
-                    Entidade = EntidadeRelatorio.FATURA,
+                    Entidade = EntidadeRelatorio.Fatura,
                     Entity = resultado.Value,
-                    FormatoRelatorio = FormatoRelatorio.PDF,
-                    Tipo = TipoRelatorio.NORMAL
+                    FormatoRelatorio = FormatoRelatorio.Pdf,
+                    Tipo = TipoRelatorio.Entidade
                 });
             }
         }
@@ -247,7 +247,7 @@ namespace Single.ViewModel
             if (itens == null || itens.Count == 0)
                 return;
 
-            var entidades = RelatorioEntidadeExtensions.GetEntidades(EntidadeRelatorio.FATURA);
+            var entidades = RelatorioEntidadeExtensions.GetEntidades(EntidadeRelatorio.Fatura);
             var relatorios = await ApiHandler.RelatorioController().GetByEntidades(entidades);
 
             if (this.ProccessResult(relatorios))
@@ -258,10 +258,10 @@ namespace Single.ViewModel
                     FileName = x.Descricao,
                     Padrao = x.Padrao,
                     IdRelatorio = x.Id,
-                    Tipo = TipoRelatorio.NORMAL,
+                    Tipo = TipoRelatorio.Entidade,
                     FormatoRelatorio = x.GetFormatoRelatorioEntidade(),
                     Relatorio = x.Descricao
-                }).ToList(), EntidadeRelatorio.FATURA, true, itens);
+                }).ToList(), EntidadeRelatorio.Fatura, true, itens);
             }
 
         }

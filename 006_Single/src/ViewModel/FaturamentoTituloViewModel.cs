@@ -10,6 +10,7 @@ using Dominio.Info;
 using Dominio.Results;
 using Newtonsoft.Json;
 using Single.Extensions;
+using EnumExtensions = Single.Extensions.EnumExtensions;
 using Single.Helper;
 using Single.Services;
 using System;
@@ -22,7 +23,7 @@ using System.Windows;
 namespace Single.ViewModel
 {
     //Nome do modulo e sub modulo para podermos dar as verificacoes de premissao
-    [Module(Modules.Faturamento, SubModules.FaturamentoTitulo)]
+    [Module(Modules.Financeiro, SubModules.Faturamento)]
     public class FaturamentoTituloViewModel : BuscaBaseViewModel<ItemTituloFluxoDTO>
     {
         //Guardamos o controller que obtivemos atraves da factory

@@ -22,7 +22,7 @@ namespace Single.ViewModel
     /// Search screen for bill settlements with a detail grid of their items, where checked items
     /// can be cancelled.
     /// </summary>
-    [Module(Dominio.Enumerations.Modules.CONTASPAGARRECEBER, Dominio.Enumerations.SubModules.FLUXOBAIXATITULO)]
+    [Module(Dominio.Enumerations.Modules.Financeiro, Dominio.Enumerations.SubModules.BaixaTitulo)]
     public class FluxoBaixaTituloViewModel : BuscaBaseViewModel<BaixaTituloDTO>
     {
         private NaturezaTituloDTO naturezaTitulo;

@@ -14,7 +14,7 @@ namespace Single.ViewModel
     /// Search screen for cash-flow entries; filters are kept as view-model state and turned into a
     /// SearchLancamentoFinanceiroInfo on each search.
     /// </summary>
-    [Module(Modules.dbFluxoCaixa, SubModules.Financeiro)]
+    [Module(Modules.Financeiro, SubModules.MovimentoFinanceiro)]
     public class FluxoLancamentoFinanceiroViewModel : BuscaBaseViewModel<LancamentoFinanceiroDTO>
     {
         public FluxoLancamentoFinanceiroViewModel(ISessionService session) : base(session)
@@ -96,7 +96,7 @@ namespace Single.ViewModel
                     {
                         Carteira = null;
                     }
-                    if (value.OperacaoFinanceiraCom == Dominio.Enumerations.OperacaoFinanceiraCom.Conta)
+                    if (value.OperacaoFinanceiraCom == Dominio.Enumerations.OperacaoFinanceiraCom.ContaBancaria)
                     {
                         ContaBancaria = null;
                     }

@@ -14,7 +14,7 @@ namespace Single.ViewModel
     /// Search screen for stock movements; same pattern as the other search screens, with a page
     /// size of 50.
     /// </summary>
-    [Module(Modules.Estoque, SubModules.Movimento)]
+    [Module(Modules.Movimento, SubModules.Movimento)]
     public class FluxoMovimentoViewModel : BuscaBaseViewModel<MovimentoDTO>
     {
         public FluxoMovimentoViewModel(ISessionService session) : base(session)

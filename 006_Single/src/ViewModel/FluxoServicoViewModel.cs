@@ -15,7 +15,7 @@ namespace Single.ViewModel
     /// Search screen for service records; the client group list is loaded from the server when the
     /// view loads.
     /// </summary>
-    [Module(Modules.Servico, SubModules.Servico)]
+    [Module(Modules.Servicos, SubModules.Servico)]
     public class FluxoServicoViewModel(ISessionService session) : BuscaBaseViewModel<ServicoDTO>(session)
     {
         private ObservableCollection<string> gruposCliente;

@@ -21,7 +21,7 @@ namespace Single.ViewModel
     /// Search screen for receivable and payable entries; each query also refreshes the settled and
     /// pending totals shown beside the grid.
     /// </summary>
-    [Module(Modules.Financeiro, SubModules.FluxoTitulo)]
+    [Module(Modules.Financeiro, SubModules.Titulo)]
     public class FluxoTituloViewModel : BuscaBaseViewModel<ItemTituloFluxoDTO>
     {
         ApiClient.Controllers.TituloController _controller;

@@ -18,7 +18,7 @@ namespace Single.ViewModel
     /// Screen to list, create, edit and unlink point-of-sale terminals and their fiscal document
     /// series.
     /// </summary>
-    [Module(Modules.Configuracoes, SubModules.ConfigurarPdv)]
+    [Module(Modules.Configuracoes, SubModules.Pdv)]
     public class GerenciamentoPdvViewModel : ViewModelBase
     {
         private readonly PdvController _controller;

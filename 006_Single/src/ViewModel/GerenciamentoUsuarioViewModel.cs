@@ -16,7 +16,7 @@ using System.Windows;
 
 namespace Single.ViewModel
 {
-    [Module(Modules.Configurações, SubModules.Configurações_GerenciamentoDeUsuarios)]
+    [Module(Modules.Configuracoes, SubModules.Usuario)]
     public class GerenciamentoUsuarioViewModel : ViewModelBase
     {
         private readonly UsuariosController _controller;

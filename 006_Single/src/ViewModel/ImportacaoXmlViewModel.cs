@@ -54,12 +54,12 @@ public class ImportacaoXmlViewModel : ViewModelBase
         _unidades = Enum.GetValues<UnidadeMedida>().ToList();
 
         var result = await ApiHandler.ConfiguracaoFiscalProdutoController()
-            .Search(new SearchInfo() { Status = SearchEntityStatus.Active });
+            .Search(new SearchInfo() { Status = SearchEntityStatus.Ativo });
         if (this.ProccessResult(result))
             _configuracoesFiscal = result.Value?.Items ?? [];
 
         var result2 = await ApiHandler.ReajusteICMSController()
-            .Search(new SearchInfo() { Status = SearchEntityStatus.Active });
+            .Search(new SearchInfo() { Status = SearchEntityStatus.Ativo });
         if (this.ProccessResult(result2))
             _reajustesICMS = result2.Value?.Items ?? [];
     }
@@ -125,7 +125,7 @@ public class ImportacaoXmlViewModel : ViewModelBase
 
         SearchNaturezaOperacaoInfo = new SearchNaturezaOperacaoInfo
         {
-            Status = SearchEntityStatus.Active,
+            Status = SearchEntityStatus.Ativo,
             Take = 30,
             Page = 1,
             Natureza = NaturezaMovimento

@@ -5,10 +5,9 @@ using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.Info;
-using Dominio.Interfaces;
-using Dominio.NotaFiscal;
 using Dominio.Results;
 using Single.Extensions;
+using EnumExtensions = Single.Extensions.EnumExtensions;
 using Single.Services;
 using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
@@ -98,7 +97,7 @@ namespace Single.ViewModel
 
             // The unit list is filled before the unit is assigned so the bound selector already
             // contains the chosen value. A product without conversion factors offers only UN.
-            UnidadesMedida = Produto.FatoresConversao?.Select(x => x.UnidadeCom).ToList() ?? [UnidadeMedida.UN];
+            UnidadesMedida = Produto.FatoresConversao?.Select(x => x.UnidadeCom).ToList() ?? [UnidadeMedida.Unidade];
             UnidadeMedida = item.UnidadeMedida;
         }
 
@@ -342,7 +341,7 @@ namespace Single.ViewModel
         /// </summary>
         public UnidadeMedida UnidadeMedida
         {
-            get { return Entity?.UnidadeMedida ?? UnidadeMedida.UN; }
+            get { return Entity?.UnidadeMedida ?? UnidadeMedida.Unidade; }
             set
             {
                 Entity.UnidadeMedida = value;

@@ -5,7 +5,6 @@ using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Info;
 using Dominio.Results;
-using Dominio.Utils;
 using Pix.Model;
 using Single.Helper;
 using Single.Messages;

@@ -7,8 +7,8 @@ using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.Info;
 using Dominio.Interface;
+using ApiClient;
 using Dominio.Results;
-using Dominio.Results.Errors;
 using Single.Extensions;
 using Single.Factory;
 using Single.Helper;
@@ -409,7 +409,7 @@ public class MainPdvViewModel : ViewModelBase
                         {
                             DocIdentificacao = input,
                             IndicadorIe = IndicadorIe.NaoContribuinte,
-                            Natureza = input.IsCpf() ? NaturezaPessoa.Fisica : NaturezaPessoa.Juridica
+                            Natureza = input.IsCpf() ? NaturezaPessoa.PessoaFisica : NaturezaPessoa.PessoaJuridica
                         };
 
                         SetCliente(customer);
@@ -846,7 +846,7 @@ public class MainPdvViewModel : ViewModelBase
             return;
         }
 
-        PdvBus?.AddItem(produto: Produto, Quantidade, UnidadeMedida);
+        PdvBus?.AddItem(Produto, Quantidade, UnidadeMedida);
         CalcularTotais();
 
         // Quantidade goes back to 1 after every add, so a quantity typed for one product does not

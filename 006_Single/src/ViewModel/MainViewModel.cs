@@ -413,7 +413,7 @@ namespace Single.ViewModel
 
         private void MouseLeave()
         {
-            ModuloMouseOver = Modules.None;
+            ModuloMouseOver = Modules.Nenhum;
         }
 
         public RelayCommand<string> MouseEnterCommand { get; set; }
@@ -495,7 +495,7 @@ namespace Single.ViewModel
             var novoModulo = modulo.GetEnumFromDescription<Modules>();
             // Clicking the open module again closes it.
             if (ModuloSelected == novoModulo)
-                ModuloSelected = Modules.None;
+                ModuloSelected = Modules.Nenhum;
             else
                 ModuloSelected = novoModulo;
 
@@ -506,13 +506,13 @@ namespace Single.ViewModel
                 if (DialogHelper.YesOrNo("Deseja realmente Sair?"))
                     Sair();
 
-                ModuloSelected = Modules.None;
+                ModuloSelected = Modules.Nenhum;
                 return;
             }
 
             if (ModuloSelected == Modules.Navegar)
             {
-                ModuloSelected = Modules.None;
+                ModuloSelected = Modules.Nenhum;
                 return;
             }
 
@@ -531,7 +531,7 @@ namespace Single.ViewModel
             // still see the active session. Pinned tabs are kept.
             WeakReferenceMessenger.Default.Send(new LogoutMsg());
 
-            ModuloSelected = Modules.None;
+            ModuloSelected = Modules.Nenhum;
             ClearTabs();
 
             SessionHelper.EndSession();
@@ -564,7 +564,7 @@ namespace Single.ViewModel
 
         private void SelectItemMenu(ItemMenu itemMenu)
         {
-            ModuloSelected = Modules.None;
+            ModuloSelected = Modules.Nenhum;
 
             // Digital certificates open a dialog, not a tab.
             if (itemMenu?.SubModule == SubModules.CertificadosDigitais)
@@ -734,7 +734,7 @@ namespace Single.ViewModel
 
         private void ChangeMainMode()
         {
-            ModuloSelected = Modules.None;
+            ModuloSelected = Modules.Nenhum;
 
             Mode = Mode == MainMode.Gerencial ? MainMode.Pdv : MainMode.Gerencial;
 

@@ -7,8 +7,6 @@ using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.Info;
-using Dominio.Params;
-using Dominio.Repositories;
 using Dominio.Results;
 using Microsoft.Extensions.DependencyInjection;
 using NFe.Classes;
@@ -27,9 +25,10 @@ using ConfiguracaoNfe = NFe.Classes.Informacoes.ConfiguracaoNfe.ConfiguracaoNfe;
 
 namespace Single.ViewModel
 {
-    [Module(Modules.Fiscal, SubModules.ManifestacaoDestinatario)]
+    [Module(Modules.Movimento, SubModules.MDe)]
     public class ManifestacaoDestinatarioViewModel : BuscaBaseViewModel<ManifestacaoDestinatarioDTO>
     {
+        private ManifestacaoDestinatarioController ManifestacaoDestinatarioController => (ManifestacaoDestinatarioController)Controller;
 
         private NfeHelper _nfeHelper;
         private DateTime? _ultimaConsulta;
@@ -307,8 +306,8 @@ namespace Single.ViewModel
             DialogHelper.Relatorio(new RelatorioInfo()
             {
                 Entidade = EntidadeRelatorio.ManifestacaoDestinatario,
-                FormatoRelatorio = FormatoRelatorio.XML,
-                Tipo = TipoRelatorio.Ficha,
+                FormatoRelatorio = FormatoRelatorio.Xml,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = manifestacao
             });
         }
@@ -322,8 +321,8 @@ namespace Single.ViewModel
             DialogHelper.Relatorio(new RelatorioInfo()
             {
                 Entidade = EntidadeRelatorio.ManifestacaoDestinatario,
-                FormatoRelatorio = FormatoRelatorio.PDF,
-                Tipo = TipoRelatorio.Ficha,
+                FormatoRelatorio = FormatoRelatorio.Pdf,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = manifestacao
             });
         }

@@ -20,6 +20,7 @@ namespace Single.ViewModel
     /// </summary>
     public class MesasViewModel : BuscaBaseViewModel<MesaDTO>
     {
+        private ApiClient.Controllers.IController<MesaDTO> _controller => Controller;
         private List<MesaDTO>? _mesas;
 
         public MesasViewModel(Services.ISessionService session) : base(session)
@@ -72,7 +73,7 @@ namespace Single.ViewModel
                 _mesas = Mesas?.ToList();
 
                 var mesas = new ObservableCollection<MesaDTO>();
-                foreach (var item in _mesas?.Where(x => x.Status == Status.Ativo) ?? [])
+                foreach (var item in _mesas?.Where(x => x.Status == Dominio.Enumerations.Status.Ativo) ?? [])
                 {
                     mesas.Add(item);
                 }
@@ -97,10 +98,10 @@ namespace Single.ViewModel
                 return;
             }
 
-            if (mesa.Status == Status.Inativo)
+            if (mesa.Status == Dominio.Enumerations.Status.Inativo)
             {
                 if (DialogHelper.YesOrNo("Deseja realmente ativar esta mesa?"))
-                    mesa.Status = Status.Ativo;
+                    mesa.Status = Dominio.Enumerations.Status.Ativo;
 
                 System.Windows.Data.CollectionViewSource.GetDefaultView(Mesas).Refresh();
 
@@ -112,7 +113,7 @@ namespace Single.ViewModel
             if (Editing && !mesa.IsNew)
             {
                 if (DialogHelper.YesOrNo("Deseja realmente inativar esta mesa?"))
-                    mesa.Status = Status.Inativo;
+                    mesa.Status = Dominio.Enumerations.Status.Inativo;
 
                 System.Windows.Data.CollectionViewSource.GetDefaultView(Mesas).Refresh();
 

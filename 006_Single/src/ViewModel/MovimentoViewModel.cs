@@ -7,6 +7,7 @@ using Dominio.Extensions;
 using Dominio.Info;
 using Dominio.Results;
 using Single.Extensions;
+using EnumExtensions = Single.Extensions.EnumExtensions;
 using Single.Helper;
 using Single.ModelView;
 using Single.Services;
@@ -93,7 +94,7 @@ namespace Single.ViewModel
 
     private void Imprimir()
     {
-      DialogHelper.Relatorio(new RelatorioInfo() { Entity = Entity, Entidade = EntidadeRelatorio.Movimento, Tipo = TipoRelatorio.Visualizar });
+      DialogHelper.Relatorio(new RelatorioInfo() { Entity = Entity, Entidade = EntidadeRelatorio.Movimento, Tipo = TipoRelatorio.Entidade });
     }
 
     protected override void Clone()

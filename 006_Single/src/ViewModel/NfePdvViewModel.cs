@@ -4,7 +4,6 @@ using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.Info;
-using Dominio.Interfaces.Authentication;
 using Dominio.Results;
 using DFe.Utils;
 using Microsoft.Extensions.DependencyInjection;
@@ -14,7 +13,6 @@ using NFe.Classes.Retorno;
 using NFe.Servicos;
 using NFe.Servicos.Retorno;
 using Newtonsoft.Json;
-using Single.Behavior;
 using Single.Extensions;
 using Single.Helper;
 using Single.Interfaces;
@@ -59,7 +57,7 @@ namespace Single.ViewModel
             {
                 Entidade = EntidadeRelatorio.Nfce,
                 Padrao = true,
-                Tipo = TipoRelatorio.Pdf,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = SelectedItem,
                 FormatoRelatorio = FormatoRelatorio.Pdf
             };

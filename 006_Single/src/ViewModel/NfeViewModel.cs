@@ -20,7 +20,7 @@ using System.Windows.Threading;
 
 namespace Single.ViewModel
 {
-    [Module(Modules.Fiscal, SubModules.NFe)]
+    [Module(Modules.Movimento, SubModules.NFe)]
     public class NfeViewModel : BuscaBaseViewModel<MovimentoDTO>
     {
         private const int StatusAutorizado = 100;
@@ -195,8 +195,8 @@ namespace Single.ViewModel
             DialogHelper.Relatorio(new RelatorioInfo()
             {
                 ISearchInfo = GetSearchNfeInfo(),
-                Entidade = EntidadeRelatorio.Nfe,
-                Tipo = TipoRelatorio.SQL,
+                Entidade = EntidadeRelatorio.NFe,
+                Tipo = TipoRelatorio.Listagem,
             });
         }
 
@@ -481,10 +481,10 @@ namespace Single.ViewModel
             movimento = await GetMovimento(movimento);
             DialogHelper.Relatorio(new RelatorioInfo()
             {
-                Entidade = EntidadeRelatorio.Nfe,
+                Entidade = EntidadeRelatorio.NFe,
                 Padrao = true,
-                FormatoRelatorio = FormatoRelatorio.XML,
-                Tipo = TipoRelatorio.Crystal,
+                FormatoRelatorio = FormatoRelatorio.Xml,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = movimento,
             });
         }
@@ -509,10 +509,10 @@ namespace Single.ViewModel
             movimento = await GetMovimento(movimento);
             DialogHelper.Relatorio(new RelatorioInfo()
             {
-                Entidade = EntidadeRelatorio.Nfe,
+                Entidade = EntidadeRelatorio.NFe,
                 Padrao = true,
-                FormatoRelatorio = FormatoRelatorio.PDF,
-                Tipo = TipoRelatorio.Crystal,
+                FormatoRelatorio = FormatoRelatorio.Pdf,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = movimento
             });
         }

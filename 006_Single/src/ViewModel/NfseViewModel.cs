@@ -1,4 +1,5 @@
-using ApiClient.ApiHandler;
+using ApiClient;
+using ApiClient.Controllers;
 using ApiClient.Exceptions;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -6,9 +7,7 @@ using Dominio.Attributes;
 using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Info;
-using Dominio.Resources;
 using Dominio.Results;
-using Dominio.Tipos;
 using Single.Extensions;
 using Single.Helper;
 using Single.Messages;
@@ -34,7 +33,7 @@ namespace Single.ViewModel
     /// Screen for selecting services across pages and sending, querying, replacing or cancelling
     /// their NFS-e in batches.
     /// </summary>
-    [Module(Dominio.Enumerations.Modules.Fiscal, SubModules.NfsE)]
+    [Module(Dominio.Enumerations.Modules.Servicos, SubModules.NFSe)]
     public class NfseViewModel : BuscaBaseViewModel<ServicoDTO>
     {
         private Helper.NfseHelper _nfseHelper;
@@ -117,7 +116,7 @@ namespace Single.ViewModel
             ItensServico = atividades;
             _nfseHelper = new Helper.NfseHelper(Session);
 
-            var naturezaResult = await ApiHandler.NaturezaServicoController().Search<SearchInfo>(new SearchInfo() { Status = SearchEntityStatus.AtivoInativo });
+            var naturezaResult = await ApiHandler.NaturezaServicoController().Search<SearchInfo>(new SearchInfo() { Status = SearchEntityStatus.Todos });
             if (naturezaResult.ProccessResult())
             {
                 var result = naturezaResult.Value;
@@ -577,7 +576,7 @@ namespace Single.ViewModel
             {
                 Entidade = EntidadeRelatorio.Servico,
                 FormatoRelatorio = FormatoRelatorio.Xml,
-                Tipo = TipoRelatorio.Nfse,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = servico
             });
         }
@@ -605,7 +604,7 @@ namespace Single.ViewModel
             {
                 Entidade = EntidadeRelatorio.Servico,
                 FormatoRelatorio = FormatoRelatorio.Pdf,
-                Tipo = TipoRelatorio.Nfse,
+                Tipo = TipoRelatorio.Entidade,
                 Entity = servico
             });
         }

@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Dominio;
 using Dominio.DTO;
-using Dominio.Entities;
 using Dominio.Enumerations;
 using Dominio.Extensions;
 using Dominio.Info;
@@ -118,7 +117,7 @@ namespace Single.ViewModel
             // A Pix payment only opens the QR dialog when Session.ConfiguracaoPix is set. Without
             // it, ok stays true and the item is added with no QR code and no ContaBancariaPix.
             if (ItemPagamento.TipoPagamento.ModalidadePagamento == ModalidadePagamento.Pix ||
-                ItemPagamento.TipoPagamento.ModalidadePagamento == ModalidadePagamento.Cartao ||
+                ItemPagamento.TipoPagamento.ModalidadePagamento == ModalidadePagamento.CartaoDeCredito ||
                 ItemPagamento.TipoPagamento.ModalidadePagamento == ModalidadePagamento.CartaoCorporativo)
             {
                 Modal = true;
@@ -126,7 +125,7 @@ namespace Single.ViewModel
                 {
                     ok = AddPix();
                 }
-                else if (ItemPagamento.TipoPagamento.ModalidadePagamento == ModalidadePagamento.Cartao)
+                else if (ItemPagamento.TipoPagamento.ModalidadePagamento == ModalidadePagamento.CartaoDeCredito)
                 {
                     ok = AddCartao();
                 }
@@ -137,7 +136,7 @@ namespace Single.ViewModel
             }
             // Installments are generated for every modality except Cartao, and before ok is
             // checked. A card item keeps the installments it already has.
-            if (ItemPagamento.TipoPagamento.ModalidadePagamento != ModalidadePagamento.Cartao)
+            if (ItemPagamento.TipoPagamento.ModalidadePagamento != ModalidadePagamento.CartaoDeCredito)
             {
                 ItemPagamento.GerarParcelas();
             }
@@ -240,7 +239,7 @@ namespace Single.ViewModel
         /// </summary>
         private List<CartaoDTO> GetValidCartoes()
         {
-            return _cartoes?.Where(x => x.NaturezaCartao == ItemPagamento?.TipoPagamento?.NaturezaCartao && x.Itens?.Any(i => (i.QuantidadeParcelas == 1 && ItemPagamento?.FormaPagamento?.CondicaoPagamento == CondicaoPagamento.Vista) || i.QuantidadeParcelas == ItemPagamento?.FormaPagamento?.Parcelas) == true).ToList() ?? new List<CartaoDTO>();
+            return _cartoes?.Where(x => x.NaturezaCartao == ItemPagamento?.TipoPagamento?.NaturezaCartao && x.Itens?.Any(i => (i.QuantidadeParcelas == 1 && ItemPagamento?.FormaPagamento?.CondicaoPagamento == CondicaoPagamento.AVista) || i.QuantidadeParcelas == ItemPagamento?.FormaPagamento?.Parcelas) == true).ToList() ?? new List<CartaoDTO>();
         }
 
         private void RemoverItemPagamento(ItemPagamentoDTO itemPagamento)
@@ -267,7 +266,7 @@ namespace Single.ViewModel
             {
                 switch (itemPagamento?.TipoPagamento?.ModalidadePagamento)
                 {
-                    case ModalidadePagamento.Cartao:
+                    case ModalidadePagamento.CartaoDeCredito:
                         DialogHelper.DetailsCartao(itemPagamento, GetValidCartoes());
                         break;
                     case ModalidadePagamento.Receber:
@@ -311,7 +310,7 @@ namespace Single.ViewModel
             // GetValidCartoes returns an empty list.
             if (_naturezaTitulo == null || _naturezaTitulo.TipoTitulo == Dominio.Enumerations.TipoTitulo.Receber)
             {
-                var result2 = await ApiHandler.CartaoController().Search(new SearchCartaoInfo { Status = SearchEntityStatus.Active });
+                var result2 = await ApiHandler.CartaoController().Search(new SearchCartaoInfo { Status = SearchEntityStatus.Ativo });
                 if (this.ProccessResult(result2))
                 {
                     _cartoes = result2.Value.Items ?? new List<CartaoDTO>();

@@ -1,4 +1,5 @@
 using ApiClient;
+using ApiClient.Controllers;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using Dominio.DTO;
@@ -225,7 +226,7 @@ public class PainelControleViewModel : BuscaBaseViewModel<EmpresaDTO>
         var search = new SearchEmpresaInfo()
         {
             Search = SearchText,
-            Status = SearchEntityStatus.Desativado,
+            Status = SearchEntityStatus.Inativo,
             IdEmpresaSingle = Session.Usuario?.Empresas?.FirstOrDefault(x => x.Single)?.Id,
             IdGrupoEmpresarial = (Grupo != null && !Grupo.IsNew) ? Grupo.Id : null,
             OrderBy = OrderBy.Alfabetica,

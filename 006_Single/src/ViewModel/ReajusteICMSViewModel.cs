@@ -3,7 +3,6 @@ using Dominio.Attributes;
 using Dominio.DTO;
 using Dominio.Enumerations;
 using Dominio.Info;
-using Single.Attributes;
 using Single.Extensions;
 using Single.Helper;
 using Single.Model;
@@ -25,6 +24,7 @@ namespace Single.ViewModel;
 [Module(Modules.Fiscal, SubModules.ReajusteICMS)]
 public class ReajusteICMSViewModel : BuscaBaseViewModel<ReajusteICMSDTO>
 {
+    private ApiClient.Controllers.IController<ReajusteICMSDTO> _controller => Controller;
     public ReajusteICMSViewModel(ISessionService session) : base(session)
     {
         SaveCommand = new RelayCommand(Save, CanSave);

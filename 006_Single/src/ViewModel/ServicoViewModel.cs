@@ -5,8 +5,6 @@ using Dominio;
 using Dominio.DTO;
 using Dominio.Extensions;
 using Dominio.Info;
-using Single.Dialog.Cadastros;
-using Single.Dialog.Cadastros.ServicoWindows;
 using Single.Extensions;
 using Single.Helper;
 using Single.Messages;
@@ -354,7 +352,7 @@ namespace Single.ViewModel
                     if (result.IsSuccess)
                         Entity.Movimento.Numero = result.Value;
                     else
-                        Notification("Erro ao gerar o número", description: result.Error.Description);
+                        Notification("Erro ao gerar o número", message: result.Error.Description);
                 }
 
                 SetDestinatarioMovimento();
@@ -384,7 +382,7 @@ namespace Single.ViewModel
             DialogHelper.Relatorio(new RelatorioInfo()
             {
                 Entidade = Dominio.Enumerations.EntidadeRelatorio.ORDEM_SERVICO,
-                Tipo = Dominio.Enumerations.TipoRelatorio.PDF,
+                Tipo = Dominio.Enumerations.TipoRelatorio.Entidade,
                 Entity = Entity
             });
         }

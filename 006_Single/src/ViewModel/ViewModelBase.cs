@@ -114,6 +114,23 @@ public class ViewModelBase : INotifyPropertyChanged, IFramePage
     }
 
     /// <summary>
+    /// True when the result succeeded. A failure is shown as an error notification: the given
+    /// message with the error as detail, or the error itself when no message is given.
+    /// </summary>
+    public bool ProccessResult<T>(Dominio.Results.Result<T> result, string? message = null)
+    {
+        if (result?.IsSuccess == true) return true;
+
+        var error = result?.Error?.ToString() ?? "Erro desconhecido";
+        if (string.IsNullOrWhiteSpace(message))
+            Notification(error, NotificationMsg.NotificationType.Error);
+        else
+            Notification(message, NotificationMsg.NotificationType.Error, error);
+
+        return false;
+    }
+
+    /// <summary>
     /// Notifica alteração de propriedade
     /// </summary>
     /// <param name="name"></param>

@@ -9,7 +9,6 @@ using Single.Extensions;
 using Single.Helper;
 using Single.Messages;
 using Single.Services;
-using Single.Views;
 using System.Collections.ObjectModel;
 
 namespace Single.ViewModel;
@@ -257,7 +256,7 @@ public class VisualizarVendasViewModel : BuscaBaseViewModel<VendaDTO>
     private async void Print()
     {
         if (Session.PdvBus is null || SelectedItem is null) return;
-        Interface.IEntity? entity = null;
+        Dominio.Interface.IEntity? entity = null;
         if (SelectedItem.TipoVenda == TipoVendaPdv.Venda)
         {
             var result = await ApiHandler.MovimentoController().Get(SelectedItem.Id);
@@ -281,7 +280,7 @@ public class VisualizarVendasViewModel : BuscaBaseViewModel<VendaDTO>
     private async void ViewPdf()
     {
         if (Session.PdvBus is null || SelectedItem is null) return;
-        Interface.IEntity? entity = null;
+        Dominio.Interface.IEntity? entity = null;
         if (SelectedItem.TipoVenda == TipoVendaPdv.Venda)
         {
             var result = await ApiHandler.MovimentoController().Get(SelectedItem.Id);

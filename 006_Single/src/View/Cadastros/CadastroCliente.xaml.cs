@@ -1,7 +1,5 @@
 using Dominio;
 using Dominio.DTO;
-using Dominio.Entidade;
-using Dominio.Entidades;
 using Helper;
 using Single.Controls;
 using System;

@@ -1,5 +1,4 @@
 using Dominio.DTO;
-using Dominio.Entidade;
 using Single.Controls;
 using System.Windows;
 

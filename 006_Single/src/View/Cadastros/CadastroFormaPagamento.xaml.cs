@@ -1,6 +1,5 @@
 using Dominio;
 using Dominio.DTO;
-using Dominio.Entidades;
 using Single.Controls;
 using System;
 using System.Windows;

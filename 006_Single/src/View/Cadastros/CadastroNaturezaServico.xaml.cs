@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace Single.View.Cadastros
 {
-    public partial class CadastroNaturezaServico : Single.Controls.CadastroBase<Dominio.DTO.NaturezaServicoDTO>
+    public partial class CadastroNaturezaServico : Single.View.CadastroBase<Dominio.DTO.NaturezaServicoDTO>
     {
         public CadastroNaturezaServico() : this(false)
         {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace Single.View.Cadastros
 {
-    public partial class CadastroNaturezaTitulo : Single.Controls.CadastroBase<Dominio.DTO.NaturezaTituloDTO>
+    public partial class CadastroNaturezaTitulo : Single.View.CadastroBase<Dominio.DTO.NaturezaTituloDTO>
     {
         public CadastroNaturezaTitulo() : this(false)
         {

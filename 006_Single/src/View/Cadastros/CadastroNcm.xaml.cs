@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace Single.View.Cadastros
 {
-    public partial class CadastroNcm : Single.Controls.CadastroBase<Dominio.DTO.NcmDTO>
+    public partial class CadastroNcm : Single.View.CadastroBase<Dominio.DTO.NcmDTO>
     {
         public CadastroNcm() : this(false)
         {

@@ -4,7 +4,7 @@ using Dominio.DTO;
 
 namespace Single.View.Cadastros
 {
-    public partial class CadastroProduto : Single.Controls.CadastroBase<ProdutoDTO>
+    public partial class CadastroProduto : Single.View.CadastroBase<ProdutoDTO>
     {
         public CadastroProduto() : this(false)
         {

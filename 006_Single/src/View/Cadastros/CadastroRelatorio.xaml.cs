@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace Single.View.Cadastros
 {
-    public partial class CadastroRelatorio : Single.Controls.CadastroBase<Dominio.DTO.RelatorioDTO>
+    public partial class CadastroRelatorio : Single.View.CadastroBase<Dominio.DTO.RelatorioDTO>
     {
         public CadastroRelatorio() : this(false)
         {

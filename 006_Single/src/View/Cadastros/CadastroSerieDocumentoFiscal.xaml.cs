@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace Single.View.Cadastros
 {
-    public partial class CadastroSerieDocumentoFiscal : Single.Controls.CadastroBase<Dominio.DTO.SerieDocumentoFiscalDTO>
+    public partial class CadastroSerieDocumentoFiscal : Single.View.CadastroBase<Dominio.DTO.SerieDocumentoFiscalDTO>
     {
         public CadastroSerieDocumentoFiscal() : this(false)
         {

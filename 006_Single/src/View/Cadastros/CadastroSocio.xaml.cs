@@ -6,7 +6,7 @@ namespace Single.View.Cadastros
     /// <summary>
     /// Interação lógica para CadastroSocio.xaml
     /// </summary>
-    public partial class CadastroSocio : Single.Controls.CadastroBase<Dominio.DTO.SocioDTO>
+    public partial class CadastroSocio : Single.View.CadastroBase<Dominio.DTO.SocioDTO>
     {
         public CadastroSocio() : this(false)
         {

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace Single.View.Cadastros
 {
-    public partial class CadastroTipoLancamentoFinanceiro : Single.Controls.CadastroBase<Dominio.DTO.TipoLancamentoFinanceiroDTO>
+    public partial class CadastroTipoLancamentoFinanceiro : Single.View.CadastroBase<Dominio.DTO.TipoLancamentoFinanceiroDTO>
     {
         public CadastroTipoLancamentoFinanceiro() : this(false)
         {

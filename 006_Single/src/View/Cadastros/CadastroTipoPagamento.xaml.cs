@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace Single.View.Cadastros
 {
-    public partial class CadastroTipoPagamento : Single.Controls.CadastroBase<Dominio.DTO.TipoPagamentoDTO>
+    public partial class CadastroTipoPagamento : Single.View.CadastroBase<Dominio.DTO.TipoPagamentoDTO>
     {
         public CadastroTipoPagamento() : this(false)
         {

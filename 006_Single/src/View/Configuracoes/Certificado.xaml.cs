@@ -13,7 +13,7 @@ using System.Windows.Input;
 
 namespace Single.View.Configuracoes
 {
-    [Module(Modules.Int, SubModules.Certificados)]
+    [Module(Modules.Configuracoes, SubModules.CertificadosDigitais)]
     public partial class Certificado : Window, INotifyPropertyChanged
     {
         private bool _canUploadCertificate;

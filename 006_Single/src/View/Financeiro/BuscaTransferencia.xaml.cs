@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using Single.ViewModel;
 using System.Windows.Controls;
 

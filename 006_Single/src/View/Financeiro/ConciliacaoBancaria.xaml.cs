@@ -1,3 +1,4 @@
+using Microsoft.Extensions.DependencyInjection;
 using Dominio.DTO;
 using Single.ModelView;
 using Single.ViewModel;

@@ -5,7 +5,7 @@ namespace Single.View.Movimentos
     /// <summary>
     /// Interação lógica para Movimento.xaml
     /// </summary>
-    public partial class Movimento : Controls.CadastroBase<Dominio.DTO.MovimentoDTO>
+    public partial class Movimento : Single.View.CadastroBase<Dominio.DTO.MovimentoDTO>
     {
         public Movimento() : this(false)
         {

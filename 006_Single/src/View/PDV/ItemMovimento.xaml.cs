@@ -1,4 +1,3 @@
-using Dominio.Domain;
 using Microsoft.Extensions.DependencyInjection;
 using Single.ViewModel;
 using System.Windows;

@@ -147,7 +147,7 @@ namespace Single.View.PDV
                 if (!popUp.IsOpen)
                     ((MainPdvViewModel)DataContext).SelectProduto();
                 else
-                    ((MainPdvViewModel)DataContext).SelectProduto(itemCheck: items.ItemsSource?.Cast<ItemVenda>()?.Where(x => x.IsChecked)?.FirstOrDefault());
+                    ((MainPdvViewModel)DataContext).SelectProduto(produto: items.ItemsSource?.Cast<ItemVenda>()?.Where(x => x.IsChecked)?.FirstOrDefault());
 
                 e.Handled = true;
                 return;

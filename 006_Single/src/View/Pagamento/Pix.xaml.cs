@@ -3,7 +3,7 @@ using Pix;
 using Single.Extensions;
 using Single.Helper;
 using Single.Messages;
-using Single.ViewModel.Abstract;
+using System.Windows.Controls;
 using System;
 using System.ComponentModel;
 using System.IO;

@@ -54,14 +54,14 @@ public partial class MalaDireta : Page, INotifyPropertyChanged
             result = await ApiHandler.FuncionariosController().Emails((SearchFuncionarioInfo)searchPessoa.GetSearchInfo());
 
         // result stays null when TipoPessoa is neither CLIENTE nor FUNCIONARIO.
-        if (result == null || !result.Value.IsSuccess)
+        if (result == null || !result.IsSuccess)
             return;
 
         // Fills a new collection and assigns it once, so the bound list gets one change
         // notification instead of one per item.
         ObservableCollection<PessoaEmailDTO> pessoasEmail = new();
 
-        foreach (var item in result.Value.Value)
+        foreach (var item in result.Value)
             pessoasEmail.Add(item);
 
         Emails = pessoasEmail;
@@ -69,7 +69,7 @@ public partial class MalaDireta : Page, INotifyPropertyChanged
 
     async void LoadConfiguracoesEmail()
     {
-        var result = await ApiHandler.ConfiguracaoEmailController().Search<SearchInfo>(new() { Status = SearchEntityStatus.Habilitado });
+        var result = await ApiHandler.ConfiguracaoEmailController().Search<SearchInfo>(new() { Status = SearchEntityStatus.Ativo });
 
         if (result.IsSuccess)
         {
@@ -282,7 +282,7 @@ public partial class MalaDireta : Page, INotifyPropertyChanged
                         ComEmail = true,
                         SemPadrao = true,
                         OrderBy = Dominio.Info.OrderBy.Melhores,
-                        Status = SearchEntityStatus.Habilitado
+                        Status = SearchEntityStatus.Ativo
                     }
                 );
             }
@@ -294,7 +294,7 @@ public partial class MalaDireta : Page, INotifyPropertyChanged
                         ComEmail = true,
                         SemPadrao = true,
                         OrderBy = Dominio.Info.OrderBy.Melhores,
-                        Status = SearchEntityStatus.Habilitado
+                        Status = SearchEntityStatus.Ativo
                     }
                 );
             }

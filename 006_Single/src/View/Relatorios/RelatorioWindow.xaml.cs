@@ -343,7 +343,7 @@ namespace Single.View.Relatorios
             {
                 Entidade = entidade,
                 Tipo = _relatorioInfo?.Tipo,
-                Status = Dominio.Enumerations.SearchEntityStatus.Active
+                Status = Dominio.Enumerations.SearchEntityStatus.Ativo
             });
             if (!resultRelatorio.IsSuccess)
             {

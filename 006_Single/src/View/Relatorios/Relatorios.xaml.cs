@@ -8,7 +8,6 @@ using Dominio.Extensions;
 using Dominio.Info;
 using Dominio.Results;
 using Single.ModelView;
-using Single.View.Forms.FormsGerais;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -22,7 +21,7 @@ using static Single.Extensions.SearchInfoExtensions;
 
 namespace Single.View.Relatorios
 {
-    [Module(Modules.VENDA, SubModules.RELATORIOVENDA)]
+    [Module(Modules.Relatorios, SubModules.Relatorios)]
     public partial class Relatorios : Page, INotifyPropertyChanged
     {
         private RelatorioInfo _relatorioInfo;
@@ -53,8 +52,8 @@ namespace Single.View.Relatorios
         {
             var result = await ApiHandler.RelatorioController().Search(new SearchRelatorioInfo
             {
-                Tipo = TipoRelatorio.RELATORIO,
-                Status = SearchEntityStatus.Activated
+                Tipo = TipoRelatorio.Listagem,
+                Status = SearchEntityStatus.Ativo
             });
 
             // On failure the list is left as it was and no error is shown.
@@ -87,11 +86,11 @@ namespace Single.View.Relatorios
 
         private void RenderPdf()
         {
-            Render(FormatoRelatorio.PDF);
+            Render(FormatoRelatorio.Pdf);
         }
         private void RenderCsv()
         {
-            Render(FormatoRelatorio.CSV);
+            Render(FormatoRelatorio.Csv);
         }
 
         private async void Render(FormatoRelatorio formatoRelatorio)

@@ -83,7 +83,7 @@ namespace Single.View.Relatorios
             }
             Files = newFiles;
             _entidade = entidadeRelatorio;
-            TipoRelatorio = Dominio.Enumerations.TipoRelatorio.relatorio;
+            TipoRelatorio = Dominio.Enumerations.TipoRelatorio.Entidade;
             BatchSend = batch;
             // Never null from here, and Send refuses an empty list. It stays null when the window
             // is built from a single report.
@@ -117,7 +117,7 @@ namespace Single.View.Relatorios
             gbSubject.Visibility = Visibility.Visible;
             Grid.SetRow(gbMessage, 2);
             Grid.SetRow(gbDestinatarios, 4);
-            TipoDestinatario = Dominio.Enumerations.TipoDestinatario.email;
+            TipoDestinatario = Dominio.Enumerations.TipoDestinatario.Email;
             SetSize();
             TextSubject = "Assunto";
         }
@@ -131,7 +131,7 @@ namespace Single.View.Relatorios
             Grid.SetRow(gbMessage, 0);
             Grid.SetRow(gbDestinatarios, 2);
             Grid.SetRowSpan(gbDestinatarios, 3);
-            TipoDestinatario = Dominio.Enumerations.TipoDestinatario.whatsapp;
+            TipoDestinatario = Dominio.Enumerations.TipoDestinatario.WhatsApp;
             SetSize();
             TextSubject = "Mensagem";
         }
@@ -148,7 +148,7 @@ namespace Single.View.Relatorios
 
             // A null TipoRelatorio does not equal the zero enum value, so it falls through to the
             // template checks.
-            if (TipoRelatorio == default(Dominio.Enumerations.TipoRelatorio) || TemplatesEmail == null || TemplatesEmail.Count == 0 || TipoDestinatario == Dominio.Enumerations.TipoDestinatario.whatsapp)
+            if (TipoRelatorio == default(Dominio.Enumerations.TipoRelatorio) || TemplatesEmail == null || TemplatesEmail.Count == 0 || TipoDestinatario == Dominio.Enumerations.TipoDestinatario.WhatsApp)
             {
                 destinatarioGrid.Visibility = Visibility.Visible;
                 var width = _maxWidth * 0.19;
@@ -183,7 +183,7 @@ namespace Single.View.Relatorios
         /// </summary>
         async void Load()
         {
-            if (TipoRelatorio == Dominio.Enumerations.TipoRelatorio.relatorio)
+            if (TipoRelatorio == Dominio.Enumerations.TipoRelatorio.Entidade)
             {
                 var entidades = _entidade.GetEntidades();
                 var templatesResult = await ApiHandler.TemplateEmailController().Search<SearchTemplateEmailInfo>(new SearchTemplateEmailInfo()
@@ -214,7 +214,7 @@ namespace Single.View.Relatorios
                 }
                 // Set again once templates are known, so recipients reload and SetSize picks the
                 // layout from the real template count. This also forces e-mail mode.
-                TipoDestinatario = Dominio.Enumerations.TipoDestinatario.email;
+                TipoDestinatario = Dominio.Enumerations.TipoDestinatario.Email;
                 SetSize();
             }
             else
@@ -258,7 +258,7 @@ namespace Single.View.Relatorios
                 {
                     _templateChecked = templateEmail;
                     Subject = templateEmail.Subject;
-                    avalonTxt.Text = templateEmail.ToHtml(Message, templateEmail.Entidade, _entity, companyDTO: Session?.Empresa, Session?.ConfiguracaoPix).Item1;
+                    avalonTxt.Text = templateEmail.ToHtml(Message, templateEmail.Entidade, _entity, empresa: Session?.Empresa, Session?.ConfiguracaoPix).Item1;
                 }
             }
         }
@@ -299,7 +299,7 @@ namespace Single.View.Relatorios
             List<string> destinatarios = [];
             // Same condition as SetSize: the narrow layout's picker (addDestinatario) holds the
             // recipients there, and the lower one holds them otherwise.
-            if (TipoRelatorio == default(Dominio.Enumerations.TipoRelatorio) || TipoDestinatario == Dominio.Enumerations.TipoDestinatario.whatsapp || (TipoDestinatario == Dominio.Enumerations.TipoDestinatario.email && (TemplatesEmail == null || TemplatesEmail?.Count == 0)))
+            if (TipoRelatorio == default(Dominio.Enumerations.TipoRelatorio) || TipoDestinatario == Dominio.Enumerations.TipoDestinatario.WhatsApp || (TipoDestinatario == Dominio.Enumerations.TipoDestinatario.Email && (TemplatesEmail == null || TemplatesEmail?.Count == 0)))
             {
                 destinatarios = addDestinatario.Destinatarios?.ToList() ?? new List<string>();
             }

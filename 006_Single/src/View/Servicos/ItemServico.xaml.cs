@@ -4,7 +4,6 @@ using Single.Messages;
 using Single.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
-using static Single.Controls.CustomMessageBox;
 
 namespace Single.View.Servicos
 {

@@ -74,6 +74,10 @@ namespace NFe.Classes.Informacoes.Detalhe.Tributacao
         public ICMS ICMS { get; set; }
 
         public IPI? IPI { get; set; }
+
+        public PIS PIS { get; set; }
+
+        public COFINS COFINS { get; set; }
     }
 
     /// <summary>ICMS of an item: exactly one group, kept as its own element (ICMS00, ICMSSN102, ...).</summary>
@@ -106,6 +110,24 @@ namespace NFe.Classes.Informacoes.Detalhe.Tributacao
         [XmlElement("IPINT", typeof(IPINT))]
         public IPIBasico TipoIPI { get; set; }
     }
+
+    /// <summary>PIS of an item: one group (PISAliq, PISNT or PISOutr).</summary>
+    public class PIS
+    {
+        [XmlElement("PISAliq", typeof(PISAliq))]
+        [XmlElement("PISNT", typeof(PISNT))]
+        [XmlElement("PISOutr", typeof(PISOutr))]
+        public PISBasico TipoPIS { get; set; }
+    }
+
+    /// <summary>COFINS of an item: one group (COFINSAliq, COFINSNT or COFINSOutr).</summary>
+    public class COFINS
+    {
+        [XmlElement("COFINSAliq", typeof(COFINSAliq))]
+        [XmlElement("COFINSNT", typeof(COFINSNT))]
+        [XmlElement("COFINSOutr", typeof(COFINSOutr))]
+        public COFINSBasico TipoCOFINS { get; set; }
+    }
 }
 
 namespace NFe.Classes.Informacoes.Detalhe.Tributacao.Federal
@@ -128,6 +150,58 @@ namespace NFe.Classes.Informacoes.Detalhe.Tributacao.Federal
 
     /// <summary>IPI not taxed.</summary>
     public class IPINT : IPIBasico
+    {
+    }
+
+    /// <summary>Base of the PIS groups.</summary>
+    public abstract class PISBasico
+    {
+        public string CST { get; set; }
+    }
+
+    /// <summary>PIS by rate (CST 01, 02).</summary>
+    public class PISAliq : PISBasico
+    {
+        public decimal vBC { get; set; }
+
+        public decimal pPIS { get; set; }
+
+        public decimal vPIS { get; set; }
+    }
+
+    /// <summary>PIS not taxed (CST 04 to 09).</summary>
+    public class PISNT : PISBasico
+    {
+    }
+
+    /// <summary>PIS of other operations (CST 49 to 99), same values as PISAliq.</summary>
+    public class PISOutr : PISAliq
+    {
+    }
+
+    /// <summary>Base of the COFINS groups.</summary>
+    public abstract class COFINSBasico
+    {
+        public string CST { get; set; }
+    }
+
+    /// <summary>COFINS by rate (CST 01, 02).</summary>
+    public class COFINSAliq : COFINSBasico
+    {
+        public decimal vBC { get; set; }
+
+        public decimal pCOFINS { get; set; }
+
+        public decimal vCOFINS { get; set; }
+    }
+
+    /// <summary>COFINS not taxed (CST 04 to 09).</summary>
+    public class COFINSNT : COFINSBasico
+    {
+    }
+
+    /// <summary>COFINS of other operations (CST 49 to 99), same values as COFINSAliq.</summary>
+    public class COFINSOutr : COFINSAliq
     {
     }
 }
