@@ -172,6 +172,7 @@ namespace Single
             services.AddSingleton<VisualizarVendasViewModel>();
             services.AddSingleton<ConciliacaoBancariaViewModel>();
             services.AddSingleton<ReajusteICMSViewModel>();
+            servicesDialog.AddSingleton<ReajusteICMSViewModel>();
             services.AddSingleton<NfePdvViewModel>();
             services.AddSingleton<MesasViewModel>();
             services.AddSingleton<MesaViewModel>();
