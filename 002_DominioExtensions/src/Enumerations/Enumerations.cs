@@ -245,7 +245,18 @@ namespace Dominio.Enumerations
 
     public enum FormatoImpressaoDanfe
     {
-
+        [Description("Sem DANFE")]
+        SemDanfe = 0,
+        [Description("Retrato")]
+        Retrato = 1,
+        [Description("Paisagem")]
+        Paisagem = 2,
+        [Description("Simplificado")]
+        Simplificado = 3,
+        [Description("DANFE NFC-e")]
+        DanfeNfce = 4,
+        [Description("Mensagem eletrônica")]
+        MensagemEletronica = 5
     }
 
     public enum FormatoRelatorio
@@ -290,7 +301,10 @@ namespace Dominio.Enumerations
 
     public enum IndicadorPagamento
     {
-
+        [Description("À vista")]
+        AVista = 0,
+        [Description("A prazo")]
+        APrazo = 1
     }
 
     public enum IndicadorPresencaComprador
@@ -320,12 +334,32 @@ namespace Dominio.Enumerations
 
     public enum ModalidadeBaseIcms
     {
-
+        [Description("Margem de valor agregado")]
+        MargemValorAgregado = 0,
+        [Description("Pauta")]
+        Pauta = 1,
+        [Description("Preço tabelado máximo")]
+        PrecoTabeladoMaximo = 2,
+        [Description("Valor da operação")]
+        ValorOperacao = 3
     }
 
     public enum ModalidadeBaseIcmsSubstituido
     {
-
+        [Description("Preço tabelado")]
+        PrecoTabelado = 0,
+        [Description("Lista negativa")]
+        ListaNegativa = 1,
+        [Description("Lista positiva")]
+        ListaPositiva = 2,
+        [Description("Lista neutra")]
+        ListaNeutra = 3,
+        [Description("Margem de valor agregado")]
+        MargemValorAgregado = 4,
+        [Description("Pauta")]
+        Pauta = 5,
+        [Description("Valor da operação")]
+        ValorOperacao = 6
     }
 
     public enum ModalidadeFrete
@@ -446,7 +480,10 @@ namespace Dominio.Enumerations
 
     public enum OperacaoConsumidor
     {
-
+        [Description("Normal")]
+        Normal = 0,
+        [Description("Consumidor final")]
+        ConsumidorFinal = 1
     }
 
     public enum OperacaoFinanceiraCom
@@ -489,7 +526,8 @@ namespace Dominio.Enumerations
 
     public enum ProcessoEmissaoNfe
     {
-
+        [Description("Aplicativo do contribuinte")]
+        AplicativoContribuinte = 0
     }
 
     public enum ProvedorNfse
@@ -728,7 +766,10 @@ namespace Dominio.Enumerations
 
     public enum TipoEmissaoNfe
     {
-
+        [Description("Normal")]
+        Normal = 1,
+        [Description("Contingência off-line NFC-e")]
+        ContingenciaOffLine = 9
     }
 
     public enum TipoEntidade

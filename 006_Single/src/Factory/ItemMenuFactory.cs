@@ -651,7 +651,7 @@ namespace Single.Factory
             }
             else if (type == typeof(ReajusteICMSViewModel))
             {
-                return Cadastros(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.ReajusteICMS);
+                return Fiscal(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.ReajusteICMS);
             }
             else if (type == typeof(LancamentoFinanceiroViewModel))
             {
