@@ -53,7 +53,6 @@ namespace Single
             ILogger<App>? logger = App.Current.Services?.GetService<ILogger<App>>();
 
             await UpdateHelper.UpdateApp(logger);
-            LocalFileHelper.VerifySchemas();
 
             Login? _login = Services?.GetRequiredService<Login>();
             _login?.Show();

@@ -45,6 +45,7 @@ namespace Single.Extensions
             configServico.DefineVersaoServicosAutomaticamente = true;
             configServico.VersaoLayout = DFe.Classes.Flags.VersaoServico.Versao400;
             configServico.tpEmis = NFe.Classes.Informacoes.Identificacao.Tipos.TipoEmissao.teNormal;
+            LocalFileHelper.VerifySchemas();
             configServico.DiretorioSchemas = LocalFileHelper.PATHSCHEMAS;
             configServico.DiretorioSalvarXml = LocalFileHelper.PATHNFEXML;
             configServico.SalvarXmlServicos = true;

@@ -21,6 +21,7 @@ namespace Single.Extensions
         public static ConfigNfse ToConfigNfse(this ConfiguracaoNfseDTO configuracaoNfse, ISessionService service)
         {
             EmpresaDTO empresa = service.Empresa;
+            LocalFileHelper.VerifySchemas();
 
             ConfigNfse result = new ConfigNfse
             {
