@@ -138,6 +138,7 @@ namespace Single.Extensions
             itemMovimento.NItem = itemVenda.NItem;
             itemMovimento.Quantidade = itemVenda.Quantidade;
             itemMovimento.UnidadeMedida = itemVenda.UnidadeMedida;
+            itemMovimento.QuantidadeConvertida = itemVenda.Produto.QuantidadeConvertida(itemVenda.UnidadeMedida, itemVenda.Quantidade);
 
             // Movimentar runs before the fiscal setup. Fiscal data is applied to the item after
             // stock handling.

@@ -162,7 +162,7 @@ namespace Single.Factory
                 Items = new List<ItemMenu>
                 {
                     new() { SubModule = SubModules.NaturezaOperacao, Modulo = Modules.Cadastros, Page = Pages.BuscaNaturezaOperacao, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.NaturezaOperacao}|View") ?? false },
-                    new() { SubModule = SubModules.FormaPagamento, Modulo = Modules.Cadastros, Page = Pages.BuscaFormaPagamento, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.NaturezaOperacao}|View") ?? false },
+                    new() { SubModule = SubModules.FormaPagamento, Modulo = Modules.Cadastros, Page = Pages.BuscaFormaPagamento, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.FormaPagamento}|View") ?? false },
                     new() { SubModule = SubModules.TipoPagamento, Modulo = Modules.Cadastros, Page = Pages.BuscaTipoPagamento, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.TipoPagamento}|View") ?? false },
                     new() { SubModule = SubModules.Cartao, Modulo = Modules.Cadastros, Page = Pages.BuscaCartao, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Cartao}|View") ?? false },
                 }
@@ -243,7 +243,7 @@ namespace Single.Factory
                     new() { SubModule = SubModules.Boleto, Modulo = Modules.Configuracoes, Page = Pages.BuscaConfiguracaoBoleto, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Boleto}|View") ?? false },
                     new() { SubModule = SubModules.NFe, Modulo = Modules.Configuracoes, Page = Pages.ConfiguracaoNfe, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.NFe}|View") ?? false },
                     new() { SubModule = SubModules.NFSe, Modulo = Modules.Configuracoes, Page = Pages.ConfiguracaoNfse, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.NFSe}|View") ?? false },
-                    new() { SubModule = SubModules.Financeira, Modulo = Modules.Configuracoes, Page = Pages.ConfiguracaoFinanceira, IsEnabled = session?.CanAcaoUsuario($"{Modules.Cadastros}|{SubModules.Financeira}|View") ?? false },
+                    new() { SubModule = SubModules.Financeira, Modulo = Modules.Configuracoes, Page = Pages.ConfiguracaoFinanceira, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Financeira}|View") ?? false },
                     new() { SubModule = SubModules.Email, Modulo = Modules.Configuracoes, Page = Pages.BuscaConfiguracaoEmail, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Email}|View") ?? false },
                     new() { SubModule = SubModules.Pdv, Modulo = Modules.Configuracoes, Page = Pages.BuscaConfiguracaoPdv, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Pdv}|View") ?? false },
                     new() { SubModule = SubModules.Pix, Modulo = Modules.Configuracoes, Page = Pages.ConfiguracaoPix, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Pix}|View") ?? false },
