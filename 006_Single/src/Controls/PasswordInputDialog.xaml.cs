@@ -69,6 +69,9 @@ namespace Single.Controls
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
 
+        // PasswordBox.Password cannot be bound, so each change is copied to Password.
+        private void passwordBox_PasswordChanged(object sender, RoutedEventArgs e) => Password = passwordBox.Password;
+
         private void passwordBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Enter || e.Key == Key.Return)

@@ -121,6 +121,14 @@ namespace Single.View
                 }
             }
         }
+        // PasswordBox.Password cannot be bound, so each change is copied to the view model.
+        private void Password_Changed(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is not LoginViewModel vm) return;
+            vm.Password = txtPassword.Password;
+            vm.Senha = txtChoosePassword.Password;
+            vm.ConfirmarSenha = txtConfirmPassword.Password;
+        }
         private void Window_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Escape)

@@ -37,6 +37,11 @@ namespace Single.View
             frame.Navigated += (s, e) => { while (frame.RemoveBackEntry() != null) { } };
             Closed += (s, e) => Application.Current.Shutdown();
 
+            // Built before sign-in so their view models already receive the sign-in messages
+            // (OpenMainWindowMsg, ReloadPdvMsg) that SessionHelper and LoginViewModel send.
+            _main = new Main();
+            _pdv = new MainPDV();
+
             RegisterMessages();
         }
 
