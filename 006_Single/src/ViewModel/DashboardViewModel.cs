@@ -53,8 +53,19 @@ namespace Single.ViewModel
 
         private readonly int MAXGRID = 5;
 
+        /// <summary>
+        /// Lists the saved templates, followed by the placeholder that SelectTemplate turns into a new
+        /// one, and shows the first saved template.
+        /// </summary>
         protected override async void Loaded()
         {
+            var result = await ApiHandler.TemplateDashboardController().Search(new Dominio.Info.SearchInfo());
+            if (!result.ProccessResult(this))
+                return;
+
+            Templates = new ObservableCollection<TemplateDashboardDTO>(result.Value?.Items ?? new List<TemplateDashboardDTO>()) { new TemplateDashboardDTO() };
+            if (Template == null || !Templates.Contains(Template))
+                Template = Templates.FirstOrDefault(x => !x.IsNew);
         }
 
         #region Commands
