@@ -63,7 +63,12 @@ namespace Single.Tests
         }
     }
 
-    public class NfeTests(NfeFixture fixture) : IClassFixture<NfeFixture>
+    /// <summary>The tests that reach the API share one stand-in, since ApiClient's client is static.</summary>
+    [CollectionDefinition(nameof(NfeFixture))]
+    public class ApiCollection : ICollectionFixture<NfeFixture>;
+
+    [Collection(nameof(NfeFixture))]
+    public class NfeTests(NfeFixture fixture)
     {
         private static readonly XNamespace Ns = "http://www.portalfiscal.inf.br/nfe";
 

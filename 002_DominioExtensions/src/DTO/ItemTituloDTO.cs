@@ -5,7 +5,7 @@ namespace Dominio.DTO
         private decimal? juros;
         private decimal? mora;
 
-        public List<LancamentoFinanceiroDTO> LancamentosFinanceiro { get; set; }
+        public List<LancamentoFinanceiroDTO> LancamentosFinanceiro { get; set; } = new();
         public DateTime? DataEmissao { get; set; }
         public DateTime? DataVencimento { get; set; }
         public decimal JurosTitulo { get; set; }
@@ -16,7 +16,7 @@ namespace Dominio.DTO
         /// </summary>
         public event Action? JurosMoraDelegate;
         public int Parcela { get; set; }
-        public List<BoletoDTO> Boletos { get; set; }
+        public List<BoletoDTO> Boletos { get; set; } = new();
         public decimal APagar { get; set; }
         public decimal? Juros
         {

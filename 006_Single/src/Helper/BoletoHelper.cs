@@ -67,12 +67,17 @@ namespace Single.Helper
             // Without an explicit configuration the first boleto's is used; an empty list then
             // fails with error 107.
             configuracaoBoleto ??= boletos.FirstOrDefault()?.ConfiguracaoBoleto;
+            // The number is taken from the stored configuration (the boleto's copy may be older)
+            // and saved back, so the next remittance gets the next number.
+            if (configuracaoBoleto != null)
+                configuracaoBoleto = (await ApiClient.ApiHandler.ConfiguracaoBoletoController().Get(configuracaoBoleto.Id)).Value ?? configuracaoBoleto;
 
             var codigo = configuracaoBoleto?.GerarCodigo();
             if (string.IsNullOrWhiteSpace(codigo))
             {
                 return Result<bool>.Fail(new Error(107, "Não foi possível gerar o código de remessa"));
             }
+            await ApiClient.ApiHandler.ConfiguracaoBoletoController().Save(configuracaoBoleto, true);
 
             // The default name is day and month plus the code, e.g. 5 March with code ABC gives
             // 0503ABC.REM.

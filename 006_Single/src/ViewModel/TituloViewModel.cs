@@ -1,13 +1,15 @@
 using CommunityToolkit.Mvvm.Input;
 using Dominio.DTO;
+using Dominio.Extensions;
 using Single.Services;
 using System.Collections.ObjectModel;
 
 namespace Single.ViewModel
 {
     /// <summary>
-    /// Bill screen: the bill and its installments, with side panels for the financial entries of an
-    /// installment, for picking an installment and for adding entries.
+    /// Bill screen: the bill and its installments, with a side panel for the financial entries of an
+    /// installment. The panels for picking an installment and for adding entries are unfinished (no
+    /// opener): the page's code only closes them.
     /// </summary>
     public class TituloViewModel : CadastroBaseViewModel<TituloDTO>
     {
@@ -24,6 +26,19 @@ namespace Single.ViewModel
         public RelayCommand<ItemTituloDTO> LancamentosCommand { get; set; }
 
         public List<ItemTituloDTO>? ItemTitulos => Entity?.ItemTitulos;
+
+        /// <summary>
+        /// A title with no instalments gets them from its payment form before it is saved.
+        /// </summary>
+        public override Task<TituloDTO> Save()
+        {
+            if (Entity != null && (Entity.ItemTitulos == null || Entity.ItemTitulos.Count == 0))
+            {
+                Entity.GerarParcelas();
+                RaisePropertyChanged(nameof(ItemTitulos));
+            }
+            return base.Save();
+        }
 
         /// <summary>
         /// Shows the entries of the installment; null closes the panel.
