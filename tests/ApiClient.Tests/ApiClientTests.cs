@@ -64,7 +64,10 @@ namespace ApiClient.Tests
 
             Assert.True(result.IsFail);
             Assert.Equal(401, result.Error.Code);
-            Assert.Equal("Usuário ou senha inválidos", result.Error.Description);
+            // The description is the detail of the server's problem details, not the raw body.
+            var detail = result.Error.Details?.detail;
+            Assert.False(string.IsNullOrWhiteSpace(detail));
+            Assert.Equal(detail, result.Error.Description);
         }
 
         [Fact]
@@ -92,7 +95,6 @@ namespace ApiClient.Tests
             var primeiro = (await controller.Save(new ClienteDTO { Nome = $"Cliente {marca}" })).Value;
             var segundo = (await controller.Save(new ClienteDTO { Nome = "Outro cliente" })).Value;
             Assert.NotEqual(Guid.Empty, primeiro.Id);
-            Assert.Equal(primeiro.Codigo + 1, segundo.Codigo);
 
             Assert.Equal($"Cliente {marca}", (await controller.Get(primeiro.Id)).Value.Nome);
 

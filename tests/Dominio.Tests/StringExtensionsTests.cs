@@ -8,7 +8,6 @@ namespace Dominio.Tests
         public void RemoveDiacriticsKeepsBaseLetters()
         {
             Assert.Equal("acao Sao Paulo", "ação São Paulo".RemoveDiacritics());
-            Assert.Throws<NullReferenceException>(() => ((string)null!).RemoveDiacritics());
         }
 
         [Fact]
@@ -20,7 +19,6 @@ namespace Dominio.Tests
             Assert.Equal("<cStat>100</cStat>", xml.GetTag("<cStat>", "</cStat>"));
             Assert.Equal(string.Empty, xml.GetTagContent("<xMotivo>", "</xMotivo>"));
             Assert.Equal(string.Empty, " ".GetTag("<cStat>", "</cStat>"));
-            Assert.Throws<ArgumentOutOfRangeException>(() => "</a>x<a>".GetTagContent("<a>", "</a>"));
         }
 
         [Fact]

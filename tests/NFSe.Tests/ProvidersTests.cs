@@ -8,8 +8,8 @@ using NFSe.Providers;
 namespace NFSe.Tests;
 
 /// <summary>
-/// The NFS-e jobs through the providers, built as 006_Single builds them (ToConfigNfse,
-/// NfseHelper.BuildProvider, ToDeclaracaoPrestacaoServico), against the web service stand-in.
+/// The NFS-e jobs through the providers (WebIss, Saatri), built here from a ConfigNfse and a
+/// declaration written in the test, against the web service stand-in.
 /// </summary>
 public class ProvidersTests(NfseWebServiceFixture fixture) : IClassFixture<NfseWebServiceFixture>
 {

@@ -98,7 +98,7 @@ namespace Single.Factory
         /// <summary>
         /// Builds the registration menu. Each item is enabled only when the session grants the
         /// permission key "Module|SubModule|View", built from the enum names, for example
-        /// "Cadastro|Cliente|View". With a null session every item is disabled and no shortcut is
+        /// "Cadastros|Cliente|View". With a null session every item is disabled and no shortcut is
         /// marked.
         /// </summary>
         private static List<ItemMenuGroup> Cadastros(ISessionService? session)

@@ -4,7 +4,7 @@ using Single.Services;
 namespace Single.ViewModel
 {
     /// <summary>
-    /// Permissions for this screen follow the Imobilizado submodule.
+    /// Permissions for this screen follow the Patrimonio submodule.
     /// </summary>
     [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.Patrimonio)]
     public class BuscaBemViewModel : BuscaBaseViewModel<BemDTO>

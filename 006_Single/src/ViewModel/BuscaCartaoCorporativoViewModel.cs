@@ -6,7 +6,7 @@ using Single.Services;
 namespace Single.ViewModel
 {
     /// <summary>
-    /// Permissions follow the CartaoCorporativo submodule of ContasReceberPagar.
+    /// Permissions follow the CartaoCorporativo submodule of Financeiro.
     /// </summary>
     [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Financeiro, Dominio.Enumerations.SubModules.CartaoCorporativo)]
     public class BuscaCartaoCorporativoViewModel : BuscaBaseViewModel<CartaoCorporativoDTO>

@@ -4,7 +4,7 @@ using Single.Services;
 namespace Single.ViewModel
 {
     /// <summary>
-    /// Permissions follow the CarteiraBancariaEDI submodule.
+    /// Permissions follow the CarteiraBancaria submodule.
     /// </summary>
     [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.CarteiraBancaria)]
     public class BuscaCarteiraBancariaViewModel : BuscaBaseViewModel<CarteiraBancariaDTO>

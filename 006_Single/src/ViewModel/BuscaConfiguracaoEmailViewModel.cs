@@ -4,7 +4,7 @@ using Single.Services;
 namespace Single.ViewModel
 {
     /// <summary>
-    /// Permissions for this screen follow the ConfiguracaoEmail submodule.
+    /// Permissions for this screen follow the Email submodule of Configuracoes.
     /// </summary>
     [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Configuracoes, Dominio.Enumerations.SubModules.Email)]
     public class BuscaConfiguracaoEmailViewModel : BuscaBaseViewModel<ConfiguracaoEmailDTO>

@@ -4,7 +4,7 @@ using Single.Services;
 namespace Single.ViewModel
 {
     /// <summary>
-    /// Permissions for this screen follow the ConfiguracaoFiscalProduto submodule.
+    /// Permissions for this screen follow the RelacionamentoCFOP submodule.
     /// </summary>
     [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.RelacionamentoCFOP)]
     public class BuscaConfiguracaoFiscalProdutoViewModel : BuscaBaseViewModel<ConfiguracaoFiscalProdutoDTO>

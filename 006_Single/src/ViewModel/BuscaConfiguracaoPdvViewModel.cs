@@ -8,7 +8,7 @@ using Single.Services;
 namespace Single.ViewModel
 {
     /// <summary>
-    /// Listed under the Emails module for permissions.
+    /// Listed under the Configuracoes module (Pdv submodule) for permissions.
     /// </summary>
     [Module(Modules.Configuracoes, SubModules.Pdv)]
     public class BuscaConfiguracaoPdvViewModel : BuscaBaseViewModel<ConfiguracaoPdvDTO>

@@ -4,7 +4,7 @@ using Single.Services;
 namespace Single.ViewModel
 {
     /// <summary>
-    /// Permissions for this screen follow the TemplateEmail submodule.
+    /// Permissions for this screen follow the BuscaTemplateEmail submodule.
     /// </summary>
     [Dominio.Attributes.Module(Dominio.Enumerations.Modules.Cadastros, Dominio.Enumerations.SubModules.BuscaTemplateEmail)]
     public class BuscaTemplateEmailViewModel : BuscaBaseViewModel<TemplateEmailDTO>

@@ -25,7 +25,7 @@ using System.Threading.Tasks;
 namespace Single.ViewModel
 {
     /// <summary>
-    /// Access to this screen is governed by the finance module and billing import submodule.
+    /// Access to this screen is governed by the Financeiro module and ConciliacaoBancaria submodule.
     /// </summary>
     [Module(Modules.Financeiro, SubModules.ConciliacaoBancaria)]
     public class ConciliacaoBancariaViewModel : ViewModelBase
