@@ -1,8 +1,10 @@
 using Dominio.DTO;
 using Dominio.Enumerations;
 using Single.Factory;
+using Single.Model;
 using Single.ModelView;
 using Single.Services;
+using Single.ViewModel;
 
 namespace Single.Tests
 {
@@ -70,6 +72,37 @@ namespace Single.Tests
             Assert.Equal([Pages.BuscaCliente, Pages.FluxoTitulo, Pages.ReajusteICMS], grupos.SelectMany(x => x.Items).Select(x => x.Page!.Value));
             Assert.All(grupos.SelectMany(x => x.Items), x => Assert.True(x.Atalho));
             Assert.Empty(ItemMenuFactory.GetItems(Modules.Atalho, null));
+        }
+
+        [Fact]
+        public void AcoesUsuario_GrantEveryKeyTheMenusAndThePdvModeCheck()
+        {
+            var session = Sessao(Roles.Usuario, AcaoUsuarioFactory.GetAcoesUsuario().Select(x => x.Id));
+
+            foreach (var modulo in Modulos)
+                Assert.All(ItemMenuFactory.GetItems(modulo, session).SelectMany(x => x.Items), x => Assert.True(x.IsEnabled, Chave(x)));
+            // Built without its constructor, which reaches the WPF application.
+            var main = (MainViewModel)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(MainViewModel));
+            typeof(ViewModelBase).GetField("<Session>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.SetValue(main, session);
+            Assert.True(main.CanOpenWindowMode(MainMode.Pdv));
+        }
+
+        [Fact]
+        public void GetItemMenuFromType_AnswersForEveryRecordPageOfTheMenus()
+        {
+            // Left out: record pages that no menu item leads to (the company dialog of the control
+            // panel, the PDV table, NCM listed for support only) and the two settings screens that
+            // their menu item opens with no record dialog.
+            Type[] semMenu = [typeof(CadastroEmpresaViewModel), typeof(MesaViewModel), typeof(CadastroNcmViewModel), typeof(ConfiguracaoFinanceiroViewModel), typeof(EmpresaViewModel)];
+            static bool Cadastro(Type? t) => t != null && (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(CadastroBaseViewModel<>) || Cadastro(t.BaseType));
+
+            Type?[] todos;
+            try { todos = typeof(MainViewModel).Assembly.GetTypes(); }
+            catch (System.Reflection.ReflectionTypeLoadException e) { todos = e.Types; }
+            var tipos = todos.OfType<Type>().Where(x => !x.IsAbstract && !x.ContainsGenericParameters && Cadastro(x.BaseType)).Except(semMenu).ToList();
+
+            Assert.Contains(typeof(CadastroAdministradoraViewModel), tipos);
+            Assert.All(tipos, x => Assert.True(ItemMenuFactory.GetItemMenuFromType(x) != null && ItemMenuFactory.GetLinkPageFromType(x) != null, x.Name));
         }
     }
 }

@@ -222,7 +222,38 @@ namespace Dominio.Enumerations
 
     public enum EspecieDocumentoBoleto
     {
-
+        [Description("DM - Duplicata mercantil")]
+        DM = 2,
+        [Description("DS - Duplicata de serviço")]
+        DS = 4,
+        [Description("LC - Letra de câmbio")]
+        LC = 7,
+        [Description("NP - Nota promissória")]
+        NP = 12,
+        [Description("NS - Nota de seguro")]
+        NS = 16,
+        [Description("RC - Recibo")]
+        RC = 17,
+        [Description("FAT - Fatura")]
+        FAT = 18,
+        [Description("ND - Nota de débito")]
+        ND = 19,
+        [Description("AP - Apólice de seguro")]
+        AP = 20,
+        [Description("ME - Mensalidade escolar")]
+        ME = 21,
+        [Description("PC - Parcela de consórcio")]
+        PC = 22,
+        [Description("NF - Nota fiscal")]
+        NF = 23,
+        [Description("DD - Documento de dívida")]
+        DD = 24,
+        [Description("CC - Cartão de crédito")]
+        CC = 31,
+        [Description("BDP - Boleto de proposta")]
+        BDP = 32,
+        [Description("Outros")]
+        Outros = 99
     }
 
     public enum ExigibilidadeIss
@@ -329,7 +360,10 @@ namespace Dominio.Enumerations
 
     public enum LayoutBoleto
     {
-
+        [Description("CNAB 240")]
+        CNAB240 = 240,
+        [Description("CNAB 400")]
+        CNAB400 = 400
     }
 
     public enum ModalidadeBaseIcms
@@ -516,7 +550,12 @@ namespace Dominio.Enumerations
 
     public enum OrigemLancamentoFinanceiro
     {
-
+        [Description("Manual")]
+        Manual,
+        [Description("Título")]
+        Titulo,
+        [Description("Transferência")]
+        Transferencia
     }
 
     public enum PeriodoDashboard
@@ -553,7 +592,14 @@ namespace Dominio.Enumerations
 
     public enum RegimeTributario
     {
-
+        [Description("Simples Nacional")]
+        SimplesNacional = 1,
+        [Description("Lucro Presumido")]
+        LucroPresumido = 2,
+        [Description("Lucro Real")]
+        LucroReal = 3,
+        [Description("Microempreendedor Individual (MEI)")]
+        MicroempreendedorIndividual = 4
     }
 
     public enum ResponsavelRetencao
@@ -625,7 +671,12 @@ namespace Dominio.Enumerations
 
     public enum StatusNfse
     {
-
+        [Description("Pendente")]
+        Pendente,
+        [Description("Autorizada")]
+        Autorizada,
+        [Description("Cancelada")]
+        Cancelada
     }
 
     public enum SubModules
@@ -638,6 +689,8 @@ namespace Dominio.Enumerations
         BaixaTitulo,
         [Description("Boletos")]
         Boleto,
+        [Description("Caixa")]
+        Caixa,
         [Description("Modelos de e-mail")]
         BuscaTemplateEmail,
         [Description("Cartões")]
@@ -867,7 +920,12 @@ namespace Dominio.Enumerations
 
     public enum Turno
     {
-
+        [Description("Primeiro turno")]
+        Primeiro,
+        [Description("Segundo turno")]
+        Segundo,
+        [Description("Terceiro turno")]
+        Terceiro
     }
 
     public enum UnidadeMedida
@@ -900,5 +958,9 @@ namespace Dominio.Enumerations
 
     public enum VersaoQrCode
     {
+        [Description("1.00")]
+        QrCodeVersao1 = 1,
+        [Description("2.00")]
+        QrCodeVersao2 = 2
     }
 }

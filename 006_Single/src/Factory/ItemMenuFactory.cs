@@ -575,11 +575,11 @@ namespace Single.Factory
             }
             else if (type == typeof(CadastroConfiguracaoBoletoViewModel))
             {
-                return Cadastros(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaConfiguracaoBoleto);
+                return Configuracoes(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaConfiguracaoBoleto);
             }
             else if (type == typeof(CadastroConfiguracaoEmailViewModel))
             {
-                return Cadastros(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaConfiguracaoEmail);
+                return Configuracoes(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaConfiguracaoEmail);
             }
             else if (type == typeof(CadastroConfiguracaoFiscalProdutoViewModel))
             {
@@ -679,7 +679,7 @@ namespace Single.Factory
             }
             else if (type == typeof(CadastroContratoViewModel))
             {
-                return Cadastros(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaContrato);
+                return Servicos(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaContrato);
             }
             else if (type == typeof(CadastroPerfilUsuarioViewModel))
             {
@@ -687,11 +687,39 @@ namespace Single.Factory
             }
             else if (type == typeof(CadastroRelatorioViewModel))
             {
-                return Relatorios(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaRelatorio);
+                return Cadastros(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaRelatorio);
             }
             else if (type == typeof(CadastroTemplateEmailViewModel))
             {
-                return Relatorios(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaTemplateEmail);
+                return Cadastros(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaTemplateEmail);
+            }
+            else if (type == typeof(CadastroAdministradoraViewModel))
+            {
+                return Cadastros(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaAdministradora);
+            }
+            else if (type == typeof(CadastroGrupoEmpresarialViewModel))
+            {
+                return Configuracoes(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.Empresa);
+            }
+            else if (type == typeof(CadastroCartaoViewModel))
+            {
+                return Cadastros(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaCartao);
+            }
+            else if (type == typeof(CadastroConfiguracaoPdvViewModel))
+            {
+                return Configuracoes(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.BuscaConfiguracaoPdv);
+            }
+            else if (type == typeof(ConfiguracaoNfeViewModel))
+            {
+                return Configuracoes(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.ConfiguracaoNfe);
+            }
+            else if (type == typeof(ConfiguracaoNfseViewModel))
+            {
+                return Configuracoes(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.ConfiguracaoNfse);
+            }
+            else if (type == typeof(ConfiguracaoPixViewModel))
+            {
+                return Configuracoes(null).SelectMany(x => x.Items ?? new List<ItemMenu>()).FirstOrDefault(x => x.Page == Pages.ConfiguracaoPix);
             }
             else
             {
@@ -846,6 +874,30 @@ namespace Single.Factory
             else if (type == typeof(CadastroPerfilUsuarioViewModel))
             {
                 return "View/Configuracoes/CadastroPerfilUsuario.xaml";
+            }
+            else if (type == typeof(CadastroAdministradoraViewModel))
+            {
+                return "View/Cadastros/CadastroAdministradora.xaml";
+            }
+            else if (type == typeof(CadastroGrupoEmpresarialViewModel))
+            {
+                return "View/Cadastros/CadastroGrupoEmpresarial.xaml";
+            }
+            else if (type == typeof(CadastroCartaoViewModel))
+            {
+                return "View/Cadastros/CadastroCartao.xaml";
+            }
+            else if (type == typeof(CadastroRelatorioViewModel))
+            {
+                return "View/Cadastros/CadastroRelatorio.xaml";
+            }
+            else if (type == typeof(CadastroTemplateEmailViewModel))
+            {
+                return "View/Cadastros/CadastroTemplateEmail.xaml";
+            }
+            else if (type == typeof(ConfiguracaoPixViewModel))
+            {
+                return "View/Configuracoes/ConfiguracaoPix.xaml";
             }
             else
             {

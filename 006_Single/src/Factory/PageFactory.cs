@@ -160,7 +160,10 @@ namespace Single.Factory
             if (typeof(T) == typeof(Dominio.DTO.ReajusteICMSDTO))
                 return new View.Fiscal.ReajusteICMS(true);
 
-            // Reached for any EntityDTO type without a screen, including NcmDTO. Callers must
+            if (typeof(T) == typeof(Dominio.DTO.NcmDTO))
+                return new CadastroNcm(true);
+
+            // Reached for any EntityDTO type without a screen. Callers must
             // check for null before showing the page.
             return null;
         }
@@ -277,8 +280,6 @@ namespace Single.Factory
             if (typeof(T) == typeof(Dominio.DTO.ServicoDTO))
                 return dialog ? App.Current.ServicesDialog?.GetService<ServicoViewModel>() : App.Current.Services?.GetService<ServicoViewModel>();
 
-            // NcmDTO has a view model branch here but no branch in GetPage. For this type GetPage
-            // returns null while this method can return a view model.
             if (typeof(T) == typeof(Dominio.DTO.NcmDTO))
                 return dialog ? App.Current.ServicesDialog?.GetService<CadastroNcmViewModel>() : App.Current.Services?.GetService<CadastroNcmViewModel>();
 

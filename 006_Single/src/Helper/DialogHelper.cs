@@ -467,8 +467,7 @@ namespace Single.Helper
 
                 if (page is null)
                 {
-                    // This early return comes after SetModal(true) and does not call
-                    // SetModal(false), so on this path the main window stays modal.
+                    MainWindow.THIS?.SetModal(false, false);
                     return default;
                 }
 

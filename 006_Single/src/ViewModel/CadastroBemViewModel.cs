@@ -38,9 +38,9 @@ public class CadastroBemViewModel : CadastroBaseViewModel<BemDTO>
 
     protected override async void SetEntity()
     {
-        // Saved vehicles are refetched through the vehicle endpoint so the entity becomes a
-        // VeiculoDTO carrying Placa; base.SetEntity runs only after that fetch completes.
-        if (Entity?.IsNew == false && Entity.TipoBem == Dominio.Enumerations.TipoBem.VEICULO)
+        // A saved vehicle that is not yet a VeiculoDTO is refetched through the vehicle endpoint so
+        // it carries Placa; base.SetEntity runs only after that fetch completes.
+        if (Entity?.IsNew == false && Entity.TipoBem == Dominio.Enumerations.TipoBem.VEICULO && Entity is not VeiculoDTO)
         {
             Entity = (await ApiHandler.BemController().GetVeiculo(Entity.Id)).Value;
         }

@@ -20,6 +20,7 @@ using Single.Services;
 
 namespace Single.ViewModel;
 
+[Dominio.Attributes.Module(Modules.PDV, SubModules.Caixa)]
 public class MainPdvViewModel : ViewModelBase
 {
     protected IPdvBus PdvBus
