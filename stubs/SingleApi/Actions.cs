@@ -67,8 +67,62 @@ namespace SingleApi
                 ["ValorTotal"] = g.Sum(x => J.Dec(x.Item["ValorTotal"]))
             }));
 
-        /// <summary>A plain rendering of a report request: its JSON as text (no layout engine here).</summary>
-        private static byte[] Render(JsonNode? info) => Encoding.UTF8.GetBytes(info?.ToJsonString() ?? "");
+        /// <summary>
+        /// A plain rendering of a report request (no layout engine here): a one-page PDF naming the
+        /// report and listing what the request asked for, one "field: value" line each.
+        /// </summary>
+        private static byte[] Render(string titulo, JsonNode? info)
+        {
+            var linhas = new List<string> { titulo };
+            void Listar(JsonNode? node, string path)
+            {
+                if (node is JsonObject o)
+                    foreach (var (key, value) in o)
+                        Listar(value, path == "" ? key : $"{path}.{key}");
+                else if (node is JsonArray a)
+                    for (int i = 0; i < a.Count; i++)
+                        Listar(a[i], $"{path}[{i}]");
+                else if (!string.IsNullOrEmpty(J.Str(node)))
+                    linhas.AddRange($"{path}: {J.Str(node)}".Chunk(90).Select(l => new string(l)));
+            }
+            Listar(info, "");
+            var texto = string.Join(" T*\n", linhas.Take(60).Select(l => "(" + new string(l.Select(ch => ch > 'ÿ' ? '?' : ch).ToArray()).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)") + ") Tj"));
+            var conteudo = $"BT /F1 10 Tf 12 TL 40 800 Td\n{texto}\nET";
+            string[] objetos =
+            [
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Resources << /Font << /F1 4 0 R >> >> /Contents 5 0 R >>",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>",
+                $"<< /Length {Encoding.Latin1.GetByteCount(conteudo)} >>\nstream\n{conteudo}\nendstream"
+            ];
+            var pdf = new StringBuilder("%PDF-1.4\n");
+            var posicoes = new List<int>();
+            for (int i = 0; i < objetos.Length; i++)
+            {
+                posicoes.Add(pdf.Length);
+                pdf.Append($"{i + 1} 0 obj\n{objetos[i]}\nendobj\n");
+            }
+            var xref = pdf.Length;
+            pdf.Append($"xref\n0 {objetos.Length + 1}\n0000000000 65535 f \n");
+            posicoes.ForEach(p => pdf.Append($"{p:D10} 00000 n \n"));
+            pdf.Append($"trailer\n<< /Size {objetos.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
+            return Encoding.Latin1.GetBytes(pdf.ToString());
+        }
+
+        /// <summary>The report's name: the one asked for, else the stored report's, the file's or the entity's.</summary>
+        private static string Titulo(Call c, JsonNode? info) => J.Str(info?["Relatorio"]) ?? J.Str(c.Store.Find("relatorio", J.Id(info?["IdRelatorio"]))?["Descricao"])
+            ?? J.Str(info?["FileName"]) ?? $"Relatório {J.Str(info?["Entidade"])}".Trim();
+
+        /// <summary>A copy of the stored instalment with its title's Id, Codigo and natureza, as the title lists show it.</summary>
+        private static JsonObject Parcela(JsonObject titulo, JsonObject item) => ((JsonObject)item.DeepClone()).Also(i =>
+        {
+            i["IdTitulo"] = titulo["Id"]?.DeepClone();
+            i["CodigoTitulo"] = titulo["Codigo"]?.DeepClone();
+            i["NaturezaTitulo"] = titulo["Natureza"]?.DeepClone();
+        });
+
+        private static (JsonObject Owner, JsonObject Item) ItemTitulo(Call c, Guid id) => J.Nested(c.Store.Read("titulo"), "ItemTitulos").FirstOrDefault(x => J.Id(x.Item) == id);
 
         /// <summary>Actions that any set answers: search, navigate, companies, the person lookups, the current company's record.</summary>
         public static readonly Dictionary<string, Func<Call, object?>> Generic = new()
@@ -98,7 +152,7 @@ namespace SingleApi
             ["POST authentication/authenticate"] = c =>
             {
                 var usuario = First(c, "usuarios", "Login", J.Str(c.Obj["Login"]));
-                if (usuario == null || J.Str(usuario["Senha"]) != J.Str(c.Obj["Password"]))
+                if (usuario == null || string.IsNullOrEmpty(J.Str(usuario["Senha"])) || J.Str(usuario["Senha"]) != J.Str(c.Obj["Password"]))
                     throw new ApiException(401, "Usuário ou senha inválidos");
                 var token = Guid.NewGuid().ToString("N");
                 c.Server.Tokens.Add(token);
@@ -146,7 +200,15 @@ namespace SingleApi
             ["GET bem/veiculo"] = c => c.Store.Get("bem", c.Id),
             ["POST bem/veiculo"] = c => c.Save("bem", c.Obj),
 
-            ["POST boleto/gerar"] = c => J.Array(c.Arr.OfType<JsonObject>().Select(b => c.Save("boleto", b))),
+            // Each boleto is also listed in its instalment's Boletos (without its ItemTitulo).
+            ["POST boleto/gerar"] = c => J.Array(c.Arr.OfType<JsonObject>().Select(b => c.Save("boleto", b).Also(boleto =>
+            {
+                if (ItemTitulo(c, J.Id(boleto["ItemTitulo"])).Item is not { } item)
+                    return;
+                var boletos = J.List(item, "Boletos");
+                boletos.Where(x => J.Id(x) == J.Id(boleto)).ToList().ForEach(x => boletos.Remove(x));
+                boletos.Add(((JsonObject)boleto.DeepClone()).Also(x => x.Remove("ItemTitulo")));
+            }))),
             ["POST boleto/gerarfaturas"] = c =>
             {
                 foreach (var id in J.Ids(c.Obj["IdsFatura"]))
@@ -156,7 +218,17 @@ namespace SingleApi
             // The remittance and return files are plain lines "Id;Codigo;Valor" (no bank layout).
             ["POST boleto/remessa"] = c => Encoding.UTF8.GetBytes(string.Join("\n", c.Arr.Select(b => $"{J.Str(b?["Id"])};{J.Str(b?["Codigo"])};{J.Str(b?["Valor"])}"))),
             ["POST boleto/retorno"] = c => J.Array(Encoding.UTF8.GetString(Convert.FromBase64String(J.Str(c.Obj["Content"]) ?? "")).Split('\n', StringSplitOptions.RemoveEmptyEntries)
-                .Select(l => l.Split(';')).Select(f => new JsonObject { ["Id"] = f[0], ["ValorPago"] = J.Dec(f.Length > 2 ? f[2] : "0") })),
+                .Select(l => l.Split(';')).Select(f => new JsonObject
+                {
+                    ["Id"] = f[0],
+                    ["ValorPago"] = J.Dec(f.Length > 2 ? f[2] : "0"),
+                    // The stored boleto, with its instalment as the title now holds it.
+                    ["Boleto"] = c.Store.Find("boleto", J.Id(f[0]))?.DeepClone().AsObject().Also(b =>
+                    {
+                        if (ItemTitulo(c, J.Id(b["ItemTitulo"])) is ({ } titulo, { } item))
+                            b["ItemTitulo"] = Parcela(titulo, item);
+                    })
+                })),
 
             ["GET caixa/funcionarios"] = c => J.Array(Where(c, "movimento", "Caixa.Id", c.Id).GroupBy(m => J.Str(J.At(m, "Funcionario.Nome")) ?? "")
                 .Select(g => new JsonObject { ["Descricao"] = g.Key, ["Funcionario"] = g.Key, ["Quantidade"] = g.Count(), ["ValorTotal"] = g.Sum(m => J.Dec(m["ValorTotal"])) })),
@@ -169,7 +241,7 @@ namespace SingleApi
             },
             // Shifts are numbered by the sessions the PDV opened today.
             ["GET caixa/proximoturno"] = c => Where(c, "caixa", "Pdv.Id", c.Id).Count(x => J.Date(x["DataAbertura"])?.Date == DateTime.Today),
-            ["POST caixa/fechamento"] = c => Render(new JsonObject { ["Caixa"] = c.Store.Get("caixa", J.Id(c.Obj["IdCaixa"])).DeepClone(), ["Opcoes"] = c.Obj.DeepClone() }),
+            ["POST caixa/fechamento"] = c => Render($"Fechamento de caixa {J.Str(c.Store.Get("caixa", J.Id(c.Obj["IdCaixa"]))["Codigo"])}", c.Obj),
 
             ["DELETE cartao/item"] = c => J.Nested(c.Store.Read("cartao"), "Itens").Where(x => J.Id(x.Item) == c.Id).ToList()
                 .All(x => ((JsonArray)x.Owner["Itens"]!).Remove(x.Item)),
@@ -347,14 +419,14 @@ namespace SingleApi
 
             ["POST relatorio/entidades"] = c => J.Array(c.Store.Read("relatorio").Where(r => c.Arr.Any(e => J.Str(e) == J.Str(r["Entidade"])))),
 
-            ["POST report/print"] = c => Render(c.Body),
+            ["POST report/print"] = c => Render(Titulo(c, c.Body), c.Body),
             ["POST report/printzip"] = c =>
             {
                 using var zip = new MemoryStream();
                 using (var archive = new ZipArchive(zip, ZipArchiveMode.Create))
                     foreach (var (info, i) in c.Arr.Select((info, i) => (info, i)))
-                        using (var entry = archive.CreateEntry(J.Str(info?["FileName"]) ?? $"relatorio{i + 1}.txt").Open())
-                            entry.Write(Render(info));
+                        using (var entry = archive.CreateEntry($"{J.Str(info?["FileName"]) ?? $"relatorio{i + 1}"}.pdf").Open())
+                            entry.Write(Render(Titulo(c, info), info));
                 return zip.ToArray();
             },
 
@@ -372,7 +444,29 @@ namespace SingleApi
                 .Select(n => n["RetornoEnvioLoteRps"])),
             ["GET servico/maisvendidos"] = c => J.Array(J.Nested(c.Store.Read("servico"), "Itens").Where(x => x.Item["Produto"] is JsonObject)
                 .GroupBy(x => J.Id(x.Item["Produto"])).OrderByDescending(g => g.Sum(x => J.Dec(x.Item["Quantidade"]))).Take((int)(J.Num(c.Arg) ?? 0)).Select(g => g.First().Item["Produto"])),
-            ["POST servico/consultarps"] = c => c.Save("consultarps", c.Obj) != null,
+            // The query's result goes onto the NFS-e of its lot (and RPS, when given) and onto its service:
+            // with a number, the NFS-e is authorized.
+            ["POST servico/consultarps"] = c =>
+            {
+                var autorizada = !string.IsNullOrEmpty(J.Str(c.Obj["Numero"]));
+                foreach (var nfse in Where(c, "nfse", "RetornoEnvioLoteRps.Protocolo", J.Str(c.Obj["Protocolo"])).Where(n => c.Obj["NumeroRps"] == null
+                    || J.Is(n, "Rps.Numero", J.Str(c.Obj["NumeroRps"])) && (c.Obj["SerieRps"] == null || J.Is(n, "Rps.Serie", J.Str(c.Obj["SerieRps"])))))
+                {
+                    if (autorizada)
+                    {
+                        nfse["Numero"] = J.Str(c.Obj["Numero"]);
+                        nfse["CodigoVerificacao"] = J.Str(c.Obj["CodigoVerificacao"]);
+                        nfse["Autorizada"] = true;
+                    }
+                    if (nfse["RetornoConsultaLoteRps"] is not JsonObject retorno)
+                        nfse["RetornoConsultaLoteRps"] = retorno = new JsonObject { ["Id"] = Guid.NewGuid().ToString() };
+                    retorno["SituacaoLoteRps"] = autorizada ? "Autorizado" : c.Obj["SituacaoLote"]?.DeepClone();
+                    retorno["MensagemRetorno"] = J.Str(c.Obj["Erro"]);
+                    if (c.Store.Find("servico", J.Id(nfse["ServicoId"])) is { } servico)
+                        servico["Nfse"] = nfse.DeepClone();
+                }
+                return true;
+            },
             ["POST servico/nfse"] = c =>
             {
                 var nfse = c.Save("nfse", c.Obj);
@@ -389,7 +483,7 @@ namespace SingleApi
             ["POST tipopagamento/full"] = c => J.Array(c.Store.Read("tipopagamento").Select(t => ((JsonObject)t.DeepClone()).Also(x =>
                 x["FormasPagamento"] = J.Array(c.Store.Read("formapagamento").Where(f => J.Ids(f["IdsTipoPagamento"]).Contains(J.Id(t))))))),
 
-            ["GET titulo/itemtitulo"] = c => J.Nested(c.Store.Read("titulo"), "ItemTitulos").FirstOrDefault(x => J.Id(x.Item) == c.Id).Owner,
+            ["GET titulo/itemtitulo"] = c => ItemTitulo(c, c.Id).Owner,
             ["POST titulo/itens"] = c =>
             {
                 var rows = J.Nested(c.Store.Read("titulo"), "ItemTitulos").Select(x => new JsonObject
@@ -399,12 +493,14 @@ namespace SingleApi
                     ["IdTitulo"] = x.Owner["Id"]?.DeepClone(),
                     ["Cancelado"] = J.True(x.Owner["Cancelado"]),
                     ["ComBoleto"] = (x.Item["Boletos"] as JsonArray)?.Count > 0,
-                    ["ItemTitulo"] = ((JsonObject)x.Item.DeepClone()).Also(i => i["IdTitulo"] = x.Owner["Id"]?.DeepClone())
-                }).Where(r => J.True(c.Obj["Cancelados"]) || !J.True(r["Cancelado"])).ToList();
-                var result = EntityStore.Search(rows, c.Obj);
-                var pago = rows.Sum(r => J.Dec(J.At(r, "ItemTitulo.ValorPago")));
+                    ["TipoTitulo"] = J.At(x.Owner, "Natureza.TipoTitulo")?.DeepClone(),
+                    ["ItemTitulo"] = Parcela(x.Owner, x.Item)
+                }).Where(r => J.True(c.Obj["Cancelados"]) || !J.True(r["Cancelado"]));
+                var found = EntityStore.Filter(rows, c.Obj);
+                var result = EntityStore.Page(found, c.Obj);
+                var pago = found.Sum(r => J.Dec(J.At(r, "ItemTitulo.ValorPago")));
                 result["SaldoBaixado"] = pago;
-                result["SaldoABaixar"] = rows.Sum(r => J.Dec(J.At(r, "ItemTitulo.Valor"))) - pago;
+                result["SaldoABaixar"] = found.Sum(r => J.Dec(J.At(r, "ItemTitulo.Valor"))) - pago;
                 return result;
             },
 

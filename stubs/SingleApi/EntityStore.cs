@@ -1,6 +1,7 @@
 // Stand-in for the Single API server: the in-memory store of every entity, kept as JSON objects
 // in sets named after the route (clientes, produtos, titulo, ...), with the generic operations
 // every controller of ApiClient uses (save, get, search, navigate, delete).
+using System.Text.Json;
 using System.Text.Json.Nodes;
 
 namespace SingleApi
@@ -37,7 +38,8 @@ namespace SingleApi
         public JsonObject Get(string set, Guid id) => Find(set, id) ?? throw new ApiException(404, $"Registro {id} não encontrado");
 
         /// <summary>
-        /// Inserts or updates by Id. A new entity gets an Id and the next Codigo of its set; an
+        /// Inserts or updates by Id. A new entity gets an Id and the next Codigo of its set (of all
+        /// the people, for a person), and so does each record of its lists that has no Id; an
         /// update keeps the properties the client did not send (password, links).
         /// </summary>
         public JsonObject Save(string set, JsonObject entity, Guid? empresa)
@@ -47,6 +49,7 @@ namespace SingleApi
             var id = J.Id(entity);
             if (id == Guid.Empty)
                 entity["Id"] = (id = Guid.NewGuid()).ToString();
+            NewIds(entity);
             var index = list.FindIndex(e => J.Id(e.Data) == id);
             if (index >= 0)
             {
@@ -60,31 +63,103 @@ namespace SingleApi
             else
             {
                 if ((J.Num(entity["Codigo"]) ?? 0) == 0)
-                    entity["Codigo"] = list.Select(e => J.Num(e.Data["Codigo"]) ?? 0).DefaultIfEmpty(0).Max() + 1;
+                    entity["Codigo"] = (Pessoas.Contains(set, StringComparer.OrdinalIgnoreCase) ? Read("pessoas") : list.Select(e => e.Data))
+                        .Select(o => J.Num(o["Codigo"]) ?? 0).DefaultIfEmpty(0).Max() + 1;
                 entity["DataCadastro"] ??= DateTime.Now;
                 list.Add(new Entry(entity, empresa));
             }
             return entity;
         }
 
+        /// <summary>Every record held in a list of the entity (at any depth) that has no Id gets a new one.</summary>
+        private static void NewIds(JsonNode? node)
+        {
+            foreach (var child in node is JsonObject o ? o.Select(p => p.Value) : node as JsonArray ?? [])
+            {
+                if (node is JsonArray && child is JsonObject item && J.Id(item) == Guid.Empty)
+                    item["Id"] = Guid.NewGuid().ToString();
+                NewIds(child);
+            }
+        }
+
         public bool Delete(string set, Guid id) => Entries(set).RemoveAll(e => J.Id(e.Data) == id) > 0
             ? true : throw new ApiException(404, $"Registro {id} não encontrado");
 
+        /// <summary>One page of the items that Filter keeps, in its order.</summary>
+        public static JsonObject Search(IEnumerable<JsonObject> items, JsonNode? info) => Page(Filter(items, info), info);
+
+        private static readonly string[] NotFilters = ["Page", "Take", "Status", "Search", "OrderBy", "IdEmpresa"];
+
         /// <summary>
-        /// One page of the items matching the info's search text (in any text of the entity or
-        /// of the objects it holds, or its Codigo) and status, ordered by Codigo.
+        /// The items matching the info's search text (in any text of the entity or of the objects
+        /// it holds, or its Codigo), its status and each other non-empty field of the info that the
+        /// items have (see Field): equal values, or for a pair XInicio/XFinal the dates X between
+        /// them ("Todos" and "Ambos" keep all). Ordered as OrderBy says, then by Codigo.
         /// </summary>
-        public static JsonObject Search(IEnumerable<JsonObject> items, JsonNode? info)
+        public static List<JsonObject> Filter(IEnumerable<JsonObject> items, JsonNode? info)
         {
             var text = J.Str(info?["Search"]);
             var status = StatusFilter(J.Str(info?["Status"]));
             var found = items
                 .Where(o => string.IsNullOrWhiteSpace(text) || J.Str(o["Codigo"]) == text.Trim() || J.Texts(o, 2).Any(t => t.Contains(text.Trim(), StringComparison.OrdinalIgnoreCase)))
                 .Where(o => status == null || (J.Str(o["Status"]) ?? "Ativo") == status)
-                .OrderBy(o => J.Num(o["Codigo"]) ?? 0)
                 .ToList();
-            return Page(found, info);
+            foreach (var (key, value) in info as JsonObject ?? [])
+            {
+                if (NotFilters.Contains(key) || value is not JsonValue || string.IsNullOrWhiteSpace(J.Str(value)) || J.Str(value) is "Todos" or "Ambos" || J.Str(value) == Guid.Empty.ToString())
+                    continue;
+                var range = key.EndsWith("Inicio") ? key[..^6] : key.EndsWith("Final") ? key[..^5] : null;
+                Func<JsonNode?, bool> keep = range == null ? v => Same(v, value)
+                    : key.EndsWith("Inicio") ? v => J.Date(v)?.Date >= J.Date(value)?.Date : v => J.Date(v)?.Date <= J.Date(value)?.Date;
+                var fields = found.Select(o => (Item: o, Found: Field(o, range ?? key, 2, out var v), Value: v)).ToList();
+                if (fields.Any(f => f.Found))
+                    found = fields.Where(f => f.Found && keep(f.Value)).Select(f => f.Item).ToList();
+            }
+            var (order, descending) = J.Str(info?["OrderBy"]) switch
+            {
+                "Nome" or "Alfabetica" => ("Nome", false),
+                "Data" => ("Data", false),
+                "DataEmissao" => ("DataEmissao", false),
+                "VencimentoDesc" => ("DataVencimento", true),
+                "OrderTituloFluxo" => ("DataVencimento", false),
+                "QuantidadeCrescente" => ("Quantidade", false),
+                "Chave" => ("Chave", false),
+                "Desc" or "DESC" or "Descending" or "DescendingIncremental" => ("Codigo", true),
+                _ => ("Codigo", false)
+            };
+            Func<JsonObject, (decimal?, string?)> sortKey = o => Field(o, order, order == "Nome" ? 0 : 2, out var v) || order == "Nome" && Field(o, "Descricao", 0, out v)
+                ? (v?.GetValueKind() == JsonValueKind.Number ? J.Dec(v) : null, J.Str(v)?.ToUpperInvariant()) : (null, null);
+            var sorted = descending ? found.OrderByDescending(sortKey) : found.OrderBy(sortKey);
+            return sorted.ThenBy(o => J.Num(o["Codigo"]) ?? 0).ToList();
         }
+
+        /// <summary>
+        /// The value of a field of the object by name (without case): its own property, or for
+        /// IdX the Id of its object property whose name starts with X (IdConta: ContaBancaria.Id),
+        /// else the same in the objects it holds, down to depth levels (Uf: Endereco.UF).
+        /// </summary>
+        private static bool Field(JsonNode? node, string key, int depth, out JsonNode? value)
+        {
+            value = null;
+            if (node is not JsonObject o)
+                return false;
+            var own = o.FirstOrDefault(p => p.Key.Equals(key, StringComparison.OrdinalIgnoreCase) && p.Value is not JsonObject and not JsonArray);
+            if (own.Key == null && key.Length > 2 && key.StartsWith("Id"))
+                own = o.FirstOrDefault(p => p.Key.StartsWith(key[2..], StringComparison.OrdinalIgnoreCase) && p.Value is null or JsonObject);
+            if (own.Key != null)
+            {
+                value = own.Value is JsonObject reference ? reference["Id"] : own.Value;
+                return true;
+            }
+            foreach (var (_, v) in o)
+                if (depth > 0 && Field(v, key, depth - 1, out value))
+                    return true;
+            return false;
+        }
+
+        /// <summary>Texts equal without case, or numbers of equal value.</summary>
+        private static bool Same(JsonNode? a, JsonNode? b) => string.Equals(J.Str(a), J.Str(b), StringComparison.OrdinalIgnoreCase)
+            || a?.GetValueKind() == JsonValueKind.Number && b?.GetValueKind() == JsonValueKind.Number && J.Dec(a) == J.Dec(b);
 
         /// <summary>Page (from 1) of Take items; Take 0 gives them all.</summary>
         public static JsonObject Page(List<JsonObject> found, JsonNode? info)
