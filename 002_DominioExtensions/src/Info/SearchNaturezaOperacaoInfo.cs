@@ -6,7 +6,7 @@ namespace Dominio.Info
     {
         public bool? Fiscal { get; set; }
         public ModeloDocumentoFiscal? ModelDocumentoFiscal { get; set; }
-        public NaturezaMovimento Natureza { get; set; }
+        public NaturezaMovimento? Natureza { get; set; }
         public TipoEntidade? TipoEntidade { get; set; }
     }
 }

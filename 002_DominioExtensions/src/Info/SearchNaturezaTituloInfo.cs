@@ -5,6 +5,6 @@ namespace Dominio.Info
     public class SearchNaturezaTituloInfo : SearchInfo
     {
         public TipoEntidade? TipoEntidade { get; set; }
-        public TipoTitulo TipoTitulo { get; set; }
+        public TipoTitulo? TipoTitulo { get; set; }
     }
 }
