@@ -32,7 +32,8 @@ namespace Dominio.Extensions
 
         /// <summary>
         /// Item totals are refreshed, then the movement's subtotal, discount, surcharge, expenses
-        /// and freight become the sums of its items.
+        /// and freight become the sums of its items. With fiscal data, the ICMS, IPI (not on an
+        /// NFC-e), PIS and COFINS totals become the sums of the items' taxes.
         /// </summary>
         public static void CalcularTotais(this MovimentoDTO movimento)
         {
@@ -45,7 +46,61 @@ namespace Dominio.Extensions
             movimento.ValorDespesas = itens.Sum(x => x.ValorDespesas);
             movimento.ValorFrete = itens.Sum(x => x.ValorFrete);
             movimento.ValorTotal = itens.Sum(x => x.ValorTotal);
+
+            MovimentoFiscalDTO? fiscal = movimento.MovimentoFiscal;
+            if (fiscal == null)
+                return;
+
+            fiscal.ICMSTotal = new ImpostoTotalDTO();
+            fiscal.PISTotal = new ImpostoTotalDTO();
+            fiscal.COFINSTotal = new ImpostoTotalDTO();
+            fiscal.IPITotal = fiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe ? null : new ImpostoTotalDTO();
+
+            foreach (ItemMovimentoDTO item in itens.Where(x => x.ItemMovimentoFiscal != null))
+            {
+                ItemMovimentoFiscalDTO tributos = item.ItemMovimentoFiscal;
+                IcmsDTO? icms = tributos.Icms;
+                if (icms != null)
+                {
+                    // Summed as the item's NF-e line carries them: the groups with a substitution value add to
+                    // the ST totals, and those with a base and value of their own (CSOSN 900 and the CSTs but
+                    // 30, 40, 41, 50 and 60) to the ICMS totals.
+                    if ((int)icms.Cst is not (0 or 20 or 40 or 41 or 50 or 51 or 60 or 101 or 102 or 103 or 300 or 400 or 500))
+                    {
+                        fiscal.ICMSTotal.BaseCalculoSubstituido += icms.BaseCalculoSubstituido;
+                        fiscal.ICMSTotal.ValorSubstituido += icms.ValorSubstituido;
+                    }
+
+                    if ((int)icms.Cst is (< 100 and not (30 or 40 or 41 or 50 or 60)) or 900)
+                    {
+                        decimal baseIcms = icms.BaseCalculo != 0 ? icms.BaseCalculo : Math.Round(item.ValorTotal * (1 - icms.PercentualReducao / 100), 2);
+                        fiscal.ICMSTotal.BaseCalculo += baseIcms;
+                        fiscal.ICMSTotal.Valor += ValorImposto(icms.Valor, baseIcms, icms.Percentual) - (icms.Cst == CstICMS.ST_51 ? icms.ValorDeferimento : 0);
+                    }
+                }
+
+                if (fiscal.IPITotal != null && tributos.Ipi != null && (int)tributos.Ipi.Cst is 0 or 49 or 50 or 99)
+                {
+                    fiscal.IPITotal.BaseCalculo += item.ValorTotal;
+                    fiscal.IPITotal.Valor += ValorImposto(tributos.Ipi.Valor, item.ValorTotal, tributos.Ipi.Percentual);
+                }
+
+                if (tributos.Pis != null && (int)tributos.Pis.Cst is not (>= 4 and <= 9))
+                {
+                    fiscal.PISTotal.BaseCalculo += item.ValorTotal;
+                    fiscal.PISTotal.Valor += ValorImposto(tributos.Pis.Valor, item.ValorTotal, tributos.Pis.Percentual);
+                }
+
+                if (tributos.Cofins != null && (int)tributos.Cofins.Cst is not (>= 4 and <= 9))
+                {
+                    fiscal.COFINSTotal.BaseCalculo += item.ValorTotal;
+                    fiscal.COFINSTotal.Valor += ValorImposto(tributos.Cofins.Valor, item.ValorTotal, tributos.Cofins.Percentual);
+                }
+            }
         }
+
+        /// <summary>An item's tax: the value set, or else the rate over the base, rounded to cents.</summary>
+        private static decimal ValorImposto(decimal informado, decimal baseCalculo, decimal percentual) => informado != 0 ? informado : Math.Round(baseCalculo * percentual / 100, 2);
 
         /// <summary>
         /// The movement's discount is shared in proportion to each item's value, the last item
@@ -178,7 +233,9 @@ namespace Dominio.Extensions
         }
 
         /// <summary>
-        /// Sets the document model and the NF-e data the nature and the NF-e settings decide.
+        /// Sets the document model and the NF-e data the nature and the NF-e settings decide. An
+        /// emission type not yet chosen is normal (the NF-e settings hold none), and an NFC-e not yet
+        /// marked goes to a final consumer, as its layout requires.
         /// </summary>
         public static void ConfigurarFiscal(this MovimentoFiscalDTO movimentoFiscal, NaturezaOperacaoDTO? natureza, ConfiguracaoNfeDTO? configuracaoNfe, EmpresaDTO? empresa, PessoaDTO? destinatario)
         {
@@ -193,6 +250,10 @@ namespace Dominio.Extensions
             nfe.FinalidadeEmissaoNfe = natureza.FinalidadeEmissaoNfe;
             nfe.IndicadorPresencaComprador = natureza.IndicadorPresencaComprador;
             nfe.RegimeTributario = empresa?.CodigoRegimeTributario;
+            if (nfe.TipoEmissaoNfe == 0)
+                nfe.TipoEmissaoNfe = TipoEmissaoNfe.Normal;
+            if (movimentoFiscal.ModeloDocumentoFiscal == ModeloDocumentoFiscal.NFCe)
+                nfe.OperacaoConsumidor ??= OperacaoConsumidor.ConsumidorFinal;
             nfe.IdentificadorLocalDestinoOperacao =
                 string.IsNullOrWhiteSpace(destinatario?.Endereco?.UF) || destinatario.Endereco.UF == empresa?.Endereco?.UF
                     ? IdentificadorLocalDestinoOperacao.DentroDoEstado

@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Linq;
@@ -12,6 +13,8 @@ using NFe.Utils.NFe;
 using Single.Extensions;
 using Single.Helper;
 using Single.Model;
+using Single.Model.Enumerations;
+using Single.Pdv;
 using Single.Services;
 using SingleApi;
 
@@ -72,7 +75,9 @@ namespace Single.Tests
             VersaoNfe = VersaoNfe.v400,
             IdentificacaoAmbiente = IdentificacaoAmbiente.Homologacao,
             IndicadorSincronizacaoNfe = IndicadorSincronizacao.Assincrono,
-            FormatoImpressaoDanfe = FormatoImpressaoDanfe.Retrato
+            FormatoImpressaoDanfe = FormatoImpressaoDanfe.Retrato,
+            CIdToken = "000001",
+            CSC = "A1B2C3D4E5F6A1B2C3D4E5F6A1B2C3D4E5F6"
         };
 
         /// <summary>The seed company of the API stand-in, under the normal regime (CRT 3) unless told.</summary>
@@ -116,15 +121,15 @@ namespace Single.Tests
             }
         };
 
-        /// <summary>Two units at 100.00 with the tax data the program fills from the product's settings.</summary>
-        private static ItemMovimentoDTO Item(ProdutoDTO produto, CodigoRegimeTributario regime)
+        /// <summary>Units at 100.00 (two unless told) with the tax data the program fills from the product's settings.</summary>
+        private static ItemMovimentoDTO Item(ProdutoDTO produto, CodigoRegimeTributario regime, int nItem = 1, decimal quantidade = 2)
         {
-            var item = new ItemMovimentoDTO { NItem = 1, Produto = produto, Quantidade = 2, ValorUnitario = 100, UnidadeMedida = UnidadeMedida.Unidade };
+            var item = new ItemMovimentoDTO { NItem = nItem, Produto = produto, Quantidade = quantidade, ValorUnitario = 100, UnidadeMedida = UnidadeMedida.Unidade };
             item.SetItemMovimentoFiscal(produto.ConfiguracaoFiscal, Venda, regime, false);
             return item;
         }
 
-        /// <summary>An NF-e sale from the company to a client in Campinas, numbered by the caller.</summary>
+        /// <summary>An NF-e sale of two items (200.00 and 100.00) from the company to a client in Campinas, numbered by the caller, with its totals from CalcularTotais.</summary>
         private static MovimentoDTO Movimento(int numero)
         {
             var empresa = Empresa();
@@ -149,19 +154,11 @@ namespace Single.Tests
                 Emitente = empresa.GetPessoaDTO(),
                 Destinatario = cliente,
                 EmitenteDestinatario = cliente,
-                Itens = [Item(Produto(), empresa.CodigoRegimeTributario!.Value)],
-                MovimentoFiscal = new MovimentoFiscalDTO
-                {
-                    Serie = 1,
-                    ICMSTotal = new ImpostoTotalDTO { BaseCalculo = 200, Valor = 36 },
-                    IPITotal = new ImpostoTotalDTO { BaseCalculo = 200, Valor = 10 },
-                    PISTotal = new ImpostoTotalDTO { BaseCalculo = 200, Valor = 3.30m },
-                    COFINSTotal = new ImpostoTotalDTO { BaseCalculo = 200, Valor = 15.20m }
-                }
+                Itens = [Item(Produto(), empresa.CodigoRegimeTributario!.Value), Item(Produto(), empresa.CodigoRegimeTributario!.Value, 2, 1)],
+                MovimentoFiscal = new MovimentoFiscalDTO { Serie = 1 }
             };
             movimento.MovimentoFiscal.ConfigurarFiscal(Venda, Configuracao, empresa, cliente);
             movimento.MovimentoFiscal.Nfe.Numero = numero * 7919;
-            movimento.MovimentoFiscal.Nfe.TipoEmissaoNfe = TipoEmissaoNfe.Normal;
             movimento.MovimentoFiscal.Nfe.OperacaoConsumidor = OperacaoConsumidor.ConsumidorFinal;
             movimento.CalcularTotais();
             return movimento;
@@ -184,11 +181,15 @@ namespace Single.Tests
             Assert.Equal(10m, Valor("det", "imposto", "IPI", "IPITrib", "vIPI"));
             Assert.Equal(3.30m, Valor("det", "imposto", "PIS", "PISOutr", "vPIS"));
             Assert.Equal(15.20m, Valor("det", "imposto", "COFINS", "COFINSOutr", "vCOFINS"));
-            Assert.Equal(36m, Valor("total", "ICMSTot", "vICMS"));
-            Assert.Equal(200m, Valor("total", "ICMSTot", "vNF"));
+            Assert.Equal(300m, Valor("total", "ICMSTot", "vBC"));
+            Assert.Equal(54m, Valor("total", "ICMSTot", "vICMS"));
+            Assert.Equal(15m, Valor("total", "ICMSTot", "vIPI"));
+            Assert.Equal(4.95m, Valor("total", "ICMSTot", "vPIS"));
+            Assert.Equal(22.80m, Valor("total", "ICMSTot", "vCOFINS"));
+            Assert.Equal(300m, Valor("total", "ICMSTot", "vNF"));
 
             // Read back as the XML import does.
-            var det = new NFe.Classes.NFe().CarregarDeXmlString(xml.ToString(SaveOptions.DisableFormatting)).infNFe.det.Single();
+            var det = new NFe.Classes.NFe().CarregarDeXmlString(xml.ToString(SaveOptions.DisableFormatting)).infNFe.det.First();
             Assert.Equal(CstICMS.TribIntegralmente_00, Single.Extensions.MovimentoExtensions.GetCstICMS(det));
             Assert.Equal(10m, det.imposto.IPI!.TipoIPI.GetIpiValue());
             Assert.Equal(5m, det.imposto.IPI.TipoIPI.GetIpiPercent());
@@ -212,16 +213,21 @@ namespace Single.Tests
             Assert.Equal(codigo, Single.Extensions.MovimentoExtensions.GetCstICMS(det));
         }
 
-        [Fact]
-        public async Task EnviarNfe_SignsSendsAndKeepsTheAuthorization()
+        /// <summary>The signed-in company with its NF-e settings and the test certificate.</summary>
+        private SessionService Sessao()
         {
             var session = new SessionService();
             session.SetEmpresa(Empresa());
             session.SetConfiguracaoNfe(Configuracao);
             session.SetSettings(new Settings { Certificate = [new Certificate { IdEmpresa = session.Empresa.Id, Certificado = fixture.Certificado.SerialNumber }] });
             ApiHandler.SetEmpresa(session.Empresa);
+            return session;
+        }
 
-            var result = await new NfeHelper(session).EnviarNfe(Movimento(3), null!);
+        [Fact]
+        public async Task EnviarNfe_SignsSendsAndKeepsTheAuthorization()
+        {
+            var result = await new NfeHelper(Sessao()).EnviarNfe(Movimento(3), null!);
 
             // Sent asynchronously (the default), so the result carries the lot's status and the note's own
             // status 100 is on the movement.
@@ -230,6 +236,33 @@ namespace Single.Tests
             Assert.Equal(100, nfe.Status);
             Assert.False(string.IsNullOrWhiteSpace(nfe.NumeroProtocolo));
             Assert.StartsWith($"35{DateTime.Now:yyMM}11222333000181", nfe.Chave);
+        }
+
+        [Fact]
+        public async Task EnviarNfe_AuthorizesTheNfceThePdvFinishes()
+        {
+            var session = Sessao();
+            var serie = await ApiHandler.SerieDocumentoFiscalController().Save(new SerieDocumentoFiscalDTO { Serie = 2, UltimoNumero = 40 });
+            var nfce = new NaturezaOperacaoDTO { Descricao = "Venda ao consumidor", ModeloDocumentoFiscal = ModeloDocumentoFiscal.NFCe, NaturezaMovimento = NaturezaMovimento.Saida, FinalidadeEmissaoNfe = FinalidadeEmissaoNfe.Normal, IndicadorPresencaComprador = IndicadorPresencaComprador.Presencial, OperacaoFiscal = true, EmpresaEmitente = true };
+            session.SetPdv(new PdvDTO { SerieDocumentoFiscal = serie.Value, ConfiguracaoPdv = new ConfiguracaoPdvDTO { NaturezaVenda = nfce } });
+            var pdv = new PdvMovimento(session);
+            pdv.AbrirVenda(PdvVenda.Venda);
+            pdv.SetCliente(new ClienteDTO { Nome = "Consumidor", DocIdentificacao = "999.999.999-99", Natureza = NaturezaPessoa.PessoaFisica });
+            var produto = Produto();
+            produto.PrecoBase = 100;
+            pdv.AddItem(produto.ToItemVenda()!, 2, UnidadeMedida.Unidade);
+            pdv.AddItem(produto.ToItemVenda()!, 1, UnidadeMedida.Unidade);
+
+            // FinalizarOperacao fills, configures and numbers the movement, then opens the NF-e sender window, which cannot load here.
+            var erro = await Record.ExceptionAsync(pdv.FinalizarOperacao);
+            Assert.Contains("PresentationFramework", erro?.ToString());
+            var movimento = (MovimentoDTO)typeof(PdvMovimento).GetField("_movimento", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(pdv)!;
+            var result = await new NfeHelper(session).EnviarNfe(movimento, null!);
+
+            Assert.True(result.IsSuccess, result.Error?.ToString());
+            Assert.Equal(100, result.Value.Movimento.MovimentoFiscal.Nfe.Status);
+            Assert.Equal("41", result.Value.Movimento.Numero);
+            Assert.Equal(54m, result.Value.Movimento.MovimentoFiscal.ICMSTotal.Valor);
         }
 
         [Fact]

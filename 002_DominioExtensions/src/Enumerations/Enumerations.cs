@@ -310,7 +310,19 @@ namespace Dominio.Enumerations
     public enum IndicadorPresencaComprador
     {
         [Description("Não se aplica")]
-        NaoAplica = 0
+        NaoAplica = 0,
+        [Description("Operação presencial")]
+        Presencial = 1,
+        [Description("Operação não presencial, pela Internet")]
+        Internet = 2,
+        [Description("Operação não presencial, teleatendimento")]
+        Teleatendimento = 3,
+        [Description("NFC-e em operação com entrega a domicílio")]
+        EntregaDomicilio = 4,
+        [Description("Operação presencial, fora do estabelecimento")]
+        PresencialForaEstabelecimento = 5,
+        [Description("Operação não presencial, outros")]
+        Outros = 9
     }
 
     public enum IndicadorSincronizacao

@@ -117,8 +117,8 @@ namespace Single.Extensions
 
         /// <summary>
         /// Returns null when the operation nature, counterpart or company is missing. Steps run in
-        /// order: transport, items, payment, header totals, then CalcularTotais over the filled
-        /// items.
+        /// order: transport, items, payment, CalcularTotais over the filled items, then the tax
+        /// totals of the XML header.
         /// </summary>
         public static async Task<MovimentoDTO> ToMovimento(this NFe.Classes.NFe nFe, NaturezaOperacaoDTO naturezaOperacao, PessoaDTO emitenteDestinatario, EmpresaDTO empresa, List<ProdutoXmlView> itensView, List<ReajusteICMSDTO> reajustes)
         {
@@ -157,9 +157,9 @@ namespace Single.Extensions
 
             await Pagamento(movimento, nFe, empresa);
 
-            Total(movimento.MovimentoFiscal, nFe.infNFe.total);
-
             movimento.CalcularTotais();
+
+            Total(movimento.MovimentoFiscal, nFe.infNFe.total);
 
             return movimento;
         }

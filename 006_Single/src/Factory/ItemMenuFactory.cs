@@ -252,6 +252,7 @@ namespace Single.Factory
                     new() { SubModule = SubModules.Pdv, Modulo = Modules.Configuracoes, Page = Pages.GerenciamentoPdv, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Pdv}|View") ?? false },
                     new() { SubModule = SubModules.Empresas, Modulo = Modules.Configuracoes, Page = Pages.Empresa, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.Empresas}|View") ?? false },
                     new() { SubModule = SubModules.EsqueceuSenha, Modulo = Modules.Configuracoes, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.EsqueceuSenha}|View") ?? false },
+                    new() { SubModule = SubModules.CertificadosDigitais, Modulo = Modules.Configuracoes, IsEnabled = session?.CanAcaoUsuario($"{Modules.Configuracoes}|{SubModules.CertificadosDigitais}|View") ?? false },
                 }
             };
             itemMenuGroup.Add(groupConfiguracoes);

@@ -306,6 +306,7 @@ public class PdvMovimento : PdvAbstract
         {
             _movimento.MovimentoFiscal ??= new();
             _movimento.MovimentoFiscal.ConfigurarFiscal(_movimento.NaturezaOperacao, Session.ConfiguracaoNfe, Session.Empresa, _movimento.Destinatario);
+            _movimento.CalcularTotais();
             _movimento.MovimentoFiscal.Serie = Session.Pdv!.SerieDocumentoFiscal!.Serie;
             _movimento.MovimentoFiscal.SerieId = Session.Pdv!.SerieDocumentoFiscal!.Id;
 

@@ -898,7 +898,7 @@ namespace Single.ViewModel
 
     /// <summary>
     /// Replaces any existing fiscal data with a new one. It is called again whenever the
-    /// counterpart changes, and then recomputes each item's taxes.
+    /// counterpart changes, and then recomputes each item's taxes and the totals.
     /// </summary>
     private async void ConfigurarFiscal()
     {
@@ -939,6 +939,7 @@ namespace Single.ViewModel
             }
             Items = itens;
             Items?.FillItems();
+            UpdateTotais();
           }
 
         }
