@@ -25,7 +25,7 @@ namespace ApiClient.Controllers
             var charts = await _client.GetAsync<List<ChartDTO>>($"{_path}charts");
             // Only the first chart goes into the log message, followed by an ellipsis, which keeps
             // the entry short however many charts come back.
-            LogResult(charts, path, method, lineNumber, $"{charts.Value.FirstOrDefault()} ...");
+            LogResult(charts, path, method, lineNumber, $"{charts.Value?.FirstOrDefault()} ...");
             return charts;
         }
     }

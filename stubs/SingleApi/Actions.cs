@@ -384,7 +384,7 @@ namespace SingleApi
             ["POST servico/searchnfse"] = c => EntityStore.Search(c.Store.Read("servico"), c.Body),
             ["POST servico/movimento"] = c => Set(c, "servico", J.Id(c.Obj["IdServico"]), "Movimento", c.Store.Get("movimento", J.Id(c.Obj["IdMovimento"]))),
 
-            ["GET templatedashboard/charts"] = c => J.Array(c.Store.Read("chart")),
+            ["GET templatedashboard/charts"] = Charts.Get,
 
             ["POST tipopagamento/full"] = c => J.Array(c.Store.Read("tipopagamento").Select(t => ((JsonObject)t.DeepClone()).Also(x =>
                 x["FormasPagamento"] = J.Array(c.Store.Read("formapagamento").Where(f => J.Ids(f["IdsTipoPagamento"]).Contains(J.Id(t))))))),

@@ -43,7 +43,10 @@ namespace Dominio.Enumerations
 
     public enum ChartCategory
     {
-
+        [Description("Financeiro")]
+        Financeiro,
+        [Description("Movimento")]
+        Movimento
     }
 
     public enum CodigoRegimeTributario

@@ -92,7 +92,19 @@ namespace Single.Helper
             window.SetRelease(update.TargetFullRelease);
             window.Show();
 
-            await manager.DownloadUpdatesAsync(update, progress => window.Dispatcher.Invoke(() => window.Progress(progress)));
+            try
+            {
+                await manager.DownloadUpdatesAsync(update, progress => window.Dispatcher.Invoke(() => window.Progress(progress)));
+            }
+            finally
+            {
+                // Closed whether the download succeeds or fails, so the login does not open under it;
+                // at startup it is the only window, and closing it must not end the program.
+                var mode = System.Windows.Application.Current.ShutdownMode;
+                System.Windows.Application.Current.ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown;
+                window.Close();
+                System.Windows.Application.Current.ShutdownMode = mode;
+            }
             manager.ApplyUpdatesAndRestart(update.TargetFullRelease);
             return true;
         }

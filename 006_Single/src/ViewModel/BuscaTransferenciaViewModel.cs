@@ -24,6 +24,7 @@ public class BuscaTransferenciaViewModel : BuscaBaseViewModel<TransferenciaDTO>
         ListaOrigem.Insert(0, string.Empty);
         ListaDestino = EnumExtensions.GetEnumListDescriptions<TipoBaixa>(typeof(TipoBaixa));
         ListaDestino.Insert(0, string.Empty);
+        DeleteCommand = base.DeleteCommand;
     }
 
     public SingleRelayCommand DeleteCommand { get; set; }

@@ -54,11 +54,16 @@ namespace Single.ViewModel
         private readonly int MAXGRID = 5;
 
         /// <summary>
-        /// Lists the saved templates, followed by the placeholder that SelectTemplate turns into a new
-        /// one, and shows the first saved template.
+        /// Fetches the charts, grouped by category, and lists the saved templates, followed by the
+        /// placeholder that SelectTemplate turns into a new one, and shows the first saved template.
         /// </summary>
         protected override async void Loaded()
         {
+            var charts = await ApiHandler.TemplateDashboardController().GetCharts();
+            if (charts.ProccessResult(this))
+                Charts = new ObservableCollection<ModelView.ChartView>((charts.Value ?? []).GroupBy(x => x.Category)
+                    .Select(g => new ModelView.ChartView { Category = g.Key, Charts = g.ToList() }));
+
             var result = await ApiHandler.TemplateDashboardController().Search(new Dominio.Info.SearchInfo());
             if (!result.ProccessResult(this))
                 return;

@@ -30,6 +30,7 @@ namespace Single.ViewModel
             Cancelados = false;
             Avulsos = false;
             OcultarDeTitulo = true;
+            DeleteCommand = base.DeleteCommand;
         }
         public SingleRelayCommand DeleteCommand { get; set; }
         /// <summary>

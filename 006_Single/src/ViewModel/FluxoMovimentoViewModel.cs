@@ -23,6 +23,7 @@ namespace Single.ViewModel
             // The blank first entry lets the user pick "no nature"; the setter maps it back to
             // null.
             ListaTipoNatureza.Insert(0, string.Empty);
+            DeleteCommand = base.DeleteCommand;
         }
         public SingleRelayCommand DeleteCommand { get; set; }
         /// <summary>

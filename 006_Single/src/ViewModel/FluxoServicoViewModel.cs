@@ -43,7 +43,7 @@ namespace Single.ViewModel
                 GruposCliente.Insert(0, "");
             }
         }
-        public SingleRelayCommand DeleteCommand { get; set; }
+        public SingleRelayCommand DeleteCommand => base.DeleteCommand;
 
         /// <summary>
         /// Referenciados is null unless FiltraReferenciados is on, so by default the search does

@@ -226,7 +226,7 @@ public class PainelControleViewModel : BuscaBaseViewModel<EmpresaDTO>
         var search = new SearchEmpresaInfo()
         {
             Search = SearchText,
-            Status = SearchEntityStatus.Inativo,
+            Status = Status,
             IdEmpresaSingle = Session.Usuario?.Empresas?.FirstOrDefault(x => x.Single)?.Id,
             IdGrupoEmpresarial = (Grupo != null && !Grupo.IsNew) ? Grupo.Id : null,
             OrderBy = OrderBy.Alfabetica,
