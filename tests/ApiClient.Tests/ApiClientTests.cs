@@ -2,6 +2,7 @@ using ApiClient.Configuration;
 using ApiClient.Controllers;
 using ApiClient.Factory;
 using Dominio.DTO;
+using Dominio.Enumerations;
 using Dominio.Info;
 using Dominio.Results;
 using Microsoft.AspNetCore.Builder;
@@ -112,17 +113,25 @@ namespace ApiClient.Tests
         }
 
         [Fact]
-        public async Task GetCharts_ReturnsTheChartsTheServerHolds()
+        public async Task GetCharts_SumsOpenInstalmentsByDueMonthAndSalesByDay()
         {
-            var store = api.App.Services.GetRequiredService<EntityStore>();
-            store.Entries("chart").Clear();
-            store.Save("chart", new JsonObject(), null);
-            store.Save("chart", new JsonObject(), null);
             await SignIn();
+            await ApiHandler.TituloController().Save(new TituloDTO
+            {
+                Natureza = new NaturezaTituloDTO { TipoTitulo = TipoTitulo.Receber },
+                ItemTitulos = [new() { DataVencimento = new(2031, 7, 10), Valor = 100, ValorPago = 30 }, new() { DataVencimento = new(2031, 7, 20), Valor = 50 },
+                    new() { DataVencimento = new(2031, 8, 1), Valor = 40, ValorPago = 40 }]
+            });
+            await ApiHandler.MovimentoController().Save(new MovimentoDTO { NaturezaMovimento = NaturezaMovimento.Saida, DataMovimento = DateTime.Today, ValorTotal = 25 });
 
-            var charts = await ApiHandler.TemplateDashboardController().GetCharts();
+            var charts = (await ApiHandler.TemplateDashboardController().GetCharts()).Value;
 
-            Assert.Equal(2, charts.Value.Count);
+            var receber = charts.Single(c => c.Title == "Contas a receber em aberto");
+            Assert.Equal(ChartCategory.Financeiro, receber.Category);
+            Assert.Equal(120, Assert.Single(receber.Points, p => p.Key.EndsWith("2031")).Value);
+            Assert.Empty(charts.Single(c => c.Title == "Contas a pagar em aberto").Points);
+            var vendas = charts.Single(c => c.Category == ChartCategory.Movimento);
+            Assert.Equal(new KeyValuePair<string, decimal>(DateTime.Today.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture), 25), Assert.Single(vendas.Points));
         }
 
         [Fact]
