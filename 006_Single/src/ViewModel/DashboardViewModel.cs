@@ -299,6 +299,8 @@ namespace Single.ViewModel
                             {
                                 Y = y,
                                 X = x,
+                                YSpan = 1,
+                                XSpan = 1,
                                 Filler = true
                             });
                     }
