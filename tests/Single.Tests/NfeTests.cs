@@ -200,6 +200,20 @@ namespace Single.Tests
             Assert.Equal(5m, det.imposto.IPI.TipoIPI.GetIpiPercent());
         }
 
+        [Fact]
+        public void ToNfe_StLinesCarryTheBaseThatTheTotalSums()
+        {
+            var movimento = Movimento(2);
+            movimento.Itens!.ForEach(x => { x.ItemMovimentoFiscal.Icms.Cst = CstICMS.ST_10; x.ItemMovimentoFiscal.Icms.BaseCalculoSubstituido = 120; x.ItemMovimentoFiscal.Icms.ValorSubstituido = 3.60m; });
+            movimento.CalcularTotais();
+            var xml = XDocument.Parse(movimento.ToNfe(Configuracao)!.ObterXmlString());
+            decimal Soma(string grupo, string campo) => xml.Descendants(Ns + grupo).Sum(x => decimal.Parse(x.Element(Ns + campo)!.Value, System.Globalization.CultureInfo.InvariantCulture));
+
+            Assert.Equal(240m, Soma("ICMS10", "vBCST"));
+            Assert.Equal(Soma("ICMS10", "vBCST"), Soma("ICMSTot", "vBCST"));
+            Assert.Equal(Soma("ICMS10", "vICMSST"), Soma("ICMSTot", "vST"));
+        }
+
         [Theory]
         [InlineData(3, CstICMS.TribIntegralmente_00, "ICMS00")]
         [InlineData(3, CstICMS.ST_41, "ICMS40")]

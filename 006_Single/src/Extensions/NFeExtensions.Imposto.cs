@@ -68,13 +68,13 @@ public static partial class NFeExtensions
         return icms.Cst switch
         {
             CstICMS.TribIntegralmente_00 => new ICMS00 { CST = cst, modBC = modBC, vBC = vBC, pICMS = icms.Percentual, vICMS = vICMS },
-            CstICMS.ST_10 => new ICMS10 { CST = cst, modBC = modBC, vBC = vBC, pICMS = icms.Percentual, vICMS = vICMS, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido },
+            CstICMS.ST_10 => new ICMS10 { CST = cst, modBC = modBC, vBC = vBC, pICMS = icms.Percentual, vICMS = vICMS, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, vBCST = icms.BaseCalculoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido },
             CstICMS.ST_20 => new ICMS20 { CST = cst, modBC = modBC, pRedBC = icms.PercentualReducao, vBC = vBC, pICMS = icms.Percentual, vICMS = vICMS },
-            CstICMS.ST_30 => new ICMS30 { CST = cst, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido },
+            CstICMS.ST_30 => new ICMS30 { CST = cst, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, vBCST = icms.BaseCalculoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido },
             CstICMS.ST_40 or CstICMS.ST_41 or CstICMS.ST_50 => new ICMS40 { CST = cst },
             CstICMS.ST_51 => new ICMS51 { CST = cst, modBC = modBC, pRedBC = icms.PercentualReducao, vBC = vBC, pICMS = icms.Percentual, vICMSOp = vICMS, pDif = icms.PercentualDiferimento, vICMSDif = icms.ValorDeferimento, vICMS = vICMS - icms.ValorDeferimento },
             CstICMS.ST_60 => new ICMS60 { CST = cst, vBCSTRet = icms.BaseSubstituidoRetido, pST = icms.PercentualSubstituido, vICMSSTRet = icms.SubstituidoRetido },
-            CstICMS.ST_70 => new ICMS70 { CST = cst, modBC = modBC, pRedBC = icms.PercentualReducao, vBC = vBC, pICMS = icms.Percentual, vICMS = vICMS, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, vBCFCPST = icms.BaseCalculoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido },
+            CstICMS.ST_70 => new ICMS70 { CST = cst, modBC = modBC, pRedBC = icms.PercentualReducao, vBC = vBC, pICMS = icms.Percentual, vICMS = vICMS, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, vBCST = icms.BaseCalculoSubstituido, vBCFCPST = icms.BaseCalculoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido },
             CstICMS.EmbutidoSimples_101 => new ICMSSN101 { CSOSN = csosn, pCredSN = icms.PercentualCreditoSimplesNacional, vCredICMSSN = vCredICMSSN },
             CstICMS.EmbutidoSimples_102 or CstICMS.EmbutidoSimples_103 or CstICMS.EmbutidoSimples_300 or CstICMS.EmbutidoSimples_400 => new ICMSSN102 { CSOSN = csosn },
             CstICMS.EmbutidoSimples_201 => new ICMSSN201 { CSOSN = csosn, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, vBCST = icms.BaseCalculoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido, pCredSN = icms.PercentualCreditoSimplesNacional, vCredICMSSN = vCredICMSSN },
@@ -82,7 +82,7 @@ public static partial class NFeExtensions
             CstICMS.EmbutidoSimples_500 => new ICMSSN500 { CSOSN = csosn, vBCSTRet = icms.BaseSubstituidoRetido, pST = icms.PercentualSubstituido, vICMSSTRet = icms.SubstituidoRetido, vICMSSubstituto = icms.ValorSubstituido },
             CstICMS.EmbutidoSimples_900 => new ICMSSN900 { CSOSN = csosn, modBC = modBC, vBC = vBC, pRedBC = icms.PercentualReducao, pICMS = icms.Percentual, vICMS = vICMS, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, vBCST = icms.BaseCalculoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido, pCredSN = icms.PercentualCreditoSimplesNacional, vCredICMSSN = vCredICMSSN },
             // 90 and the fuel codes (02, 15, 53, 61), which have no group of their own here.
-            _ => new ICMS90 { CST = cst, modBC = modBC, vBC = vBC, pRedBC = icms.PercentualReducao, pICMS = icms.Percentual, vICMS = vICMS, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, vBCFCPST = icms.BaseCalculoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido }
+            _ => new ICMS90 { CST = cst, modBC = modBC, vBC = vBC, pRedBC = icms.PercentualReducao, pICMS = icms.Percentual, vICMS = vICMS, modBCST = modBCST, pMVAST = icms.PercentualMVA, pRedBCST = icms.PercentualReducaoSubstituido, vBCST = icms.BaseCalculoSubstituido, vBCFCPST = icms.BaseCalculoSubstituido, pICMSST = icms.PercentualSubstituido, vICMSST = icms.ValorSubstituido }
         };
     }
 

@@ -1252,7 +1252,7 @@ namespace Single.ViewModel
 
     public decimal BaseCalculoPis
     {
-      get { return Entity?.MovimentoFiscal?.ICMSTotal?.BaseCalculo ?? 0; }
+      get { return Entity?.MovimentoFiscal?.PISTotal?.BaseCalculo ?? 0; }
     }
 
     public decimal ValorPis

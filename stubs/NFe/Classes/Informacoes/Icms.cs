@@ -92,6 +92,7 @@ namespace NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual
         public DeterminacaoBaseIcmsSt modBCST { get; set; }
         public decimal? pMVAST { get; set; }
         public decimal? pRedBCST { get; set; }
+        public decimal vBCST { get; set; }
         public decimal pICMSST { get; set; }
         public decimal vICMSST { get; set; }
     }
@@ -112,6 +113,7 @@ namespace NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual
         public DeterminacaoBaseIcmsSt modBCST { get; set; }
         public decimal? pMVAST { get; set; }
         public decimal? pRedBCST { get; set; }
+        public decimal vBCST { get; set; }
         public decimal pICMSST { get; set; }
         public decimal vICMSST { get; set; }
     }
@@ -154,6 +156,7 @@ namespace NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual
         public DeterminacaoBaseIcmsSt modBCST { get; set; }
         public decimal? pMVAST { get; set; }
         public decimal? pRedBCST { get; set; }
+        public decimal vBCST { get; set; }
         public decimal? vBCFCPST { get; set; }
         public decimal pICMSST { get; set; }
         public decimal vICMSST { get; set; }
@@ -170,6 +173,7 @@ namespace NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual
         public DeterminacaoBaseIcmsSt? modBCST { get; set; }
         public decimal? pMVAST { get; set; }
         public decimal? pRedBCST { get; set; }
+        public decimal? vBCST { get; set; }
         public decimal? vBCFCPST { get; set; }
         public decimal? pICMSST { get; set; }
         public decimal? vICMSST { get; set; }
