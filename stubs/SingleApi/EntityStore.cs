@@ -111,7 +111,9 @@ namespace SingleApi
                 var range = key.EndsWith("Inicio") ? key[..^6] : key.EndsWith("Final") ? key[..^5] : null;
                 Func<JsonNode?, bool> keep = range == null ? v => Same(v, value)
                     : key.EndsWith("Inicio") ? v => J.Date(v)?.Date >= J.Date(value)?.Date : v => J.Date(v)?.Date <= J.Date(value)?.Date;
-                var fields = found.Select(o => (Item: o, Found: Field(o, range ?? key, 2, out var v), Value: v)).ToList();
+                // A record's Id sent under its own name (EmitenteDestinatario) is read as IdX first.
+                var asId = range == null && !key.StartsWith("Id") && Guid.TryParse(J.Str(value), out _);
+                var fields = found.Select(o => (Item: o, Found: asId && Field(o, "Id" + key, 2, out var v) || Field(o, range ?? key, 2, out v), Value: v)).ToList();
                 if (fields.Any(f => f.Found))
                     found = fields.Where(f => f.Found && keep(f.Value)).Select(f => f.Item).ToList();
             }

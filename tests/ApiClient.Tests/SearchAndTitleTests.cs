@@ -34,6 +34,22 @@ namespace ApiClient.Tests
         }
 
         [Fact]
+        public async Task NfeSearch_ByPerson_KeepsThatPersonsMovements()
+        {
+            await SignIn();
+            var cliente = (await ApiHandler.ClientesController().Save(new ClienteDTO { Nome = "Destinatário" })).Value;
+            // The operation's EmitenteDestinatario is a kind of person, not the person searched for.
+            var natureza = new NaturezaOperacaoDTO { EmitenteDestinatario = TipoEntidade.Cliente };
+            await ApiHandler.MovimentoController().Save(new MovimentoDTO { EmitenteDestinatario = cliente, NaturezaOperacao = natureza });
+            await ApiHandler.MovimentoController().Save(new MovimentoDTO { NaturezaOperacao = natureza });
+
+            // As NfeViewModel asks.
+            var found = (await ApiHandler.MovimentoController().SearchNfe(new SearchNfeInfo { EmitenteDestinatario = cliente.Id })).Value;
+
+            Assert.Equal(cliente.Id, Assert.Single(found.Items).EmitenteDestinatario.Id);
+        }
+
+        [Fact]
         public async Task TitleList_FiltersByType_AndEachInstalmentOpensItsTitle()
         {
             await SignIn();
