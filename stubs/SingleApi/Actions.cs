@@ -486,7 +486,11 @@ namespace SingleApi
             ["GET titulo/itemtitulo"] = c => ItemTitulo(c, c.Id).Owner,
             ["POST titulo/itens"] = c =>
             {
-                var rows = J.Nested(c.Store.Read("titulo"), "ItemTitulos").Select(x => new JsonObject
+                // The person searched for is either side of the title.
+                var pessoa = J.Id(c.Obj["IdPessoa"]);
+                var rows = J.Nested(c.Store.Read("titulo"), "ItemTitulos")
+                    .Where(x => pessoa == Guid.Empty || J.Is(x.Owner, "Emitente.Id", pessoa) || J.Is(x.Owner, "Destinatario.Id", pessoa))
+                    .Select(x => new JsonObject
                 {
                     ["Id"] = x.Item["Id"]?.DeepClone(),
                     ["Codigo"] = x.Owner["Codigo"]?.DeepClone(),

@@ -55,9 +55,10 @@ namespace ApiClient.Tests
             await SignIn();
             var receber = (await ApiHandler.NaturezaTituloController().Save(new NaturezaTituloDTO { TipoTitulo = TipoTitulo.Receber })).Value;
             var pagar = (await ApiHandler.NaturezaTituloController().Save(new NaturezaTituloDTO { TipoTitulo = TipoTitulo.Pagar })).Value;
+            var cliente = (await ApiHandler.ClientesController().Save(new ClienteDTO { Nome = "Devedor" })).Value;
             async Task<TituloDTO> Titulo(NaturezaTituloDTO natureza, decimal valor, decimal pago = 0) => (await ApiHandler.TituloController().Save(new TituloDTO
             {
-                Natureza = natureza, Valor = valor, ItemTitulos = [new ItemTituloDTO { Parcela = 1, Valor = valor, ValorPago = pago }]
+                Natureza = natureza, Valor = valor, Destinatario = valor == 50 ? cliente : null, ItemTitulos = [new ItemTituloDTO { Parcela = 1, Valor = valor, ValorPago = pago }]
             })).Value;
             await Titulo(receber, 100, 40);
             await Titulo(receber, 50);
@@ -67,6 +68,9 @@ namespace ApiClient.Tests
             var payables = (await ApiHandler.TituloController().Search(new SearchTituloInfo { TipoTitulo = TipoTitulo.Pagar, IdNaturezaTitulo = pagar.Id })).Value;
 
             Assert.Equal((2, 40m, 110m), (receivables.TotalCount, receivables.SaldoBaixado, receivables.SaldoABaixar));
+            // As BaixaTituloViewModel picks a person's titles.
+            var doCliente = (await ApiHandler.TituloController().Search(new SearchTituloInfo { IdPessoa = cliente.Id })).Value;
+            Assert.Equal(50m, Assert.Single(doCliente.Items).ItemTitulo.Valor);
             var parcela = Assert.Single(payables.Items).ItemTitulo;
             Assert.NotEqual(Guid.Empty, parcela.Id);
             Assert.Equal(aPagar.Id, (await ApiHandler.TituloController().GetByItemTitulo(parcela.Id)).Value.Id);
