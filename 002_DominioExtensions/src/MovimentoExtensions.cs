@@ -73,7 +73,7 @@ namespace Dominio.Extensions
 
                     if ((int)icms.Cst is (< 100 and not (30 or 40 or 41 or 50 or 60)) or 900)
                     {
-                        decimal baseIcms = icms.BaseCalculo != 0 ? icms.BaseCalculo : Math.Round(item.ValorTotal * (1 - icms.PercentualReducao / 100), 2);
+                        decimal baseIcms = icms.BaseCalculoIcms(item.ValorTotal);
                         fiscal.ICMSTotal.BaseCalculo += baseIcms;
                         fiscal.ICMSTotal.Valor += ValorImposto(icms.Valor, baseIcms, icms.Percentual) - (icms.Cst == CstICMS.ST_51 ? icms.ValorDeferimento : 0);
                     }
@@ -100,7 +100,10 @@ namespace Dominio.Extensions
         }
 
         /// <summary>An item's tax: the value set, or else the rate over the base, rounded to cents.</summary>
-        private static decimal ValorImposto(decimal informado, decimal baseCalculo, decimal percentual) => informado != 0 ? informado : Math.Round(baseCalculo * percentual / 100, 2);
+        public static decimal ValorImposto(decimal informado, decimal baseCalculo, decimal percentual) => informado != 0 ? informado : Math.Round(baseCalculo * percentual / 100, 2);
+
+        /// <summary>An item's ICMS base: the one set, else the item's value less the reduction.</summary>
+        public static decimal BaseCalculoIcms(this IcmsDTO icms, decimal valorItem) => icms.BaseCalculo != 0 ? icms.BaseCalculo : Math.Round(valorItem * (1 - icms.PercentualReducao / 100), 2);
 
         /// <summary>
         /// The movement's discount is shared in proportion to each item's value, the last item

@@ -1,5 +1,6 @@
 using Dominio.DTO;
 using Dominio.Enumerations;
+using Dominio.Extensions;
 using NFe.Classes.Informacoes.Detalhe.Tributacao;
 using NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual;
 using NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual.Tipos;
@@ -57,7 +58,7 @@ public static partial class NFeExtensions
     /// </summary>
     private static ICMSBasico TipoICMS(this IcmsDTO icms, decimal valorItem)
     {
-        var vBC = icms.BaseCalculo != 0 ? icms.BaseCalculo : Math.Round(valorItem * (1 - icms.PercentualReducao / 100), 2);
+        var vBC = icms.BaseCalculoIcms(valorItem);
         var vICMS = Valor(icms.Valor, vBC, icms.Percentual);
         var modBC = (DeterminacaoBaseIcms?)icms.ModalidadeBase ?? DeterminacaoBaseIcms.DbiValorOperacao;
         var modBCST = (DeterminacaoBaseIcmsSt?)icms.ModalidadeBaseSubstituido ?? DeterminacaoBaseIcmsSt.DbisMargemValorAgregado;
@@ -86,8 +87,8 @@ public static partial class NFeExtensions
         };
     }
 
-    /// <summary>The value set, or else the rate over the base, rounded to cents.</summary>
-    private static decimal Valor(decimal informado, decimal baseCalculo, decimal percentual) => informado != 0 ? informado : Math.Round(baseCalculo * percentual / 100, 2);
+    /// <summary>The value set, or else the rate over the base (the rule the movement's totals sum by).</summary>
+    private static decimal Valor(decimal informado, decimal baseCalculo, decimal percentual) => Dominio.Extensions.MovimentoExtensions.ValorImposto(informado, baseCalculo, percentual);
 
     /// <summary>A CST as the layout writes it, two digits.</summary>
     private static string Cst(Enum cst) => Convert.ToInt32(cst).ToString("00");
