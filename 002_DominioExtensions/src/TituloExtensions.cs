@@ -116,14 +116,15 @@ namespace Dominio.Extensions
                 dataBase = DateTime.Now;
 
                 // Issued before the card's closing day, the first instalment falls due this month.
-                // Otherwise it falls due next month. A due day beyond the month's length throws.
+                // Otherwise it falls due next month. A due day beyond the month's length becomes the month's last day.
                 if (titulo.DataEmissao!.Value.Day < fatura.Cartao!.DiaFechamento)
                 {
-                    dataBase = new DateTime(titulo.DataEmissao.Value.Year, titulo.DataEmissao.Value.Month, fatura.Cartao.DiaVencimento).GetNextValidDate(true);
+                    dataBase = new DateTime(titulo.DataEmissao.Value.Year, titulo.DataEmissao.Value.Month, Math.Min(fatura.Cartao.DiaVencimento, DateTime.DaysInMonth(titulo.DataEmissao.Value.Year, titulo.DataEmissao.Value.Month))).GetNextValidDate(true);
                 }
                 else
                 {
-                    dataBase = new DateTime(titulo.DataEmissao.Value.Year, titulo.DataEmissao.Value.Month, fatura.Cartao.DiaVencimento).AddMonths(1).GetNextValidDate(true);
+                    DateTime mesSeguinte = titulo.DataEmissao.Value.AddMonths(1);
+                    dataBase = new DateTime(mesSeguinte.Year, mesSeguinte.Month, Math.Min(fatura.Cartao.DiaVencimento, DateTime.DaysInMonth(mesSeguinte.Year, mesSeguinte.Month))).GetNextValidDate(true);
                 }
 
                 for (int i = 1; i <= parcelasTotal; i++)

@@ -74,6 +74,17 @@ namespace Dominio.Tests
             Assert.Equal([40m, 40m], itens.Select(x => x.Valor));
             Assert.Equal([new DateTime(2024, 1, 15), new DateTime(2024, 2, 15)], itens.Select(x => x.DataVencimento!.Value));
             Assert.Equal(fatura.VencimentoFatura, Assert.Single(unica).DataVencimento);
+
+            // A due day of 31 falls on the last day of a shorter month.
+            fatura = new FaturaCartaoCorporativoDTO
+            {
+                VencimentoFatura = new DateTime(2024, 4, 30),
+                Cartao = new CartaoCorporativoDTO { DiaFechamento = 10, DiaVencimento = 31 }
+            };
+            titulo = Titulo(200m, 2);
+            titulo.DataEmissao = new DateTime(2024, 4, 5);
+
+            Assert.Equal(new DateTime(2024, 4, 30), titulo.GerarParcelasCartaoCorporativo(fatura, 40m)[0].DataVencimento);
         }
 
         [Fact]
