@@ -76,8 +76,8 @@ namespace Dominio.Extensions
                 itemMovimento.ItemMovimentoFiscal.Cofins.Cst = configuracaoFiscal.TributacaoPISCOFINS.CstCOFINSSaida;
             }
 
-            // Inflow does not set the IPI CST, so an existing fiscal record keeps whatever IPI CST
-            // it already had.
+            // Inflow sets the IPI CST from the inflow setting, replacing any IPI CST an existing
+            // fiscal record already had.
             if (natureza.NaturezaMovimento == NaturezaMovimento.Entrada)
             {
                 if (natureza.Devolucao)
@@ -105,6 +105,7 @@ namespace Dominio.Extensions
                 itemMovimento.ItemMovimentoFiscal.Pis.Percentual = configuracaoFiscal.TributacaoPISCOFINS.PISEntrada;
                 itemMovimento.ItemMovimentoFiscal.Cofins.Percentual = configuracaoFiscal.TributacaoPISCOFINS.COFINSEntrada;
                 itemMovimento.ItemMovimentoFiscal.Cofins.Cst = configuracaoFiscal.TributacaoPISCOFINS.CstCOFINSEntrada;
+                itemMovimento.ItemMovimentoFiscal.Ipi.Cst = configuracaoFiscal.TributacaoIPI.CstEntrada;
             }
 
             if (itemMovimento.ItemMovimentoFiscal.Ipi != null)

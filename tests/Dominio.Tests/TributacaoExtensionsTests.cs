@@ -53,7 +53,7 @@ namespace Dominio.Tests
         }
 
         [Fact]
-        public void InflowReturnUsesLocalReturnCfopAndKeepsTheIpiCst()
+        public void InflowReturnUsesLocalReturnCfopAndTheInflowIpiCst()
         {
             ItemMovimentoDTO item = Item();
             item.ItemMovimentoFiscal = new ItemMovimentoFiscalDTO { Ipi = new IpiDTO { Cst = CstIPI.Outros_99 } };
@@ -63,7 +63,7 @@ namespace Dominio.Tests
 
             Assert.Equal("1202", item.ItemMovimentoFiscal.Cfop.CodigoCfop);
             Assert.Equal(CstICMS.ST_90, item.ItemMovimentoFiscal.Icms.Cst);
-            Assert.Equal(CstIPI.Outros_99, item.ItemMovimentoFiscal.Ipi.Cst);
+            Assert.Equal(CstIPI.OutrasEntradas_49, item.ItemMovimentoFiscal.Ipi.Cst);
         }
 
         [Fact]
