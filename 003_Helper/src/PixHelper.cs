@@ -24,9 +24,9 @@ namespace Helper
 
             if (pixDTO.TipoPix == TipoPix.ESTATICO)
             {
-                // The transaction identifier is a fresh GUID without dashes, so each call yields a
+                // The transaction identifier is the first 25 characters of a fresh GUID without dashes, so each call yields a
                 // different code even for the same amount and key.
-                pixDTO.PixCode = Pix.PixGenerator.GerarCodigo(configuracaoPix.Chave, valor, empresa.Nome, empresa.Endereco.Cidade, Guid.NewGuid().ToString("N"));
+                pixDTO.PixCode = Pix.PixGenerator.GerarCodigo(configuracaoPix.Chave, valor, empresa.Nome, empresa.Endereco.Cidade, Guid.NewGuid().ToString("N").Substring(0, 25));
                 pixDTO.QrCode = Pix.PixGenerator.GerarQrCode(pixDTO.PixCode, "");
             }
 
