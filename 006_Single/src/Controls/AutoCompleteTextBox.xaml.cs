@@ -106,7 +106,7 @@ namespace Single.Controls
             // The short wait lets focus move to the suggestion list before deciding whether to
             // close it.
             await Task.Delay(100);
-            if (items.IsFocused) return;
+            if (items.IsKeyboardFocusWithin) return;
 
             pop.IsOpen = false;
             _index = 0;
