@@ -33,7 +33,7 @@ namespace Single.Controls
             InitializeComponent();
         }
 
-        public DialogOpener(ISessionService session)
+        public DialogOpener(ISessionService session) : this()
         {
             _sessionService = session;
         }
