@@ -80,8 +80,14 @@ public partial class EmpresasTab : TabItem, INotifyPropertyChanged
             }
             Empresas = empresas;
         }
-        // A failed request leaves Empresas as it was. Empresas is only created empty when it is
-        // still null.
+        else
+        {
+            // A failed request clears both lists and leaves the entity unmarked so it is loaded again.
+            Empresas = null;
+            EmpresasNaoSelecionadas = null;
+            LastLoaded = null;
+            return;
+        }
         LastLoaded = Entity;
         
         if(Empresas==null)
@@ -138,14 +144,14 @@ public partial class EmpresasTab : TabItem, INotifyPropertyChanged
                 new object[] { info,
                 "EmpresasTab.xaml", nameof(ApplyClick), 97 });
 
-            if(task != null)
-                await task;
+            if(task == null || !(await task).IsSuccess)
+                continue;
 
             Empresas?.Add(empresa);
             EmpresasNaoSelecionadas?.Remove(empresa);
         };
-        // Every ticked company has left the unlinked list, so nothing is pending.
-        Changed = false;
+        // Ticked companies whose link failed stay in the unlinked list and remain pending.
+        Changed = EmpresasNaoSelecionadas?.Any(x => x.IsChecked) == true;
     }
 
     public Type? Type { get; set; }
