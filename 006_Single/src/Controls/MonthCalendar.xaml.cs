@@ -82,11 +82,10 @@ public partial class MonthCalendar : UserControl, INotifyPropertyChanged
 
             // The dates are already in Meses, so checking their toggles must not add them again.
             _changingYear = true;
-            // Toggles are checked by month number only, so at load a date from any year checks its
-            // month.
+            // At load only dates in the displayed Year check their month.
             foreach (var d in Meses)
             {
-                if (d.HasValue)
+                if (d.HasValue && d.Value.Year == Year)
                 {
                     CheckMonth(d.Value.Month);
                 }
