@@ -153,6 +153,9 @@ public partial class MovimentosTab : TabItem, INotifyPropertyChanged
         {
             var result = await ((ControllerBase<MovimentoDTO>)ApiHandler.MovimentoController()).Get(SelectedItem.Id);
 
+            if (!result.IsSuccess)
+                return;
+
             DialogHelper.CadastroDialog(result.Value);
 
             Search();

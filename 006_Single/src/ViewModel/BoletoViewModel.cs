@@ -118,7 +118,10 @@ namespace Single.ViewModel
         {
             if (SelectedItem != null)
             {
-                DialogHelper.CadastroDialog((await _controller.Get(SelectedItem.IdTitulo)).Value);
+                var result = await _controller.Get(SelectedItem.IdTitulo);
+                if (!ProccessResult(result))
+                    return;
+                DialogHelper.CadastroDialog(result.Value);
                 Search();
             }
         }

@@ -67,7 +67,10 @@ namespace Single.ViewModel
             if (SelectedItem != null)
             {
                 //Aqui eu chamo a tela de cadastro passando como parametro um titulo
-                Helper.DialogHelper.CadastroDialog((await _controller.Get(SelectedItem.IdTitulo)).Value);
+                var result = await _controller.Get(SelectedItem.IdTitulo);
+                if (!ProccessResult(result))
+                    return;
+                Helper.DialogHelper.CadastroDialog(result.Value);
                 //Atualiza a tela
                 Search();
             }

@@ -145,6 +145,8 @@ namespace Single.ViewModel
             {
                 // Assumes the selected item has a bill id; a null IdTitulo throws here.
                 var resultGet = await ApiHandler.TituloController().Get(item.ItemTitulo.IdTitulo.Value);
+                if (!ProccessResult(resultGet))
+                    return;
                 DialogHelper.CadastroDialog(resultGet.Value);
             }
         }

@@ -266,7 +266,10 @@ namespace Single.ViewModel
         {
             if (SelectedManifestacao is not null && SelectedManifestacao.Movimento is not null)
             {
-                DialogHelper.CadastroDialog((await ApiHandler.MovimentoController().Get(SelectedManifestacao.Movimento.Id)).Value);
+                var result = await ApiHandler.MovimentoController().Get(SelectedManifestacao.Movimento.Id);
+                if (!ProccessResult(result))
+                    return;
+                DialogHelper.CadastroDialog(result.Value);
                 return;
             }
         }

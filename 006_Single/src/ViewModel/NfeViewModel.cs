@@ -221,7 +221,10 @@ namespace Single.ViewModel
         {
             if (SelectedNfe != null)
             {
-                DialogHelper.CadastroDialog((await ApiHandler.MovimentoController().Get(SelectedNfe.Id)).Value);
+                var result = await ApiHandler.MovimentoController().Get(SelectedNfe.Id);
+                if (!ProccessResult(result))
+                    return;
+                DialogHelper.CadastroDialog(result.Value);
                 Search();
             }
         }

@@ -561,6 +561,8 @@ namespace Single.ViewModel
             if (SelectedNfse != null)
             {
                 var result = await ApiHandler.ServicoController().Get(SelectedNfse.Id);
+                if (!ProccessResult(result))
+                    return;
                 DialogHelper.CadastroDialog(result.Value);
                 Search();
             }
