@@ -263,6 +263,8 @@ namespace Single.Controls
         /// </summary>
         private void Autorizar()
         {
+            if (Nfe == null) return;
+
             Nfe.Status = 100;
             Nfe.xMotivo = "Autorizado o uso da NF-e";
 
