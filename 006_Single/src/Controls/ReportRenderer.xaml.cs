@@ -66,7 +66,7 @@ namespace Single.Controls
             Dispatcher.Invoke(() =>
             {
                 dtGrid.Visibility = Visibility.Hidden;
-                Renderer.Visibility = Visibility.Hidden;
+                gridRenderer.Visibility = Visibility.Hidden;
                 BtnAvancar.Visibility = Visibility.Hidden;
                 BtnVoltar.Visibility = Visibility.Hidden;
                 BtnPrinter.Visibility = Visibility.Hidden;
@@ -311,6 +311,7 @@ namespace Single.Controls
             
             if (!string.IsNullOrWhiteSpace(fileName))
             {
+                var listagem = _relatorioInfo.FileCache;
                 if (IsZip)
                 {
                     // Preview=false asks the server for the full archive. The result replaces the
@@ -332,10 +333,10 @@ namespace Single.Controls
                     _relatorioInfo.FileCache.Position = 0;
                     await _relatorioInfo.FileCache.CopyToAsync(file);
 
-                    // After the archive is written it is dropped, and Preview is set back on.
+                    // After the archive is written the listing is put back, and Preview is set back on.
                     if (IsZip)
                     {
-                        _relatorioInfo.FileCache = null;
+                        _relatorioInfo.FileCache = listagem;
                         _relatorioInfo.Preview = true;
                     }
                 }
