@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using Dominio.DTO;
 using Dominio.Enumerations;
 using Single.Extensions;
+using Single.Helper;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -53,11 +54,16 @@ namespace Single.Controls
 
         public RelayCommand SaveRetornosCommand { get; set; }
         /// <summary>
-        /// Close runs only after SaveNfse completes.
+        /// Close runs only after SaveNfse succeeds; a failed save shows its error and keeps the dialog open.
         /// </summary>
         private async void SaveRetornos()
         {
-            await ApiHandler.ServicoController().SaveNfse(Nfse);
+            var result = await ApiHandler.ServicoController().SaveNfse(Nfse);
+            if (!result.IsSuccess)
+            {
+                DialogHelper.MessageBox(result.Error.Description);
+                return;
+            }
             Close();
         }
 
