@@ -131,7 +131,7 @@ namespace Single.Controls
             if (info.IdContrato != null) Contrato = (await ApiHandler.ContratoController().Get(info.IdContrato.Value)).Value;
 
             var gruposCliente = await ApiHandler.ClientesController().GetGrupos();
-            GruposCliente = new(gruposCliente.Value);
+            GruposCliente = new(gruposCliente.Value ?? Enumerable.Empty<string>());
             // A leading empty entry lets the user leave the client-group filter unset.
             GruposCliente.Insert(0, "");
 

@@ -111,7 +111,7 @@ public partial class SearchTitulo : SearchInfoControl
         {
             Result<List<string>> grupos = await ApiHandler.ClientesController().GetGrupos();
 
-            GruposCliente = new ObservableCollection<string>(grupos.Value);
+            GruposCliente = new ObservableCollection<string>(grupos.Value ?? new());
             GruposCliente.Insert(0, "");
 
             if (!string.IsNullOrWhiteSpace(tituloInfo.GrupoCliente))
