@@ -55,14 +55,15 @@ namespace Single.Controls
 
             // These awaits run in order, each server call after the previous one finishes. Setting
             // TipoLancamentoFinanceiro first matters: its setter may clear Carteira or
-            // ContaBancaria and rewrite TipoLancamento, and the later loads then refill the
-            // records the filter asked for.
+            // ContaBancaria and rewrite TipoLancamento, so the saved kind is set again after it
+            // and the later loads then refill the records the filter asked for.
             if (data.IdTipoLancamentoFinanceiro.HasValue)
             {
                 var result = await ApiClient.ApiHandler.TipoLancamentoFinanceiroController().Get(data.IdTipoLancamentoFinanceiro.Value);
                 // Only result.Value is read, so a failed lookup is taken as whatever Value holds
                 // then.
                 TipoLancamentoFinanceiro = result.Value;
+                TipoLancamento = data.TipoLancamento?.GetDescriptionFromEnum();
             }
             if (data.IdCarteira.HasValue)
             {
