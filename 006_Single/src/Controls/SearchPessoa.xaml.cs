@@ -46,7 +46,7 @@ namespace Single.Controls
 
             // The lists must be in place before Uf is assigned below, because the Uf setter fills
             // Cidades from _cidades. LoadCidades runs fire-and-forget inside, though, so _cidades
-            // can still be empty at that point, and then no city list appears.
+            // can still be empty at that point; LoadCidades then fills Cidades once the map arrives.
             await LoadDependencies();
 
             if (searchInfo is SearchPessoaInfo pessoaInfo)
@@ -215,6 +215,9 @@ namespace Single.Controls
             Ufs.Insert(0, string.Empty);
             Uf ??= string.Empty;
             Cidade ??= string.Empty;
+
+            if (!string.IsNullOrWhiteSpace(Uf))
+                LoadCidades(Uf);
         }
 
         private void LoadCidades(string uf)
@@ -228,13 +231,16 @@ namespace Single.Controls
             Cidades.Insert(0, string.Empty);
         }
         /// <summary>
-        /// This does not clear Grupo, Departamento or Cargo, so those values are still sent after
+        /// This also clears Grupo, Departamento and Cargo, so those values are not sent after
         /// the filter panel is turned off.
         /// </summary>
         private void ClearFiltros()
         {
             Uf = string.Empty;
             Cidade = string.Empty;
+            Grupo = string.Empty;
+            Departamento = string.Empty;
+            Cargo = string.Empty;
             ShowClienteCpf = false;
         }
 
