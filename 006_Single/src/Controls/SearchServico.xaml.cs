@@ -77,9 +77,9 @@ public partial class SearchServico : SearchInfoControl
 
         Result<List<string>> grupos = await ApiHandler.ClientesController().GetGrupos();
 
-        // grupos.Value goes straight into the collection. The empty first entry is the "any group"
-        // choice and is inserted after the list is replaced.
-        GruposCliente = new ObservableCollection<string>(grupos.Value);
+        // grupos.Value goes into the collection, or an empty list when there is none. The empty
+        // first entry is the "any group" choice and is inserted after the list is replaced.
+        GruposCliente = new ObservableCollection<string>(grupos.Value ?? new List<string>());
         GruposCliente.Insert(0, "");
 
         if(servicoInfo.IdNaturezaServico != null)
