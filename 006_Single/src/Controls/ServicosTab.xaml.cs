@@ -161,6 +161,9 @@ namespace Single.Controls
                 var result = await ApiHandler.ServicoController()
                     .Get(SelectedItem.Id);
 
+                if (!result.IsSuccess)
+                    return;
+
                 DialogHelper.CadastroDialog(result.Value);
                 Search();
             }
