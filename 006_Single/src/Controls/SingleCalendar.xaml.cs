@@ -79,6 +79,7 @@ public partial class SingleCalendar : INotifyPropertyChanged
         {
             calendar.SetCurrentDate(
                 new DateTime(selectedDate.Value.Year, selectedDate.Value.Month, 1));
+            if (!calendar.MultiSelection) calendar.UnselectAll();
             calendar.SelectDate();
         }
     }
