@@ -149,6 +149,9 @@ namespace Single.Controls
                 var result = await ApiHandler.TituloController()
                     .Get(SelectedItem.IdTitulo);
 
+                if (!result.IsSuccess)
+                    return;
+
                 DialogHelper.CadastroDialog(result.Value);
                 Search();
             }
