@@ -21,6 +21,8 @@ namespace Single.Converters
                     return App.Current.FindResource("DataGridContentForeground");
                 else if (servicoDTO.Nfse.Cancelada)
                     return Brushes.Blue;
+                else if (servicoDTO.Nfse.RetornoConsultaLoteRps == null)
+                    return App.Current.FindResource("DataGridContentForeground");
                 else if (servicoDTO.Nfse.RetornoEnvioLoteRps != null && servicoDTO.Nfse.RetornoConsultaLoteRps.SituacaoLoteRps == Dominio.Enumerations.SituacaoLoteRps.Recebido || servicoDTO.Nfse.RetornoConsultaLoteRps.SituacaoLoteRps == Dominio.Enumerations.SituacaoLoteRps.NaoRecebido)
                     return Brushes.Red;
                 else if (servicoDTO.Nfse.RetornoEnvioLoteRps != null && servicoDTO.Nfse.RetornoConsultaLoteRps.SituacaoLoteRps == Dominio.Enumerations.SituacaoLoteRps.Processando)
