@@ -21,10 +21,10 @@ namespace Single.Converters
                 .Select(p => new { p.Name, Brush = p.GetValue(null) as SolidColorBrush })
                 .ToArray();
 
-            // Only one wrap is applied, so indexes from the brush count up to twice it map back
-            // into range; a larger value or a negative one stays out of range.
-            if (sequence >= brushes.Count())
-                sequence -= brushes.Count();
+            // The index wraps around the brush count, so any value, negative ones included,
+            // maps back into range.
+            if (sequence >= brushes.Count() || sequence < 0)
+                sequence = ((sequence % brushes.Count()) + brushes.Count()) % brushes.Count();
 
             // Returns a Color, not a Brush, so the binding target must accept a Color.
             return brushes[sequence].Brush?.Color;
