@@ -168,11 +168,15 @@ namespace Single.Extensions
                 }
                 else
                 {
-                    // Buttons that are neither image nor template buttons get no opening tag here,
-                    // but still receive the visibility style and a closing tag.
+                    // Buttons that are neither image nor template buttons get an opening tag with the
+                    // standard attributes and command only.
                     if (dataGridButton is DataGridTemplateButtonColumn dataGridTemplateButton)
                     {
                         buttonsColumn += $"{dataGridTemplateButton.GenerateStandardColumn()}  {dataGridButton.GenerateDataGridButtonColumn()} {dataGridTemplateButton.GenerateDataGridTemplateButtonColumn()}>";
+                    }
+                    else
+                    {
+                        buttonsColumn += $"{dataGridButton.GenerateStandardColumn()} {dataGridButton.GenerateDataGridButtonColumn()}>";
                     }
                 }
 
