@@ -22,7 +22,7 @@ namespace Single.Extensions
                 ValorUnitario = itemEstoque.ValorUnitario,
                 ItemEstoque = itemEstoque,
                 UnidadeMedida = itemEstoque.UnidadeMedida,
-                UnidadesMedida = itemEstoque.Produto?.FatoresConversao?.Select(x => x.UnidadeCom)?.ToList() ?? [UnidadeMedida.Outros],
+                UnidadesMedida = itemEstoque.Produto?.FatoresConversao?.Select(x => x.UnidadeCom)?.ToList() is { Count: > 0 } unidades ? unidades : [UnidadeMedida.Outros],
             };
         }
 
