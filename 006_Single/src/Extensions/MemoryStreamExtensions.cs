@@ -5,14 +5,15 @@ namespace Single.Extensions;
 public static class MemoryStreamExtensions
 {
     /// <summary>
-    /// Reads from the stream's current Position, so a stream not rewound to 0 writes a zero-padded
-    /// tail. The source stream is closed afterwards. Sizes above int.MaxValue overflow the cast.
+    /// Rewinds the stream to 0 before reading, so the whole content is written regardless of the
+    /// current Position. The source stream is closed afterwards. Sizes above int.MaxValue overflow the cast.
     /// </summary>
     public static void SaveFile(this MemoryStream ms, string path)
     {
         using (var fs = new FileStream(path, FileMode.Create, FileAccess.Write))
         {
             var bytes = new byte[ms.Length];
+            ms.Position = 0;
             ms.Read(bytes, 0, (int)ms.Length);
             fs.Write(bytes, 0, bytes.Length);
             ms.Close();
