@@ -528,8 +528,8 @@ namespace Single.Extensions
                 icms.ModalidadeBaseSubstituido = (ModalidadeBaseIcmsSubstituido)icms70.modBCST;
                 icms.PercentualMVA = icms70.pMVAST ?? 0;
                 icms.PercentualReducaoSubstituido = icms70.pRedBCST ?? 0;
-                // For ICMS70 and ICMS90, BaseCalculoSubstituido is taken from vBCFCPST, not vBCST.
-                icms.BaseCalculoSubstituido = icms70.vBCFCPST ?? 0;
+                // For ICMS70 and ICMS90, BaseCalculoSubstituido is taken from vBCST.
+                icms.BaseCalculoSubstituido = icms70.vBCST;
                 icms.PercentualSubstituido = icms70.pICMSST;
                 icms.ValorSubstituido = icms70.vICMSST;
             }
@@ -543,7 +543,7 @@ namespace Single.Extensions
                 icms.ModalidadeBaseSubstituido = (ModalidadeBaseIcmsSubstituido?)icms90.modBCST;
                 icms.PercentualMVA = icms90.pMVAST ?? 0;
                 icms.PercentualReducaoSubstituido = icms90.pRedBCST ?? 0;
-                icms.BaseCalculoSubstituido = icms90.vBCFCPST ?? 0;
+                icms.BaseCalculoSubstituido = icms90.vBCST ?? 0;
                 icms.PercentualSubstituido = icms90.pICMSST ?? 0;
                 icms.ValorSubstituido = icms90.vICMSST ?? 0;
             }
