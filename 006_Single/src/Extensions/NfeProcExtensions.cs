@@ -23,7 +23,7 @@ public static class NfeProcExtensions
             IndicadorPresencaComprador = (Dominio.Enumerations.IndicadorPresencaComprador?)nfeProc.NFe.infNFe.ide.indPres,
             JustificativaContingencia = nfeProc.NFe.infNFe.ide.xJust,
             OperacaoConsumidor = (Dominio.Enumerations.OperacaoConsumidor?)nfeProc.NFe.infNFe.ide.indFinal,
-            Numero = int.Parse(nfeProc.NFe.infNFe.ide.cNF),
+            Numero = (int)nfeProc.NFe.infNFe.ide.nNF,
             ProcessoEmissaoNfe = (Dominio.Enumerations.ProcessoEmissaoNfe)nfeProc.NFe.infNFe.ide.procEmi,
             TipoEmissaoNfe = (Dominio.Enumerations.TipoEmissaoNfe)nfeProc.NFe.infNFe.ide.tpEmis,
             RegimeTributario = (Dominio.Enumerations.CodigoRegimeTributario)nfeProc.NFe.infNFe.emit.CRT,
