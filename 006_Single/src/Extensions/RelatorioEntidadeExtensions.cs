@@ -427,7 +427,7 @@ public static class RelatorioEntidadeExtensions
             case EntidadeRelatorio.Servico:
                 return relatorios.Where(x => x.NaturezasRelatorio == null || x.NaturezasRelatorio.Count == 0 || x.NaturezasRelatorio.Any(c => c.IdNatureza == ((Dominio.DTO.ServicoDTO)entidade).NaturezaServico?.Id)).ToList();
             case EntidadeRelatorio.ItemTitulo:
-                return relatorios.Where(x => x.NaturezasRelatorio == null || x.NaturezasRelatorio.Count == 0 || x.NaturezasRelatorio.Any(c => c.IdNatureza == ((Dominio.DTO.TituloDTO)entidade).Natureza?.Id)).ToList();
+                return relatorios.Where(x => x.NaturezasRelatorio == null || x.NaturezasRelatorio.Count == 0 || x.NaturezasRelatorio.Any(c => c.IdNatureza == ((Dominio.DTO.ItemTituloDTO)entidade).NaturezaTitulo?.Id)).ToList();
             case EntidadeRelatorio.LancamentoFinanceiro:
                 return relatorios.Where(x => x.NaturezasRelatorio == null || x.NaturezasRelatorio.Count == 0 || x.NaturezasRelatorio.Any(c => c.IdNatureza == ((Dominio.DTO.LancamentoFinanceiroDTO)entidade).TipoLancamentoFinanceiro?.Id)).ToList();
             default:
