@@ -39,9 +39,8 @@ public class MunicipiosHelper
     public static string? GetCodigoIBGEMunicipio(string uf, string municipio)
     {
         var ibges = Resources.municipios.Split("\r\n");
-        // StartsWith matches prefixes, so a name that begins another name may return the longer
-        // one if listed first.
-        return ibges.Where(x => x.StartsWith(uf + "|" + municipio)).FirstOrDefault()?.Split('|')[2];
+        // The trailing '|' makes StartsWith match the whole name only.
+        return ibges.Where(x => x.StartsWith(uf + "|" + municipio + "|")).FirstOrDefault()?.Split('|')[2];
     }
     
     public static string? GetCodigoIBGEUf(string uf)
@@ -54,7 +53,7 @@ public class MunicipiosHelper
     public static string? GetMunicipio(long? cMun)
     {
         var ibges = Resources.municipios.Split("\r\n");
-        // EndsWith matches code suffixes, and a null cMun matches the first line.
-        return ibges.Where(x => x.EndsWith($"{cMun}")).FirstOrDefault()?.Split('|')[1];
+        // The leading '|' makes EndsWith match the whole code; a null cMun matches no line.
+        return ibges.Where(x => x.EndsWith($"|{cMun}")).FirstOrDefault()?.Split('|')[1];
     }
 }
