@@ -248,9 +248,9 @@ namespace Single.Tests
         {
             var result = await new NfeHelper(Sessao()).EnviarNfe(Movimento(3), null!);
 
-            // Sent asynchronously (the default), so the result carries the lot's status and the note's own
-            // status 100 is on the movement.
+            // Sent asynchronously (the default): the result carries the note's own status, not the lot's.
             Assert.True(result.IsSuccess, result.Error?.ToString());
+            Assert.Equal(100, result.Value.cStat);
             var nfe = result.Value.Movimento.MovimentoFiscal.Nfe;
             Assert.Equal(100, nfe.Status);
             Assert.False(string.IsNullOrWhiteSpace(nfe.NumeroProtocolo));

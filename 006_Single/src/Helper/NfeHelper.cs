@@ -210,19 +210,29 @@ public class NfeHelper
             if (ind == IndicadorSincronizacao.Assincrono)
             {
                 //Aguardando retorno do processamento da NF-e
-                var retornoRetAutorizacao = servicoNFe.NFeRetAutorizacao(retornoNFe.Retorno.infRec.nRec);
-                var tempo = 0;
-
-                // Polls at most 10 more times, one second apart, while the status stays 105 (in
-                // processing). That is about ten seconds in all. If the status is still 105 after
-                // that, it is stored and passed on to the caller, so the document can be checked
-                // again later with CheckEmProcessamento.
-                while (retornoRetAutorizacao.Retorno.cStat == 105 && tempo < 10)
+                RetornoNFeRetAutorizacao retornoRetAutorizacao;
+                try
                 {
-                    //Em Processamento
-                    tempo++;
-                    await System.Threading.Tasks.Task.Delay(1000);
                     retornoRetAutorizacao = servicoNFe.NFeRetAutorizacao(retornoNFe.Retorno.infRec.nRec);
+                    var tempo = 0;
+
+                    // Polls at most 10 more times, one second apart, while the status stays 105 (in
+                    // processing). That is about ten seconds in all. If the status is still 105 after
+                    // that, it is stored and passed on to the caller, so the document can be checked
+                    // again later with CheckEmProcessamento.
+                    while (retornoRetAutorizacao.Retorno.cStat == 105 && tempo < 10)
+                    {
+                        //Em Processamento
+                        tempo++;
+                        await System.Threading.Tasks.Task.Delay(1000);
+                        retornoRetAutorizacao = servicoNFe.NFeRetAutorizacao(retornoNFe.Retorno.infRec.nRec);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    _viewer?.Result(nfeInfo.Error(999, ex.Message));
+                    _viewer?.CloseViewer();
+                    return Result<ResultMovimento>.Fail(444, ex.Message);
                 }
                 cStat = retornoRetAutorizacao.Retorno.cStat;
                 xMotivo = retornoRetAutorizacao.Retorno.xMotivo;
@@ -240,6 +250,8 @@ public class NfeHelper
                 }
 
                 movimento = resultProcess2.Value;
+                cStat = nfeAuth.cStat ?? cStat;
+                xMotivo = nfeAuth.xMotivo ?? xMotivo;
             }
 
             // A missing cStat shows as 0 in the viewer and in the result.
