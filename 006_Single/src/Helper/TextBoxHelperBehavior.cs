@@ -39,8 +39,7 @@ public class TextBoxHelperBehavior : Behavior<TextBox>
         // event is not marked handled, so Enter still reaches the text box after the command runs.
         AssociatedObject.PreviewKeyDown += AssociatedObject_PreviewKeyDown;
         // Pasted text does not raise PreviewTextInput, so it needs its own handler. This filter
-        // runs even when OnlyNumber is false, and its digits replace the whole text rather than
-        // being inserted at the caret.
+        // runs only when OnlyNumber is true, and its digits are inserted at the caret.
         DataObject.AddPastingHandler(AssociatedObject, TextBoxPastingEventHandler);
     }
 
@@ -51,6 +50,9 @@ public class TextBoxHelperBehavior : Behavior<TextBox>
     /// <param name="e">Argumentos do evento de colagem contendo o texto a ser processado.</param>
     private void TextBoxPastingEventHandler(object sender, DataObjectPastingEventArgs e)
     {
+        if (!OnlyNumber)
+            return;
+
         // Tenta obter o texto que será colado a partir do DataObject do evento
         if (e.DataObject.GetData(typeof(string)) is string pasteText)
         {
@@ -73,11 +75,12 @@ public class TextBoxHelperBehavior : Behavior<TextBox>
                 }
             }
 
-            // Atualiza o texto da TextBox somente com os números extraídos
-            AssociatedObject.Text = result;
+            // Insere somente os números extraídos na posição do cursor (substituindo a seleção)
+            int start = AssociatedObject.SelectionStart;
+            AssociatedObject.SelectedText = result;
 
-            // Move o cursor para o final da nova string resultante
-            AssociatedObject.CaretIndex = AssociatedObject.Text.Length;
+            // Move o cursor para o final do trecho inserido
+            AssociatedObject.CaretIndex = start + result.Length;
 
             // Cancela o comando de colagem padrão para evitar inserir o conteúdo bruto
             e.CancelCommand();
@@ -98,7 +101,8 @@ public class TextBoxHelperBehavior : Behavior<TextBox>
         if (e.Key == Key.Enter || e.Key == Key.Return)
         {
             // Executa o comando associado à propriedade `EnterCommand`
-            EnterCommand?.Execute(null);
+            if (EnterCommand?.CanExecute(null) == true)
+                EnterCommand.Execute(null);
         }
     }
 
