@@ -179,12 +179,12 @@ namespace Single.ModelView
         {
             this.Meses = new ObservableCollection<DateTime>();
 
-            // diaVencimento must exist in the current month, or this constructor throws; 31 fails
-            // in April.
-            var dtvenc = new DateTime(DateTime.Today.Year, DateTime.Today.Month, diaVencimento);
+            // A day past the end of a month is moved to that month's last day; 31 becomes 30 in
+            // April.
+            var dtvenc = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(1);
             // The first candidate is one month ahead. With a May date and day 10 it starts at June
             // 10, before GetNextValidDate adjusts it.
-            var primeiraOpcao = dtvenc.AddMonths(1).GetNextValidDate();
+            var primeiraOpcao = DataNoMes(dtvenc.Year, dtvenc.Month, diaVencimento).GetNextValidDate();
 
             var dataVencimento = primeiraOpcao;
             for (int i = 12; i > 0; i--)
@@ -194,14 +194,19 @@ namespace Single.ModelView
                     Meses.Add(dataVencimento);
                 // The date is rebuilt from the original day on each step, so an adjustment by
                 // GetNextValidDate does not carry into earlier months.
-                var newDate = new DateTime(dataVencimento.Year, dataVencimento.Month, diaVencimento);
-                dataVencimento = newDate.AddMonths(-1).GetNextValidDate();
+                var newDate = new DateTime(dataVencimento.Year, dataVencimento.Month, 1).AddMonths(-1);
+                dataVencimento = DataNoMes(newDate.Year, newDate.Month, diaVencimento).GetNextValidDate();
             }
 
             // Meses[0] is the latest month still free. When every month is taken, DataVencimento
             // stays unchanged.
             if (Meses.Count > 0)
                 DataVencimento = Meses[0];
+        }
+
+        private static DateTime DataNoMes(int ano, int mes, int dia)
+        {
+            return new DateTime(ano, mes, Math.Min(dia, DateTime.DaysInMonth(ano, mes)));
         }
 
         private void CheckItem()
