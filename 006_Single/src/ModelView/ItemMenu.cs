@@ -73,7 +73,7 @@ namespace Single.ModelView
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ToString().GetHashCode();
         }
     }
 
