@@ -484,11 +484,18 @@ public class PdvMovimento : PdvAbstract
             var totalItens = Itens?.Sum(x => x.ValorTotal);
 
             // Above the configured maximum for an unidentified buyer, a sale to the default
-            // customer opens a customer search; the sale is rejected only if the search returns
-            // nothing. A maximum of zero turns the check off.
-            if (valorMaximo > 0 && totalItens > valorMaximo && _movimento.Destinatario?.Padrao == true && DialogHelper.Search<ClienteDTO>(Session) == null)
+            // customer opens a customer search; the sale is rejected if the search returns
+            // nothing or the default customer. A maximum of zero turns the check off.
+            if (valorMaximo > 0 && totalItens > valorMaximo && _movimento.Destinatario?.Padrao == true)
             {
-                return Result<bool>.Fail(new Error(111, "Valor do movimento ultrapassa o máximo permitido sem identificação", null));
+                var clienteSelecionado = DialogHelper.Search<ClienteDTO>(Session);
+                if (clienteSelecionado == null || clienteSelecionado.Padrao == true)
+                {
+                    return Result<bool>.Fail(new Error(111, "Valor do movimento ultrapassa o máximo permitido sem identificação", null));
+                }
+
+                Cliente = clienteSelecionado;
+                _movimento.Destinatario = clienteSelecionado.GetPessoaDTO();
             }
         }
 
