@@ -202,8 +202,10 @@ namespace Single.Pdv
 
                         // Configura infos do documento fiscal
                         _servico.Movimento.MovimentoFiscal.Serie = Session.Pdv!.SerieDocumentoFiscal!.Serie;
-                        _servico.Movimento.Numero = (await SerieDocumentoFiscalController()
-                            .GerarMovimento(Session.Pdv.SerieDocumentoFiscal.Id)).Value;
+                        var numero = await SerieDocumentoFiscalController()
+                            .GerarMovimento(Session.Pdv.SerieDocumentoFiscal.Id);
+                        if (!numero.IsSuccess) return Result<bool>.Fail(numero.Error);
+                        _servico.Movimento.Numero = numero.Value;
                     }
                 }
             }
