@@ -43,9 +43,10 @@ namespace Single.View
                 // for correction.
                 if (_dialog && Entity != null) WeakReferenceMessenger.Default.Send(new CloseDialogMsg(GetType()));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 _isActive = false;
+                Helper.DialogHelper.MessageBox(ex.Message);
             }
             finally
             {
