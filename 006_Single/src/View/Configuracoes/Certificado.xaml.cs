@@ -212,7 +212,7 @@ namespace Single.View.Configuracoes
                 File.WriteAllBytes(file, bytes);
                 // PersistKeySet keeps the private key after this object is gone, so the entry in
                 // the store stays usable.
-                var certificate = System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadPkcs12FromFile(file, password, System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.PersistKeySet, null);
+                var certificate = System.Security.Cryptography.X509Certificates.X509CertificateLoader.LoadPkcs12FromFile(file, password, System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.PersistKeySet | System.Security.Cryptography.X509Certificates.X509KeyStorageFlags.Exportable, null);
                 var store = new System.Security.Cryptography.X509Certificates.X509Store(System.Security.Cryptography.X509Certificates.StoreName.My, System.Security.Cryptography.X509Certificates.StoreLocation.CurrentUser);
                 store.Open(System.Security.Cryptography.X509Certificates.OpenFlags.ReadWrite);
                 store.Add(certificate);
