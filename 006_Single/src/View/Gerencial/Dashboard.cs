@@ -30,6 +30,24 @@ public partial class Dashboard : Page {
         if (e.LeftButton == MouseButtonState.Pressed &&
             sender is Border border) {
             DragDrop.DoDragDrop(sender as UIElement, new DataObject(typeof(UIElement), border), DragDropEffects.Move);
+            // The drag ended without a drop on the grid: put the tile back in its old cell and span.
+            if (_isDragging) {
+                _isDragging = false;
+                if (_viewModel != null) {
+                    _viewModel.Dragging = false;
+                }
+                border.Margin = new Thickness(0);
+                border.VerticalAlignment = VerticalAlignment.Stretch;
+                border.HorizontalAlignment = HorizontalAlignment.Stretch;
+                if (border.DataContext is ItemTemplateDashboardDTO item) {
+                    item.X = _draggingX;
+                    item.Y = _draggingY;
+                    item.XSpan = _draggingXSpan;
+                    item.YSpan = _draggingYSpan;
+                    item.Dragging = false;
+                }
+                _viewModel?.FillItens();
+            }
         }
     }
 
