@@ -74,7 +74,10 @@ namespace Single.View.Gerencial
             // Goes back one page, and only in the selected tab. The other tabs keep their history.
             WeakReferenceMessenger.Default.Register<GoBackMsg>(this, (r, m) =>
             {
-                GetCurrentFrame()?.NavigationService.GoBack();
+                if (GetCurrentFrame()?.NavigationService.CanGoBack ?? false)
+                {
+                    GetCurrentFrame()?.NavigationService.GoBack();
+                }
             });
 
             // First goes back one step in the selected tab, then clears the back history of every
@@ -100,11 +103,14 @@ namespace Single.View.Gerencial
                         var tabs = ((DataContext as MainViewModel).Tabs ?? new ObservableCollection<ModelView.TabItem>());
                         foreach (var tab in tabs)
                         {
-                            // Keeps calling GoBack until the tab has no earlier page. A tab whose
-                            // Frame is null is skipped.
-                            while(tab.Frame?.CanGoBack ?? false)
+                            // Drops back entries until only the first page remains, then goes back
+                            // to it. A tab whose Frame is null is skipped.
+                            var frame = tab.Frame;
+                            if (frame?.CanGoBack ?? false)
                             {
-                                tab.Frame.NavigationService.GoBack();
+                                while (frame.BackStack.Cast<object>().Skip(1).Any())
+                                    frame.RemoveBackEntry();
+                                frame.GoBack();
                             }
                         }
                     });
