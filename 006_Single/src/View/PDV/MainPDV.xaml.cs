@@ -189,7 +189,7 @@ namespace Single.View.PDV
             // closed.
             await Task.Delay(100);
 
-            if (items.IsFocused) return;
+            if (items.IsKeyboardFocusWithin) return;
 
             popUp.IsOpen = false;
             _index = 0;
