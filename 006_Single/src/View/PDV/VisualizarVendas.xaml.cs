@@ -61,7 +61,7 @@ namespace Single.View.PDV
         private void Pdf_Click(object sender, RoutedEventArgs e)
         {
             bdVenda.Visibility = bdVenda.IsVisible ? Visibility.Collapsed : Visibility.Visible;
-            reportRenderer.Visibility = reportRenderer.IsVisible ? Visibility.Collapsed : Visibility.Collapsed;
+            reportRenderer.Visibility = reportRenderer.IsVisible ? Visibility.Collapsed : Visibility.Visible;
         }
     }
 }
