@@ -159,9 +159,15 @@ public partial class MalaDireta : Page, INotifyPropertyChanged
             });
         }
 
-        await ApiHandler.EmailController().Batch(emails);
+        var result = await ApiHandler.EmailController().Batch(emails);
 
-        // Recipients are cleared once the batch call returns.
+        if (!result.IsSuccess)
+        {
+            DialogHelper.MessageBox("Não foi possível enviar os e-mails.");
+            return;
+        }
+
+        // Recipients are cleared once the batch call succeeds.
         Destinatarios?.Clear();
     }
 
