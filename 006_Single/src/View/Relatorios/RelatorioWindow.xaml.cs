@@ -509,8 +509,9 @@ namespace Single.View.Relatorios
                 // The toggle is hidden for Zip output and shown for every other format.
                 toggleBtn.Visibility = _relatorioInfo.FormatoRelatorio != FormatoRelatorio.Zip ? Visibility.Visible : Visibility.Hidden;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                DialogHelper.MessageBox(ex.Message);
             }
             finally
             {
