@@ -126,8 +126,9 @@ namespace Single.View.Relatorios
                     }
                 });
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Helper.DialogHelper.MessageBox(ex.Message);
             }
             finally
             {
