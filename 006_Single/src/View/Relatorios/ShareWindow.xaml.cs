@@ -326,7 +326,7 @@ namespace Single.View.Relatorios
                 }
 
                 // Awaited, so the window stays open until the batch request returns.
-                await ApiHandler.EmailController().Batch(new BatchEmailInfo()
+                var batchResult = await ApiHandler.EmailController().Batch(new BatchEmailInfo()
                 {
                     EmailMessage = new EmailMessageDTO()
                     {
@@ -340,6 +340,10 @@ namespace Single.View.Relatorios
                     },
                     EntitiesId = _batchEntities
                 });
+                if (!batchResult.IsSuccess)
+                {
+                    DialogHelper.MessageBox("Não foi possível enviar o e-mail");
+                }
             }
             else
             {
@@ -361,7 +365,11 @@ namespace Single.View.Relatorios
                         To = string.Join(";", destinatarios),
                         AttachmentInfo = files?.ToJson()
                     });
-                });
+                    if (!result.IsSuccess)
+                    {
+                        App.Current.Dispatcher.Invoke(() => DialogHelper.MessageBox("Não foi possível enviar o e-mail"));
+                    }
+                }).ContinueWith(t => App.Current.Dispatcher.Invoke(() => DialogHelper.MessageBox("Não foi possível enviar o e-mail")), TaskContinuationOptions.OnlyOnFaulted);
             }
 
             Close();
