@@ -62,6 +62,9 @@ namespace Single.ViewModel
                 }
             });
 
+            if (!this.ProccessResult(transferenciaResult))
+                return;
+
             CaixaDTO caixa = new CaixaDTO()
             {
                 DataAbertura = DataAbertura,
