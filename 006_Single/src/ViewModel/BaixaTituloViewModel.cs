@@ -176,7 +176,7 @@ public class BaixaTituloViewModel : ViewModelBase
       }
 
       DataBaixa ??= DateTime.Now;
-      TipoBaixa = ListaTipoBaixa?.FirstOrDefault();
+      TipoBaixa = TipoBaixa ?? ListaTipoBaixa?.FirstOrDefault();
    }
 
    #endregion
@@ -256,7 +256,7 @@ public class BaixaTituloViewModel : ViewModelBase
       {
          var lancamentoFinanceiroDTO = new LancamentoFinanceiroDTO
          {
-            TipoLancamentoFinanceiro = TiposLancamentoFinanceiro[0],
+            TipoLancamentoFinanceiro = TiposLancamentoFinanceiro?.FirstOrDefault(),
             Valor = itemTitulo.Valor
          };
 
@@ -294,7 +294,7 @@ public class BaixaTituloViewModel : ViewModelBase
       {
          var lancamentoFinanceiroDTO = new LancamentoFinanceiroDTO
          {
-            TipoLancamentoFinanceiro = TiposLancamentoFinanceiro[0],
+            TipoLancamentoFinanceiro = TiposLancamentoFinanceiro?.FirstOrDefault(),
             Valor = itemTitulo.Valor
          };
 
@@ -337,6 +337,7 @@ public class BaixaTituloViewModel : ViewModelBase
       {
          ItemReferenciando.ItemTitulo.LancamentosFinanceiro.Add(itemTitulo.Lancamento);
       }
+      ItemReferenciando.ItemTitulo.LancamentoFinanceirosReferencia?.RemoveAll(x => x.Id == Guid.Empty);
       foreach (var itemTitulo in ItemReferenciando.ABaixarReferencias ?? [])
       {
          ItemReferenciando.ItemTitulo.LancamentoFinanceirosReferencia ??= [];
@@ -415,7 +416,7 @@ public class BaixaTituloViewModel : ViewModelBase
          tipoBaixa = value.GetEnumFromDescription<TipoBaixa>();
          if (tipoBaixa == Dominio.Enumerations.TipoBaixa.CarteiraDigital)
          {
-            if (_configuracao.CarteiraPadrao is not null)
+            if (_configuracao?.CarteiraPadrao is not null)
             {
                Carteira = _configuracao.CarteiraPadrao;
             }
