@@ -230,10 +230,10 @@ namespace Single.ViewModel
                 }
             }
 
-            // When an installment has more than one slip under the configuration, only the most
-            // recent one by DataCadastro goes into the remittance.
+            // When an installment has more than one slip and at least one is under the
+            // configuration, only the most recent one under it by DataCadastro goes into the remittance.
             var varios = itens
-                .Where(x => x.ItemTitulo.Boletos.Where(b => b.ConfiguracaoBoleto.Id == configuracao.Id).Count() > 1)
+                .Where(x => x.ItemTitulo.Boletos.Count > 1 && x.ItemTitulo.Boletos.Any(b => b.ConfiguracaoBoleto?.Id == configuracao?.Id))
                 .ToList();
 
             var boletosList = new List<BoletoDTO>();
@@ -254,7 +254,7 @@ namespace Single.ViewModel
 
             foreach (var item in varios)
             {
-                var boleto = item.ItemTitulo?.Boletos?.OrderByDescending(x => x.DataCadastro).FirstOrDefault();
+                var boleto = item.ItemTitulo?.Boletos?.Where(x => x.ConfiguracaoBoleto?.Id == configuracao?.Id).OrderByDescending(x => x.DataCadastro).FirstOrDefault();
 
                 if (boleto != null)
                 {
@@ -262,6 +262,8 @@ namespace Single.ViewModel
                     boletosList.Add(boleto);
                 }
             }
+
+            boletosList.AddRange(boletos);
 
             // A null configuration is passed here, while ProcessGeracaoBoleto passes the
             // configuration of the first generated slip.
