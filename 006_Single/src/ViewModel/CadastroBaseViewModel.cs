@@ -136,8 +136,8 @@ public class CadastroBaseViewModel<T> : ViewModelBase, IDataErrorInfo where T : 
     }
 
     /// <summary>
-    /// The controller result's Value is used with no null check. The returned flags enable or
-    /// disable the navigation commands.
+    /// A failed navigation returns null and leaves the flags as they were. The returned flags
+    /// enable or disable the navigation commands.
     /// </summary>
     private async Task<NavigatedInfo<T>?> Navigate(NavigationInfo.Direction direction)
     {
@@ -147,7 +147,10 @@ public class CadastroBaseViewModel<T> : ViewModelBase, IDataErrorInfo where T : 
             NavigationDirection = direction
         });
 
-        var res = result.Value;
+        var res = result?.Value;
+
+        if (res == null)
+            return null;
 
         _canNext = res.CanNext;
         _canPrevious = res.CanPrevious;
@@ -262,9 +265,10 @@ public class CadastroBaseViewModel<T> : ViewModelBase, IDataErrorInfo where T : 
         }
         catch (Exception ex)
         {
-            // On an exception the current unsaved entity is returned, and the finally block still
-            // releases the lock taken above.
-            return this.Entity;
+            // On an exception the user is told and null is returned, as for a failed validation;
+            // the finally block still releases the lock taken above.
+            this.Notification(ex.Message);
+            return null;
         }
         finally
         {
