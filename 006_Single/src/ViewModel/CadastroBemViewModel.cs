@@ -67,13 +67,17 @@ public class CadastroBemViewModel : CadastroBaseViewModel<BemDTO>
 
             if (Entity?.TipoBem == Dominio.Enumerations.TipoBem.GERAL)
             {
-                Entity = (await _controller.Save(Entity, !Inserting)).Value;
+                var result = await _controller.Save(Entity, !Inserting);
+                if (!this.ProccessResult(result)) return Entity;
+                Entity = result.Value;
             }
             else
             {
                 // Any type other than GERAL goes through SaveVeiculo; if Entity is not a
                 // VeiculoDTO the cast passes null.
-                Entity = (await ApiHandler.BemController().SaveVeiculo(Entity as VeiculoDTO)).Value;
+                var result = await ApiHandler.BemController().SaveVeiculo(Entity as VeiculoDTO);
+                if (!this.ProccessResult(result)) return Entity;
+                Entity = result.Value;
             }
 
             Notification("Salvo com sucesso!", Messages.NotificationMsg.NotificationType.None);
@@ -83,13 +87,13 @@ public class CadastroBemViewModel : CadastroBaseViewModel<BemDTO>
         }
         catch (Exception ex)
         {
-
+            Notification(ex.Message, Messages.NotificationMsg.NotificationType.None);
         }
         finally
         {
             Lock(false);
         }
-        // Reached only when a save call throws; the exception is swallowed and the unsaved entity
+        // Reached only when a save call throws; the error is notified and the unsaved entity
         // is returned.
         return Entity;
     }
@@ -103,10 +107,11 @@ public class CadastroBemViewModel : CadastroBaseViewModel<BemDTO>
         }
         set
         {
-            Entity.TipoBem = value.GetEnumFromDescription<TipoBem>();
-            if (Entity.TipoBem == Dominio.Enumerations.TipoBem.VEICULO)
+            var tipo = value.GetEnumFromDescription<TipoBem>();
+            var id = Entity.Id;
+            if (tipo == Dominio.Enumerations.TipoBem.VEICULO)
             {
-                // Changing the type replaces the whole entity with a blank one, so a description
+                // Changing the type replaces the entity with a new one keeping only type and Id, so a description
                 // typed earlier is dropped; Placa then reads from a VeiculoDTO or yields null.
                 Entity = new VeiculoDTO();
             }
@@ -114,6 +119,8 @@ public class CadastroBemViewModel : CadastroBaseViewModel<BemDTO>
             {
                 Entity = new BemDTO();
             }
+            Entity.TipoBem = tipo;
+            Entity.Id = id;
             RaisePropertyChanged("TipoBem");
             RaisePropertyChanged(nameof(Placa));
         }
