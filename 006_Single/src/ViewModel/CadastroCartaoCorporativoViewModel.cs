@@ -115,8 +115,8 @@ public class CadastroCartaoCorporativoViewModel : CadastroBaseViewModel<CartaoCo
     protected override bool Validate()
     {
         // Cancelled cards do not count: at least one active card is required, and a null list also
-        // fails. Filler rows are not excluded here.
-        if(Itens?.Any(x => !x.Cancelado) != true)
+        // fails. Filler rows do not count either.
+        if(Itens?.Any(x => !x.Cancelado && x.Filler == false) != true)
         {
             Notification("Adicione ao menos 1 cartão", Messages.NotificationMsg.NotificationType.None);
             return false;
