@@ -36,10 +36,9 @@ namespace Single.ViewModel
             // Regra: Se Servico, limpar netureza de movimento. Mal, limpar de servico
             if (this.Servico)
             {
-                // Save depends on the order of these steps. The NaturezaVenda setter also clears
-                // NaturezaNfeNfce and NfeNfce, so the NfeNfce check further down sees the reset
-                // value.
-                this.NaturezaVenda = null;
+                // Save depends on the order of these steps. The sale nature is cleared on the
+                // entity directly, so NfeNfce keeps its value for the check further down.
+                this.Entity.NaturezaVenda = null;
                 this.NaturezaNfeNfce = null;
                 this.NaturezaDevolucao = null;
                 this.NaturezaOrcamento = null;
@@ -133,9 +132,9 @@ namespace Single.ViewModel
         {
             base.SetEntity();
 
-            // For a company with services, a load always turns on Movimento. The setter only
-            // assigns the type on true, so this replaces a stored Servico type.
-            if (this.HasServico) this.Movimento = true;
+            // For a company with services, a load turns on Movimento unless the stored type is
+            // Servico, which is kept as it is.
+            if (this.HasServico && !this.Servico) this.Movimento = true;
 
             this.RaisePropertyChanged(nameof(this.Movimento));
             this.RaisePropertyChanged(nameof(this.Servico));
