@@ -1,3 +1,4 @@
+using System.Linq;
 using Dominio.DTO;
 
 namespace Single.ViewModel
@@ -21,12 +22,12 @@ namespace Single.ViewModel
 
             try
             {
-                // Splitting "1234-5" gives "1234" and "5"; a stored value without a hyphen makes
-                // index 1 throw, which the empty catch swallows, leaving the digit fields unset.
+                // Splitting "1234-5" gives "1234" and "5"; a stored value without a hyphen
+                // leaves the digit field empty.
                 Agencia = Entity.Agencia?.Split('-')[0];
-                DigitoAgencia = Entity.Agencia?.Split('-')[1];
+                DigitoAgencia = Entity.Agencia?.Split('-').ElementAtOrDefault(1);
                 Conta = Entity.Conta?.Split('-')[0];
-                DigitoConta = Entity.Conta?.Split('-')[1];
+                DigitoConta = Entity.Conta?.Split('-').ElementAtOrDefault(1);
             }
             catch (Exception)
             { }
