@@ -104,8 +104,12 @@ namespace Single.ViewModel
 
             var result = await _controller.Save(Entity, !Inserting);
 
-            // The result is used without a success check, so a failed save sets Entity to the
-            // result's Value.
+            // A failed save keeps Entity and shows the error.
+            if (!this.ProccessResult(result))
+            {
+                return null;
+            }
+
             Entity = result.Value;
 
             // Sends the full list of non-filler type ids, so the back end receives the whole set
