@@ -391,8 +391,9 @@ namespace Single.ViewModel
 
                 return Entity;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Notification(ex.Message);
                 return Entity;
             }
             finally
@@ -630,7 +631,7 @@ namespace Single.ViewModel
                 if (!string.IsNullOrWhiteSpace(value))
                 {
                     ObservableCollection<string> cidades = [];
-                    foreach (var cidade in _municipios?[value] ?? [])
+                    foreach (var cidade in _municipios?.GetValueOrDefault(value) ?? [])
                     {
                         cidades.Add(cidade);
                     }
