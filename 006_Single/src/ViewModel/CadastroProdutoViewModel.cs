@@ -184,11 +184,12 @@ namespace Single.ViewModel
 
                     return Entity;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // On an exception, the unsaved entity is returned and no notification is
-                    // shown. The finally block still unlocks the screen.
-                    return Entity;
+                    // On an exception, the error message is shown and null is returned. The
+                    // finally block still unlocks the screen.
+                    Notification(ex.Message);
+                    return null;
                 }
                 finally
                 {
@@ -385,6 +386,8 @@ namespace Single.ViewModel
             bool atualizando = ItemEstoque?.IsNew == false;
 
             var result = await ApiHandler.ItemEstoqueController().Save(ItemEstoque, atualizando);
+
+            if (!this.ProccessResult(result)) return;
 
             if (!atualizando)
             {
