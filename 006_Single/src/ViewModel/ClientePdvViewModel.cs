@@ -154,6 +154,7 @@ namespace Single.ViewModel
             }
             // Edit loads the full record by Id because the search row may not carry phones,
             // e-mails or address.
+            Inserting = false;
             Searching = false;
             var result = await akr.Get(SelectedItem.Id);
             if (this.ProccessResult(result))
