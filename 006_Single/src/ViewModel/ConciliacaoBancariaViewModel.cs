@@ -68,6 +68,7 @@ namespace Single.ViewModel
         private async void SelectConta()
         {
             Conciliacoes = new ObservableCollection<ConciliacaoBancariaView>();
+            SelectedConciliacao = null;
 
             await LoadSelectedDates();
 
@@ -130,7 +131,10 @@ namespace Single.ViewModel
                     dates.Remove(item);
                 }
 
-                await LoadSelectedDates();
+                if (dates.Count == 0)
+                    return;
+
+                await LoadSelectedDates(dates);
             }
             catch (Exception e)
             {
@@ -142,11 +146,13 @@ namespace Single.ViewModel
             }
         }
 
-        private async Task LoadSelectedDates()
+        private Task LoadSelectedDates() => LoadSelectedDates(SelectedDates?.ToList());
+
+        private async Task LoadSelectedDates(List<DateTime>? dates)
         {
             var result = await ApiHandler.ConciliacaoBancariaController().Search(new ()
             {
-                Dates = SelectedDates?.ToList(),
+                Dates = dates,
                 IdConta = Conta?.Id,
             });
             if (ProccessResult(result))
