@@ -62,6 +62,7 @@ namespace Single.ViewModel
 			// Every filter change drops all stored ticks, because page numbers no longer point to
 			// the same products once the result set changes.
 			Selected?.Clear();
+			CurrentPage = 1;
 			await Search();
 		}
 
@@ -122,7 +123,11 @@ namespace Single.ViewModel
 				ConfiguracaoFiscal = ConfiguracaoFiscalProduto?.IsNew == false ? ConfiguracaoFiscalProduto.Id : null,
 				Produtos = Selected.Values.SelectMany(x => x).ToList()
 			};
-			await ApiHandler.ConfiguracaoFiscalProdutoController().AplicarConfiguracao(info);
+			var resultado = await ApiHandler.ConfiguracaoFiscalProdutoController().AplicarConfiguracao(info);
+			if (!ProccessResult(resultado))
+			{
+				return;
+			}
 			// Clears the selection and reloads, so applied products vanish from filters such as
 			// ComConfiguracaoFiscal.
 			CleanSearch();
@@ -144,7 +149,11 @@ namespace Single.ViewModel
 				ConfiguracaoFiscal = ConfiguracaoFiscalProduto?.IsNew == false ? ConfiguracaoFiscalProduto.Id : null,
 				SearchProdutoInfo = GetSearchInfo()
 			};
-			await ApiHandler.ConfiguracaoFiscalProdutoController().AplicarConfiguracaoTodos(info);
+			var resultado = await ApiHandler.ConfiguracaoFiscalProdutoController().AplicarConfiguracaoTodos(info);
+			if (!ProccessResult(resultado))
+			{
+				return;
+			}
 			CleanSearch();
 		}
 
