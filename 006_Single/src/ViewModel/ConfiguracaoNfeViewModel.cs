@@ -88,23 +88,28 @@ public class ConfiguracaoNfeViewModel : CadastroBaseViewModel<ConfiguracaoNfeDTO
             // The second argument is true when the record already exists, so the server updates it
             // rather than inserting.
             Result <ConfiguracaoNfeDTO> result = await _controller!.Save(Entity!, !Inserting);
+            if (!ProccessResult(result))
+                return null!;
             Entity = result.Value!;
             // Set before the persons are saved, so a later failure still leaves the next save as
             // an update.
             Inserting = false;
             // Authorized persons are saved separately after the main record and exclude the
             // padding rows.
-            await ((ConfiguracaoNfeController)_controller!).SaveAutorizados((Pessoas?.Where(x => !x.Filler) ?? []).ToList()!);
+            Result<bool> autorizados = await ((ConfiguracaoNfeController)_controller!).SaveAutorizados((Pessoas?.Where(x => !x.Filler) ?? []).ToList()!);
+            if (!ProccessResult(autorizados))
+                return null!;
             Notification("Salvo com sucesso!");
             // The session copy is refreshed only after both saves succeed.
             SessionHelper.SetConfiguracaoNfe(Entity);
             return Entity;
         }
-        catch(Exception)
+        catch(Exception ex)
         {
-            // Any failure returns the current Entity with no message shown; Lock is still released
-            // in finally.
-            return Entity;
+            // Any failure shows its message and returns null, so a dialog stays open; Lock is still
+            // released in finally.
+            Notification(ex.Message);
+            return null!;
         }
         finally
         {
