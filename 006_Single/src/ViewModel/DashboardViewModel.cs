@@ -102,6 +102,10 @@ namespace Single.ViewModel
             // before the last entry, so the placeholder stays at the end.
             if (template.IsNew)
             {
+                // Leaving edit mode saves the current template before the new one replaces it.
+                if (Editing)
+                    Edit();
+
                 var newTemplateDto = new TemplateDashboardDTO();
 
                 Template = newTemplateDto;
@@ -157,10 +161,12 @@ namespace Single.ViewModel
             if (Template == null || Templates == null)
                 return;
 
-            // Fillers are only editing placeholders and are never sent to the server.
-            Template.Itens = Itens?.Where(x => !x.Filler)?.ToList() ?? new List<ItemTemplateDashboardDTO>();
+            var saved = Template;
 
-            var result = await ApiHandler.TemplateDashboardController().Save(Template);
+            // Fillers are only editing placeholders and are never sent to the server.
+            saved.Itens = Itens?.Where(x => !x.Filler)?.ToList() ?? new List<ItemTemplateDashboardDTO>();
+
+            var result = await ApiHandler.TemplateDashboardController().Save(saved);
 
             if (!result.ProccessResult(this))
                 return;
@@ -168,10 +174,11 @@ namespace Single.ViewModel
 
             // The index is taken before Template is replaced, because the saved copy is a
             // different instance and IndexOf would not find it.
-            int index = Templates.IndexOf(Template);
+            int index = Templates.IndexOf(saved);
 
-            Template = result.Value;
-            Templates[index] = Template;
+            if (Template == saved)
+                Template = result.Value;
+            Templates[index] = result.Value;
         }
 
         private void Up(ItemTemplateDashboardDTO itemTemplate)
