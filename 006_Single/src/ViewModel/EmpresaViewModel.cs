@@ -90,6 +90,10 @@ namespace Single.ViewModel
 
 
                 var result = await _controller.Save(Entity, !Inserting);
+                if (!this.ProccessResult(result))
+                {
+                    return null;
+                }
                 // The server's returned record replaces the local one, and Inserting is cleared so
                 // the next Save updates instead of inserting.
                 Entity = result.Value;
