@@ -706,9 +706,9 @@ public class FaturaCartaoCorporativoViewModel : ViewModelBase
                 }
                 else
                 {
-                    fatura.IsChecked = true;
                     var resLancamentos = await _controller.GetLancamentos(fatura.Fatura!.Id);
                     _lancamentos = resLancamentos.Value;
+                    fatura.IsChecked = true;
                 }
 
                 // Only cards from the file whose Final matches a card already listed in Itens are
@@ -1331,6 +1331,7 @@ public class FaturaCartaoCorporativoViewModel : ViewModelBase
         try
         {
             var resTitulo = await ApiHandler.TituloController().GetByItemTitulo(itemTitulo.Id);
+            SelectedFatura.Fatura.Titulo = resTitulo.Value;
             var resFatura = await ApiHandler.CartaoCorporativoController().SaveFatura(SelectedFatura.Fatura);
             SelectedFatura.Fatura = resFatura.Value;
             // After re-saving the statement, its bill's settlement items are fetched. The one for
@@ -1465,6 +1466,7 @@ public class FaturaCartaoCorporativoViewModel : ViewModelBase
         {
             WeakReferenceMessenger.Default.Send(new LockMsg(false));
             Modal = false;
+            Notification(ex.Message, NotificationMsg.NotificationType.Error);
         }
     }
     #endregion
