@@ -89,9 +89,9 @@ namespace Single.ViewModel
             CodigoTitulo = null;
             Baixados = false;
             Vencidos = false;
-            // These set zero, not null, so the value range is sent as 0 to 0 after Clean.
-            ValorMinimo = default(decimal);
-            ValorMaximo = default(decimal);
+            // These set null, so no value range is sent after Clean.
+            ValorMinimo = null;
+            ValorMaximo = null;
         }
 
         //Limpa o _dic para caso o usuario troque alguma informacao na busca
@@ -143,7 +143,10 @@ namespace Single.ViewModel
                         _currentPageAll = i;
 
                         //Eu faco o mesmo codigo que tem no GetItems para busca os itens da pagina que o usuario nao esta vendo no momento e passo como check para a listagem assumir como selecionado
-                        foreach (var item in (await _controller.Search((SearchTituloInfo)sinfo)).Value.Items)
+                        var resultPage = await _controller.Search((SearchTituloInfo)sinfo);
+                        if (!ProccessResult(resultPage))
+                            break;
+                        foreach (var item in resultPage.Value.Items)
                         {
                             // Items from pages that are not on screen get CheckAllItem instead of
                             // UpdateTotais, so they are filed under _currentPageAll (set just
@@ -221,9 +224,10 @@ namespace Single.ViewModel
                 }
                 else
                 {
-                    // The selection is cleared and the search rerun after Save returns, without
-                    // reading result.
+                    // The selection is cleared and the search rerun only when Save succeeds.
                     var result = await ApiHandler.BaixaTituloController().Save(baixaTituloDTO);
+                    if (!ProccessResult(result))
+                        return;
                 }
                 //Me certo que o _dic seja limpo depois do usuario ter feito a baixa
                 _dic.Clear();

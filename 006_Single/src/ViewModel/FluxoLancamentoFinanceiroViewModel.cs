@@ -50,11 +50,9 @@ namespace Single.ViewModel
             Cancelados = false;
             Avulsos = false;
             OcultarDeTitulo = true;
-            // The value bounds reset to zero rather than null, so the search info carries 0 for
-            // both unless the user changes them.
-            decimal zero = 0;
-            ValorMaximo = zero;
-            ValorMinimo = zero;
+            // The value bounds reset to null, so no value range is sent after Clean.
+            ValorMaximo = null;
+            ValorMinimo = null;
         }
         protected override ISearchInfo GetSearchInfo()
         {

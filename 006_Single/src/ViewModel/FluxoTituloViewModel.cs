@@ -75,10 +75,9 @@ namespace Single.ViewModel
             // nullable and reset to null, meaning "settled or not".
             Cancelados = false;
             Vencidos = false;
-            // Amount limits reset to 0, not null, so the next search sends 0 as both minimum and
-            // maximum.
-            ValorMinimo = 0;
-            ValorMaximo = 0;
+            // Amount limits reset to null, so no value range is sent after Clean.
+            ValorMinimo = null;
+            ValorMaximo = null;
         }
 
         protected override ISearchInfo GetSearchInfo()
