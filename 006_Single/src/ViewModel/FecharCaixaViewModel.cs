@@ -233,10 +233,12 @@ namespace Single.ViewModel
 
                     var result = await ApiClient.ApiHandler.CaixaController().ReportFechamentoCaixa(parameters);
 
-                    // This return skips the reset below and leaves Modal true after a failed
-                    // request.
+                    // A failed request resets Modal before returning.
                     if (!result.ProccessResult<MemoryStream>(this))
+                    {
+                        Modal = false;
                         return;
+                    }
 
                     // A blank or whitespace printer name counts as no printer and falls back to
                     // the viewer.
@@ -262,8 +264,8 @@ namespace Single.ViewModel
         }
 
         /// <summary>
-        /// Closes the register on the server, clears it from the session, transfers the final
-        /// balance, prints and closes the dialog, in that order.
+        /// Closes the register on the server, transfers the final balance, prints, clears it from
+        /// the session and closes the dialog, in that order.
         /// </summary>
         async void FecharCaixa()
         {
@@ -283,10 +285,6 @@ namespace Single.ViewModel
 
             if (result.ProccessResult<CaixaDTO>(this))
             {
-                // The register is cleared only after the save succeeds; on failure the session
-                // keeps it open.
-                SessionHelper.SetCaixa(null);
-
                 // The transfer is recorded as a debit on the point of sale's wallet and a credit
                 // of the same amount on the default wallet; without a loaded report both amounts
                 // are 0.
@@ -312,9 +310,12 @@ namespace Single.ViewModel
                 // below still run.
                 result2.ProccessResult<TransferenciaDTO>(this);
 
-                // Print runs after SetCaixa(null); if that empties Session.Caixa, Print returns at
-                // its own null check and nothing is printed.
+                // Print runs before SetCaixa(null) so it still finds Session.Caixa and reads its id.
                 Print();
+
+                // The register is cleared only after the save succeeds; on failure the session
+                // keeps it open.
+                SessionHelper.SetCaixa(null);
 
                 WeakReferenceMessenger.Default.Send<CloseDialogMsg>();
             }
