@@ -109,8 +109,8 @@ namespace Single.ViewModel
                 CollectionViewSource.GetDefaultView(ItemsBaixa).Refresh();
 
                 // The settlement row is shown as cancelled only once every item in the grid is;
-                // the grid must not hold filler rows for this to become true.
-                if (ItemsBaixa.All(x => x.Cancelado))
+                // filler rows are not counted.
+                if (ItemsBaixa.Where(x => !x.Filler).All(x => x.Cancelado))
                 {
                     SelectedItem.Cancelado = true;
 
