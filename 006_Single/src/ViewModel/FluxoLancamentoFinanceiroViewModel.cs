@@ -46,6 +46,7 @@ namespace Single.ViewModel
             Carteira = null;
             ContaBancaria = null;
             OperacaoFinanceiraCom = null;
+            Origem = null;
             Codigo = null;
             Cancelados = false;
             Avulsos = false;
