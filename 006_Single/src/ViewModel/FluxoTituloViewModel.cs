@@ -40,13 +40,15 @@ namespace Single.ViewModel
 
         /// <summary>
         /// async void, so a failed Get cannot be awaited by the caller; result.Value is sent
-        /// without checking IsSuccess.
+        /// only when IsSuccess is true.
         /// </summary>
         protected override async void Edit()
         {
             if (SelectedItem != null)
             {
                 var result = await _controller.Get(SelectedItem.IdTitulo);
+                if (!ProccessResult(result))
+                    return;
                 WeakReferenceMessenger.Default.Send(new CadastroMsg<TituloDTO>(result.Value));
             }
         }

@@ -362,6 +362,8 @@ namespace Single.ViewModel
                 // The bill is fetched again by Id so the dialog gets the full record rather than
                 // the partial data nested in the entry.
                 Result<TituloDTO> result = await ApiHandler.TituloController().Get(idTitulo);
+                if (!ProccessResult(result))
+                    return;
 
                 DialogHelper.CadastroDialog<TituloDTO>(result.Value);
             }
