@@ -136,8 +136,13 @@ namespace Single.ViewModel
         {
             SelectedPdv = null;
             var pdvs = await _controller.Search<SearchInfo>(new SearchInfo { Status = SearchEntityStatus, Search = SearchText });
-            // A null item list becomes an empty collection; pdvs.Value is read without checking
-            // success.
+            if (!pdvs.IsSuccess)
+            {
+                Notification("Erro ao pesquisar", NotificationMsg.NotificationType.Error, $"{pdvs.Error}");
+                return;
+            }
+            // A null item list becomes an empty collection; pdvs.Value is read only after a
+            // successful search.
             Pdvs = new ObservableCollection<PdvDTO>(pdvs.Value.Items ?? new());
             // Pads the grid to 12 rows with filler items, which SelectPdv ignores.
             Pdvs.FillItems(12);
