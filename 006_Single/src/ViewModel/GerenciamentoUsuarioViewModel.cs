@@ -144,12 +144,14 @@ namespace Single.ViewModel
 
             if (DialogHelper.YesOrNo("Deseja realmente remover este usuário desta empresa?"))
             {
-                // The local lists are updated without looking at the result of the delete.
-                await _controller.DeleteEmpresa(new UsuarioEmpresaInfo
+                // The local lists are updated only when the delete succeeds.
+                var result = await _controller.DeleteEmpresa(new UsuarioEmpresaInfo
                 {
                     IdEmpresa = empresa.Empresa.Id,
                     IdUsuario = SelectedUsuario.Id
                 });
+                if (!this.ProccessResult(result))
+                    return;
                 // The unlinked company goes back into the available list. It is only auto-selected
                 // when it is the sole entry, meaning the list was empty before this removal.
                 Empresas?.Add(empresa.Empresa);
