@@ -83,7 +83,7 @@ public class ImportacaoXmlViewModel : ViewModelBase
         if (EmpresaEmitente)
         {
             var result = await ApiHandler.PessoasController()
-                .GetByDoc(string.IsNullOrWhiteSpace(nFe.infNFe.dest.CNPJ) ? nFe.infNFe.dest?.CPF : nFe.infNFe.dest?.CNPJ);
+                .GetByDoc(string.IsNullOrWhiteSpace(nFe.infNFe.dest?.CNPJ) ? nFe.infNFe.dest?.CPF : nFe.infNFe.dest?.CNPJ);
 
             EmitenteDestinatario = result.Value;
         
@@ -113,7 +113,7 @@ public class ImportacaoXmlViewModel : ViewModelBase
         }
 
         Emitente = nFe.infNFe.emit.xNome;
-        Destinatario = nFe.infNFe.dest.xNome;
+        Destinatario = nFe.infNFe.dest?.xNome;
         NaturezaOperacaoCabecalho = nFe.infNFe.ide.natOp;
         // The header shows the invoice's raw tpNF cast directly to NaturezaMovimento. This relies
         // on the two enums sharing numeric values, and it is never flipped the way
@@ -229,8 +229,13 @@ public class ImportacaoXmlViewModel : ViewModelBase
 
         ProdutoDTO? dto = Helper.DialogHelper.CadastroDialog<ProdutoDTO>(Produto);
 
+        // Writes the backing field directly, so editing the product does not link or unlink the row.
         if (dto != null)
-            Produto = dto;
+        {
+            produto = dto;
+            SetFatorConversao();
+            RaisePropertyChanged(nameof(Produto));
+        }
     }
 
     private async void CadastarProduto()
