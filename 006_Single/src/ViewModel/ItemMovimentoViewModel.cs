@@ -109,7 +109,7 @@ namespace Single.ViewModel
         {
             _naturezaOperacao = naturezaOperacao;
             _operacaoInterestadual = operacaoInterestadual;
-            Fiscal = naturezaOperacao.OperacaoFiscal;
+            Fiscal = naturezaOperacao?.OperacaoFiscal ?? false;
             // Every unit is offered here, regardless of the product's conversion factors.
             UnidadesMedida = Enum.GetValues<UnidadeMedida>().ToList();
             if (Fiscal)
