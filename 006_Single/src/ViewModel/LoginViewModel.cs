@@ -202,7 +202,11 @@ namespace Single.ViewModel
             // Switching to a different user clears the countdown so a code can be requested for
             // that user at once.
             if (User != _lastUserCodeSent)
+            {
                 _timeEllapsedSentCode = 0;
+                _timerSendCode?.Stop();
+                TextReSendCode = "Reenviar código";
+            }
 
             _lastUserCodeSent = User;
 
