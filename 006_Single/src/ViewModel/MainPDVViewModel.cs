@@ -347,7 +347,14 @@ public class MainPdvViewModel : ViewModelBase
     /// </summary>
     private async void FinalizarOperacao()
     {
-        if (Validate(true) is false) return;
+        bool salvarComo = _salvarComo;
+        _salvarComo = false;
+
+        if (Validate(true) is false)
+        {
+            if (salvarComo) PdvBus?.SetNaturezaOperacaoOposta();
+            return;
+        }
 
         var checkCliente = await CheckCliente();
 
@@ -355,6 +362,7 @@ public class MainPdvViewModel : ViewModelBase
 
         if (!checkCliente.IsSuccess)
         {
+            if (salvarComo) PdvBus?.SetNaturezaOperacaoOposta();
             Notification(
                 $"{checkCliente.Error}",
                 NotificationMsg.NotificationType.Error);
@@ -367,6 +375,10 @@ public class MainPdvViewModel : ViewModelBase
         if(finalizarOperacao.ProccessResult(this) && finalizarOperacao.Value)
         {
             State = CurrentState.None;
+        }
+        else if (salvarComo)
+        {
+            PdvBus?.SetNaturezaOperacaoOposta();
         }
 
         CalcularTotais();
@@ -494,12 +506,15 @@ public class MainPdvViewModel : ViewModelBase
         return valid;
     }
 
+    private bool _salvarComo = false;
+
     /// <summary>
-    /// This flips the bus to the opposite nature of operation before finalising. If validation then
-    /// fails inside FinalizarOperacao, the nature stays flipped.
+    /// This flips the bus to the opposite nature of operation before finalising. If finalising then
+    /// does not complete inside FinalizarOperacao, the nature is flipped back.
     /// </summary>
     private void SalvarComo()
     {
+        _salvarComo = PdvBus is not null;
         PdvBus?.SetNaturezaOperacaoOposta();
         FinalizarOperacao();
     }
