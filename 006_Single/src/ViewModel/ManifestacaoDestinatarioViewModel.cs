@@ -596,7 +596,8 @@ namespace Single.ViewModel
                 return;
             }
             // The timestamp is set and the command refreshed before awaiting, so a second click is
-            // refused while the request runs. The countdown starts only after a successful reply.
+            // refused while the request runs. The countdown starts only after a reply from SEFAZ with
+            // documents or without; any other failure makes the command available again.
             _ultimaConsulta = DateTime.Now;
             ConsultaDFeCommand?.NotifyCanExecuteChanged();
             var ret = await (ManifestacaoDestinatarioController as ManifestacaoDestinatarioController).UltNSU();
@@ -607,8 +608,17 @@ namespace Single.ViewModel
                 {
                     Notification(ret2.Value.xMotivo ?? "", NotificationMsg.NotificationType.None);
                     _timerConsulta?.Start();
+                    return;
+                }
+                // "No document found" (137) asks for the same hour's wait as a reply with documents.
+                if (ret2.Error.Code == 137)
+                {
+                    _timerConsulta?.Start();
+                    return;
                 }
             }
+            _ultimaConsulta = null;
+            ConsultaDFeCommand?.NotifyCanExecuteChanged();
         }
 
         private bool CanConsultaDFe()
