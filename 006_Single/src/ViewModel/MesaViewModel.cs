@@ -80,6 +80,7 @@ namespace Single.ViewModel
             if (!this.ProccessResult(result))
             {
                 StatusMesa = StatusMesa.Fechada;
+                return;
             }
 
             Entity = result.Value;
