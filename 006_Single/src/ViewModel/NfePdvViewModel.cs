@@ -218,11 +218,11 @@ namespace Single.ViewModel
                 autorizadas = false;
             }
 
-            // Register and station filters use the session's own register and station, not the
-            // register chosen in the list.
+            // The register filter uses the register chosen in the list, falling back to the
+            // session's register; the station filter uses the session's own station.
             return new SearchNfeInfo()
             {
-                IdCaixa = Caixa ? Session.Caixa?.Id : null,
+                IdCaixa = Caixa ? SelectedCaixa?.Id ?? Session.Caixa?.Id : null,
 
                 IdPdv = Estacao ? Session.Pdv?.Id : null,
 
