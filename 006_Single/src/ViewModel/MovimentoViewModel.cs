@@ -266,6 +266,8 @@ namespace Single.ViewModel
       // While it is set, further clicks return at the guard above.
       _sending = true;
 
+      try
+      {
       var res = await new NfeHelper(Session).EnviarNfe(mov.Value, DialogHelper.GetNfeSender(), false);
 
       if (res.ProccessResult(this))
@@ -277,8 +279,11 @@ namespace Single.ViewModel
           Entity = res.Value.Movimento;
         }
       }
-
-      _sending = false;
+      }
+      finally
+      {
+        _sending = false;
+      }
 
     }
 

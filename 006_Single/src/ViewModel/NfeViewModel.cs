@@ -297,6 +297,8 @@ namespace Single.ViewModel
 
             _sending = true;
 
+            try
+            {
             List<MovimentoDTO> toSend = [];
             foreach (var m in movimentos)
             {
@@ -322,7 +324,11 @@ namespace Single.ViewModel
             }
 
             await _nfeHelper.EnviarNfe(toSend, DialogHelper.GetNfeSender());
-            _sending = false;
+            }
+            finally
+            {
+                _sending = false;
+            }
         }
 
         /// <summary>
