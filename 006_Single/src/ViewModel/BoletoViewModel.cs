@@ -552,7 +552,7 @@ namespace Single.ViewModel
             {
                 if (_dic.ContainsKey(CurrentPage))
                 {
-                    _dic[CurrentPage].Remove((ItemTituloFluxoDTO)item);
+                    _dic[CurrentPage].RemoveAll(x => x.ItemTitulo.Id == ((ItemTituloFluxoDTO)item).ItemTitulo.Id);
                 }
             }
 

@@ -708,7 +708,7 @@ namespace Single.ViewModel
             }
             else if (!value && entity != null)
                 if (_dic.ContainsKey(CurrentPage))
-                    _dic[CurrentPage].Remove((MovimentoDTO)entity);
+                    _dic[CurrentPage].RemoveAll(x => x.Id == ((MovimentoDTO)entity).Id);
 
             // The send button becomes a status check only when every checked item is still in
             // processing. One mixed selection shows "Enviar NF-e", and EnviarSelectedNfe then

@@ -777,7 +777,7 @@ namespace Single.ViewModel
             {
                 // Unchecking only looks on the current page, the page the row is shown on.
                 if (_dic.ContainsKey(CurrentPage))
-                    _dic[CurrentPage].Remove((ServicoDTO)entity);
+                    _dic[CurrentPage].RemoveAll(x => x.Id == ((ServicoDTO)entity).Id);
             }
 
             // Every command availability depends on ServicosChecked, so each check change
