@@ -5,6 +5,7 @@ using Single.Model;
 using Single.Model.Enumerations;
 using Single.Pdv;
 using Single.Services;
+using Single.ViewModel;
 
 namespace Single.Tests
 {
@@ -56,6 +57,18 @@ namespace Single.Tests
             Assert.Equal(36m, item.ItemMovimento.MovimentoEstoque.Quantidade);
             Assert.Equal(6m, item.ValorTotal);
             Assert.Equal(2, recalculos);
+        }
+
+        [Fact]
+        public void Pagamento_AnUnpaidSaleCannotBeSavedAfterAMovementsPayment()
+        {
+            // The payment view model is one instance for the whole program.
+            var pagamento = new PagamentoViewModel(new SessionService());
+            pagamento.SetMovimento(new MovimentoDTO());
+
+            pagamento.SetItens([new ItemVenda { ValorUnitario = 10m, Quantidade = 1 }], false, null!);
+
+            Assert.False(pagamento.CanSave());
         }
 
         [Fact]

@@ -325,6 +325,8 @@ namespace Single.ViewModel
             // _pagoAnterior is zeroed so that ValorPago counts only the listed items.
             _pagamento = null;
             _pagoAnterior = 0;
+            _movimento = null;
+            _servico = null;
             _itens = itens;
             _isOrcamento = isOrcamento;
             _naturezaTitulo = naturezaTitulo;
