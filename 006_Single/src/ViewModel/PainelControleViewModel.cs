@@ -249,9 +249,9 @@ public class PainelControleViewModel : BuscaBaseViewModel<EmpresaDTO>
             foreach (var id in result.Value.Items ?? [])
             {
                 // Marks companies that share the group of the user's Single company. CanSuporte
-                // and CanBloqueio exclude these. When neither side has a group, both IDs are null
-                // and the company is marked as well.
-                id.GrupoSingle = (id.GrupoEmpresarial?.Id == grupo?.Id);
+                // and CanBloqueio exclude these. When the Single company has no group, no company
+                // is marked.
+                id.GrupoSingle = grupo != null && (id.GrupoEmpresarial?.Id == grupo.Id);
             }
         }
 
