@@ -42,8 +42,8 @@ namespace Single.ViewModel
         protected override async void Loaded()
         {
             var naturezaOperacaoResult = await ApiHandler.NaturezaOperacaoController().Search(new SearchInfo());
-            // Value is read without checking IsSuccess, unlike the service dialog.
-            ListaNaturezaOperacao = [.. naturezaOperacaoResult.Value.Items];
+            // Value is read only after checking IsSuccess, as in the service dialog.
+            ListaNaturezaOperacao = naturezaOperacaoResult.IsSuccess ? [.. naturezaOperacaoResult.Value.Items] : [];
 
             Search();
         }
