@@ -145,11 +145,13 @@ namespace Single.ViewModel
                 // Links an existing movement on the server, then reloads it so Entity.Movimento
                 // holds the full server copy. If the reload fails, the link still exists but the
                 // entity keeps its old movement.
-                await (_controller as ApiClient.Controllers.ServicoController).VincularMovimento(new()
+                var vinculo = await (_controller as ApiClient.Controllers.ServicoController).VincularMovimento(new()
                 {
                     IdServico = Entity.Id,
                     IdMovimento = VinculoMovimento.Id,
                 });
+                if (!this.ProccessResult(vinculo))
+                    return;
 
                 var movimento = await ApiHandler.MovimentoController().Get(VinculoMovimento.Id);
                 if (movimento.IsSuccess)
