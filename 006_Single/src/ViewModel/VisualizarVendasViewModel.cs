@@ -385,8 +385,7 @@ public class VisualizarVendasViewModel : BuscaBaseViewModel<VendaDTO>
         if (ControlaCaixa)
         {
             caixa = true;
-            var caixasRes = await PdvBus?.GetCaixas()!;
-            if (this.ProccessResult(caixasRes))
+            if (PdvBus is not null && await PdvBus.GetCaixas() is var caixasRes && this.ProccessResult(caixasRes))
             {
                 var caixas = new ObservableCollection<CaixaDTO>();
                 foreach (var caixaDTO in caixasRes.Value!)
