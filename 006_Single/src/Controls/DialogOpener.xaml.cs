@@ -197,7 +197,7 @@ namespace Single.Controls
             if (Type == null) { return; }
 
             // Null when not hosted in a CadastroDialog; the overlay calls are then skipped.
-            var parentDialog = this.Parent.FindParent<CadastroDialog>() as CadastroDialog;
+            var parentDialog = this.Parent.FindParent<CadastroDialog>();
 
             // Dims the host window while the search runs and clears it once Invoke returns.
             parentDialog?.SetModal(true);

@@ -1,5 +1,4 @@
 using ApiClient;
-using ApiClient.Controllers;
 using CommunityToolkit.Mvvm.Input;
 using Dominio.DTO;
 using Dominio.Enumerations;
@@ -151,7 +150,7 @@ public partial class MovimentosTab : TabItem, INotifyPropertyChanged
     {
         if (SelectedItem != null)
         {
-            var result = await ((ControllerBase<MovimentoDTO>)ApiHandler.MovimentoController()).Get(SelectedItem.Id);
+            var result = await ApiHandler.MovimentoController().Get(SelectedItem.Id);
 
             if (!result.IsSuccess)
                 return;
@@ -277,7 +276,7 @@ public partial class MovimentosTab : TabItem, INotifyPropertyChanged
         searchMovimentoInfo.Take = 11;
         searchMovimentoInfo.Page = page;
 
-        var result = await ((ControllerBase<MovimentoDTO>)ApiHandler.MovimentoController()).Search(searchMovimentoInfo);
+        var result = await ApiHandler.MovimentoController().Search(searchMovimentoInfo);
 
         if (!result.IsSuccess)
             return;

@@ -1,5 +1,4 @@
 using ApiClient;
-using ApiClient.Controllers;
 using Dominio.DTO;
 using Dominio.Info;
 using System.Collections.ObjectModel;
@@ -176,7 +175,7 @@ namespace Single.Controls
 
             if (_searchInfo is SearchClienteInfo)
             {
-                var UfsClientes = await ((ControllerPessoaBase<ClienteDTO>)ApiHandler.ClientesController()).GetCidades();
+                var UfsClientes = await ApiHandler.ClientesController().GetCidades();
                 if (!UfsClientes.IsSuccess)
                     return;
 
@@ -185,7 +184,7 @@ namespace Single.Controls
 
             if (_searchInfo is SearchFuncionarioInfo)
             {
-                var UfsFuncionarios = await ((ControllerPessoaBase<FuncionarioDTO>)ApiHandler.FuncionariosController()).GetCidades();
+                var UfsFuncionarios = await ApiHandler.FuncionariosController().GetCidades();
                 if (!UfsFuncionarios.IsSuccess)
                     return;
 
@@ -194,7 +193,7 @@ namespace Single.Controls
 
             if (_searchInfo is SearchFornecedorInfo)
             {
-                var UfsFornecedores = await ((ControllerPessoaBase<FornecedorDTO>)ApiHandler.FornecedoresController()).GetCidades();
+                var UfsFornecedores = await ApiHandler.FornecedoresController().GetCidades();
                 if (!UfsFornecedores.IsSuccess)
                     return;
 
@@ -203,7 +202,7 @@ namespace Single.Controls
 
             if (_searchInfo is SearchSocioInfo)
             {
-                var UfsSocios = await ((ControllerPessoaBase<SocioDTO>)ApiHandler.SociosController()).GetCidades();
+                var UfsSocios = await ApiHandler.SociosController().GetCidades();
                 if (!UfsSocios.IsSuccess)
                     return;
 

@@ -19,7 +19,7 @@ namespace Single.Converters
                 return new Uri("/Resources/pos.png", UriKind.Relative);
             }
 
-            var administradora = (PessoaDTO)cartao.Administradora;
+            var administradora = cartao.Administradora;
 
             // "rede" and "redecard" share one logo.
             return administradora?.Fantasia?.ToLower() switch
