@@ -75,8 +75,7 @@ public partial class EmpresasTab : TabItem, INotifyPropertyChanged
             empresas = new();
             foreach (var item in result.Value ?? new())
             {
-                var empresa = item;
-                empresas.Add(empresa);
+                empresas.Add(item);
             }
             Empresas = empresas;
         }
@@ -101,8 +100,7 @@ public partial class EmpresasTab : TabItem, INotifyPropertyChanged
             .Where(x => !Empresas.Any(c=> c.Id == x.Id))
             .ToList()?? new())
         {
-            var empresa = item;
-            empresas.Add(empresa);            
+            empresas.Add(item);            
         }
         EmpresasNaoSelecionadas = empresas;
     }

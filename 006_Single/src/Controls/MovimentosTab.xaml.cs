@@ -163,10 +163,9 @@ public partial class MovimentosTab : TabItem, INotifyPropertyChanged
 
     void Export()
     {
-        var s = searchMovimento.GetSearchInfo();
         DialogHelper.Relatorio(new()
         {
-            ISearchInfo = s,
+            ISearchInfo = searchMovimento.GetSearchInfo(),
             Entidade = EntidadeRelatorio.Movimento,
             Tipo = TipoRelatorio.Listagem
         });

@@ -167,7 +167,7 @@ namespace Single.Controls
         /// </summary>
         public override ISearchInfo GetSearchInfo()
         {
-            SearchFaturaInfo searchInfo = new()
+            return new SearchFaturaInfo()
             {
                 Meses = Meses?.ToList() ?? new(),
                 IdCliente = Cliente?.Id,
@@ -177,8 +177,6 @@ namespace Single.Controls
                 NfseEnviada = NfseEnviada ? true : null,
                 GrupoCliente = GrupoCliente
             };
-
-            return searchInfo;
         }
 
 

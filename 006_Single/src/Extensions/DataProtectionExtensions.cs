@@ -36,9 +36,7 @@ namespace Single.Extensions
             var encryptedBytes = Convert.FromBase64String(encryptedText);
             var optionalEntropyBytes = string.IsNullOrWhiteSpace(optionalEntropy) ? null : Encoding.UTF8.GetBytes(optionalEntropy);
             var clearBytes = ProtectedData.Unprotect(encryptedBytes, optionalEntropyBytes, scope);
-            var clearText = Encoding.UTF8.GetString(clearBytes);
-
-            return clearText;
+            return Encoding.UTF8.GetString(clearBytes);
         }
     }
 

@@ -121,7 +121,7 @@ public static class NfeEventosExtensions
     }
     public static RetornoEventoNfeDTO ToDTO(this retEvento retornoEvento)
     {
-        var retEvento = new RetornoEventoNfeDTO()
+        return new RetornoEventoNfeDTO()
         {
             chNFe = retornoEvento.infEvento.chNFe,
             CNPJDest = retornoEvento.infEvento.CNPJDest,
@@ -137,9 +137,6 @@ public static class NfeEventosExtensions
             xEvento = retornoEvento.infEvento.xEvento,
             xMotivo = retornoEvento.infEvento.xMotivo,
         };
-
-
-        return retEvento;
     }
     /// <summary>
     /// Same mapping for the reply of an event the application sent itself; this source also carries

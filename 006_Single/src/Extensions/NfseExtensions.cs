@@ -151,8 +151,7 @@ public static class NfseExtensions
         var result = new List<DeclaracaoPrestacaoServico>();
         foreach (var item in servicos)
         {
-            var dps = item.ToDeclaracaoPrestacaoServico(configuracaoNfse, sessionService);
-            result.Add(dps);
+            result.Add(item.ToDeclaracaoPrestacaoServico(configuracaoNfse, sessionService));
         }
 
         // In the homologation environment the taker e-mail of every declaration is replaced after

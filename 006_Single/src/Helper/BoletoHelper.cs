@@ -58,8 +58,7 @@ namespace Single.Helper
                 itemTitulo.IsChecked = false;
             }
 
-            var result = await ApiClient.ApiHandler.BoletoController().GerarBoletos(boletos);
-            return result;
+            return await ApiClient.ApiHandler.BoletoController().GerarBoletos(boletos);
         }
 
         public async Task<Result<bool>> GerarRemessa(List<BoletoDTO> boletos, ConfiguracaoBoletoDTO configuracaoBoleto = null)
@@ -93,9 +92,7 @@ namespace Single.Helper
             // Clears Boletos on the caller's item objects before sending, and does not restore it
             // afterwards.
             boletos.ForEach(x => x.ItemTitulo.Boletos = null);
-            var result = await ApiClient.ApiHandler.BoletoController().GerarRemessa(boletos, caminho);
-
-            return result;
+            return await ApiClient.ApiHandler.BoletoController().GerarRemessa(boletos, caminho);
         }
 
     }

@@ -47,7 +47,7 @@ namespace Single.Helper
             var transactions = extract.GetTransactions();
             // Grouping by Date.Date drops the time, so entries at 09:00 and 17:30 on one day share
             // a view.
-            var result = transactions
+            return transactions
                .GroupBy(x => x.Date.Date)
                .Select(x => new ConciliacaoBancariaView
                {
@@ -57,7 +57,6 @@ namespace Single.Helper
                        .Select(m => new BankTransactionView { Transaction = m })
                        .OrderBy(o => o.Transaction?.Value))
                }).ToList();
-            return result;
         }
 
         /// <summary>

@@ -473,9 +473,7 @@ public class NfeHelper
 
             manifestacao.Xml = retornoDist.Retorno.loteDistDFeInt[0].NfeProc.ToXmlNfe();
 
-            var resultSave = await ApiHandler.ManifestacaoDestinatarioController().Save(manifestacao, true);
-
-            return resultSave;
+            return await ApiHandler.ManifestacaoDestinatarioController().Save(manifestacao, true);
         }
         catch (Exception ex)
         {
@@ -543,9 +541,7 @@ public class NfeHelper
                     return Result<RetornoNfeDistDFeDTO>.Fail(new Error(retornoDist.Retorno.cStat, retornoDist.Retorno.xMotivo ?? ""));
                 }
 
-                var resultProcess = await ProcessaRetorno(retornoDist);
-
-                return resultProcess;
+                return await ProcessaRetorno(retornoDist);
             }
             finally { }
         }
@@ -560,7 +556,7 @@ public class NfeHelper
     /// </summary>
     public async Task<NFe.Classes.Servicos.ConsultaGtin.retConsGTIN?> ConsultaGTIN(string gtin)
     {
-        var result = await Task.Run(() =>
+        return await Task.Run(() =>
             {
                 var config = GetConfiguracaoServico(ModeloDocumentoFiscal.NFe);
                 using var servicoNFe = new ServicosNFe(config);
@@ -571,7 +567,6 @@ public class NfeHelper
                     return null;
             }
         );
-        return result;
     }
 
     /// <summary>
@@ -595,7 +590,6 @@ public class NfeHelper
             digVal = retornoNFe.Retorno.protNFe?.infProt?.digVal,
             dhRecbto = retornoNFe.Retorno.protNFe?.infProt?.dhRecbto.LocalDateTime,
         };
-        var retornoAutorizacao = retornoAutorizacaoDTO;
         movimento.MovimentoFiscal.Nfe.NumeroProtocolo = retornoAutorizacaoDTO.nProt;
         movimento.MovimentoFiscal.Nfe.NumeroRecebimento = retornoAutorizacaoDTO.nRec;
         // A reply without protNFe, which is typical of an asynchronous receipt, sets Status to 0.
@@ -611,9 +605,7 @@ public class NfeHelper
             return Result<RetornoAutorizacaoNfeDTO>.Fail(resultSave.Error);
         }
 
-        var result = await ApiHandler.MovimentoController().ProcessaRetorno(retornoAutorizacao);
-
-        return result;
+        return await ApiHandler.MovimentoController().ProcessaRetorno(retornoAutorizacaoDTO);
     }
 
     /// <summary>
