@@ -122,8 +122,8 @@ public partial class EmpresasTab : TabItem, INotifyPropertyChanged
     /// </summary>
     private async void ApplyClick(object sender, RoutedEventArgs e)
     {
-        var c = GetController();
-        if (c == null || Type == null) return;
+        var controller = GetController();
+        if (controller == null || Type == null) return;
         var empresas = EmpresasNaoSelecionadas?.Where(x => x.IsChecked)?.ToList();
         foreach (var empresa in empresas??new())
         {
@@ -138,7 +138,7 @@ public partial class EmpresasTab : TabItem, INotifyPropertyChanged
             var task = (Task<Result<bool>>?)typeof(ApiClient.Controllers.ControllerBase<>)
             .MakeGenericType(Type)
             .GetMethod("LinkEmpresa")
-            ?.Invoke(c,
+            ?.Invoke(controller,
                 new object[] { info,
                 "EmpresasTab.xaml", nameof(ApplyClick), 97 });
 

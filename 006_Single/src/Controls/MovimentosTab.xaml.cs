@@ -71,11 +71,11 @@ public partial class MovimentosTab : TabItem, INotifyPropertyChanged
 
     static void Entity_Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        var f = (MovimentosTab)d;
-        if (!f.IsSelected || f.Entity == null || f.Entity.IsNew)
+        var control = (MovimentosTab)d;
+        if (!control.IsSelected || control.Entity == null || control.Entity.IsNew)
             return;
 
-        f.LoadMovimentos();
+        control.LoadMovimentos();
     }
 
     /// <summary>
@@ -194,20 +194,20 @@ public partial class MovimentosTab : TabItem, INotifyPropertyChanged
             movimento.Emitente = fornecedor;
         }
 
-        var n =  DialogHelper.Search<NaturezaOperacaoDTO>(sessionService,
+        var naturezaOperacao =  DialogHelper.Search<NaturezaOperacaoDTO>(sessionService,
             new SearchNaturezaOperacaoInfo { Status = SearchEntityStatus.Ativo,TipoEntidade = emitenteOuDestinatario});
 
-        if(n == null)
+        if(naturezaOperacao == null)
             return;
 
         // When the nature has the company as issuer, the entity moves to Destinatario and Emitente
         // is cleared.
-        if (n.EmpresaEmitente)
+        if (naturezaOperacao.EmpresaEmitente)
         {
             movimento.Destinatario = movimento.Emitente;
             movimento.Emitente = null;
         }
-        movimento.NaturezaOperacao = n;
+        movimento.NaturezaOperacao = naturezaOperacao;
 
         DialogHelper.CadastroDialog(movimento);
         Search();
