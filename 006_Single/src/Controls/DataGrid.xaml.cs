@@ -409,8 +409,8 @@ namespace Single.Controls
 
                 if (column is DataGridCheckboxColumn)
                 {
-                    var datagrid = column as DataGridCheckboxColumn;
-                    if (datagrid == null || !datagrid.HideHeader)
+                    var checkboxColumn = column as DataGridCheckboxColumn;
+                    if (checkboxColumn == null || !checkboxColumn.HideHeader)
                     {
                         var checkBox = new CheckBox
                         {

@@ -95,13 +95,13 @@ namespace Single.Controls
 
         private void Calendar_GotMouseCapture(object sender, MouseEventArgs e)
         {
-            var menuItem = e.OriginalSource as UIElement;
+            var element = e.OriginalSource as UIElement;
 
             // Only a day click closes the popup; releasing capture first lets the next click
             // outside reach other controls.
-            if (menuItem is CalendarDayButton)
+            if (element is CalendarDayButton)
             {
-                menuItem.ReleaseMouseCapture();
+                element.ReleaseMouseCapture();
                 ClosePopup();
             }
         }

@@ -181,21 +181,21 @@ public partial class MovimentosTab : TabItem, INotifyPropertyChanged
         var sessionService = App.Current.Services?.GetService<ISessionService>();
         if (sessionService == null)
             return;
-        TipoEntidade? emitenteOuDestinatario = null;
+        TipoEntidade? tipoEntidade = null;
         var movimento = new MovimentoDTO();
         if(Entity is ClienteDTO cliente)
         {
-            emitenteOuDestinatario = TipoEntidade.Cliente;
+            tipoEntidade = TipoEntidade.Cliente;
             movimento.Emitente = cliente;
         }
         else if(Entity is FornecedorDTO fornecedor)
         {
-            emitenteOuDestinatario = TipoEntidade.Fornecedor;
+            tipoEntidade = TipoEntidade.Fornecedor;
             movimento.Emitente = fornecedor;
         }
 
         var naturezaOperacao =  DialogHelper.Search<NaturezaOperacaoDTO>(sessionService,
-            new SearchNaturezaOperacaoInfo { Status = SearchEntityStatus.Ativo,TipoEntidade = emitenteOuDestinatario});
+            new SearchNaturezaOperacaoInfo { Status = SearchEntityStatus.Ativo,TipoEntidade = tipoEntidade});
 
         if(naturezaOperacao == null)
             return;

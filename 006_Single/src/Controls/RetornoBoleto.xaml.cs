@@ -81,8 +81,8 @@ public partial class RetornoBoleto : System.ComponentModel.INotifyPropertyChange
         // Items are copied into a separate collection, so removals change BaixaTitulo.Itens only
         // when Save replaces it.
         var baItens = new ObservableCollection<ItemBaixaTituloDTO>();
-        foreach (var clone in BaixaTitulo.Itens ?? [])
-            baItens.Add(clone);
+        foreach (var item in BaixaTitulo.Itens ?? [])
+            baItens.Add(item);
 
         BaixaTituloItens = baItens;
         BaixaTituloItens.FillItems();

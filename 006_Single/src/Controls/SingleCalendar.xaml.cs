@@ -171,9 +171,9 @@ public partial class SingleCalendar : INotifyPropertyChanged
     private static void CheckedDatesChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         var calendar = (SingleCalendar)d;
-        var selectedDates = (IList<DateTime>)e.NewValue;
+        var checkedDates = (IList<DateTime>)e.NewValue;
 
-        if (selectedDates?.Count > 0)
+        if (checkedDates?.Count > 0)
         {
             calendar.CheckDates();
         }

@@ -226,9 +226,9 @@ namespace Single.Extensions
                 {
                     foreach (var pag in nFe.infNFe.pag)
                     {
-                        foreach (var pix in pag.detPag)
+                        foreach (var detPag in pag.detPag)
                         {
-                            var tipoPagamento = pix.tPag.FromFormaPagamento(tiposPagamento ?? []);
+                            var tipoPagamento = detPag.tPag.FromFormaPagamento(tiposPagamento ?? []);
 
                             if (tipoPagamento != null)
                             {
@@ -241,7 +241,7 @@ namespace Single.Extensions
                                         tipoPagamento = tiposPagamento?.FirstOrDefault(x => x.ModalidadePagamento == ModalidadePagamento.DuplicataMercantil);
                                 }
 
-                                var item = CreateItemPagamento(movimento, nFe, empresa, formaPagamento, tipoPagamento, pix.vPag);
+                                var item = CreateItemPagamento(movimento, nFe, empresa, formaPagamento, tipoPagamento, detPag.vPag);
 
                                 if (item != null && item.Titulo != null)
                                 {
@@ -249,7 +249,7 @@ namespace Single.Extensions
 
                                     // Each detPag becomes a single instalment due on the
                                     // entry/exit date, which may be null when dhSaiEnt is absent.
-                                    item.Titulo.ItemTitulos.Add(new ItemTituloDTO { Parcela = 1, Valor = pix.vPag, DataVencimento = movimento.DataMovimento });
+                                    item.Titulo.ItemTitulos.Add(new ItemTituloDTO { Parcela = 1, Valor = detPag.vPag, DataVencimento = movimento.DataMovimento });
 
                                     pagamento.Itens.Add(item);
                                 }

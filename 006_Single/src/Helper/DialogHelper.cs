@@ -314,7 +314,7 @@ namespace Single.Helper
             }
         }
         
-        public static Single.Model.PagamentoResult Pagamento(ServicoDTO movimento)
+        public static Single.Model.PagamentoResult Pagamento(ServicoDTO servico)
         {
             try
             {
@@ -326,7 +326,7 @@ namespace Single.Helper
                     ShowInTaskbar = false
                 };
 
-                (pagamentoDialog.DataContext as PagamentoViewModel).SetServico(movimento);
+                (pagamentoDialog.DataContext as PagamentoViewModel).SetServico(servico);
 
                 pagamentoDialog.ShowDialog();
 
