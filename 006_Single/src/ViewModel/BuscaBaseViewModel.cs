@@ -17,7 +17,6 @@ namespace Single.ViewModel
     public class BuscaBaseViewModel<T> : PaginationBaseViewModel<T> where T : EntityDTO, new()
     {
         protected bool _loaded;
-        protected ApiClient.Controllers.IController<T> akr => Controller;
 
         public BuscaBaseViewModel(ISessionService session) : base(session)
         {
@@ -122,7 +121,7 @@ namespace Single.ViewModel
                 return;
             // Fetches the full record before opening the form, since the grid row may hold fewer
             // fields.
-            var result = await akr.Get(SelectedItem.Id);
+            var result = await Controller.Get(SelectedItem.Id);
             if (this.ProccessResult(result))
             {
                 SelectedItem = result.Value;
@@ -139,7 +138,7 @@ namespace Single.ViewModel
             if (SelectedItem.Padrao == true)
                 return;
             // The grid is not refreshed here after a delete.
-            var result = await akr.Delete(SelectedItem.Id);
+            var result = await Controller.Delete(SelectedItem.Id);
             if (result.IsSuccess)
                 Notification("Registro excluído com sucesso");
             else

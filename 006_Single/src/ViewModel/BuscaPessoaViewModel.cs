@@ -54,7 +54,7 @@ namespace Single.ViewModel
         private async void LoadCidades()
         {
             // The controller must implement IControllerPessoa for T to reach the cities call.
-            var result = await (akr as IControllerPessoa<T>).GetCidades();
+            var result = await (Controller as IControllerPessoa<T>).GetCidades();
             _cidades = result.Value;
             if (_cidades != null)
                 Ufs = [.. _cidades.Keys];

@@ -118,7 +118,7 @@ namespace Single.ViewModel
                 Entity.Endereco.Complemento = Complemento;
                 Entity.Endereco.Numero = Numero;
                 Entity.DocIdentificacao = DocIdentificacao;
-                var result = await akr.Save(Entity);
+                var result = await Controller.Save(Entity);
                 if (this.ProccessResult(result))
                 {
                     Entity = result.Value!;
@@ -156,7 +156,7 @@ namespace Single.ViewModel
             // e-mails or address.
             Inserting = false;
             Searching = false;
-            var result = await akr.Get(SelectedItem.Id);
+            var result = await Controller.Get(SelectedItem.Id);
             if (this.ProccessResult(result))
             {
                 Entity = result.Value!;
@@ -242,7 +242,7 @@ namespace Single.ViewModel
             if (doc.IsCnpj() || doc.IsCpf())
             {
                 //buscar se o cliente existe no sistema local
-                var clienteResult = await (akr as ControllerPessoaBase<ClienteDTO>)!.GetByDoc(doc);
+                var clienteResult = await (Controller as ControllerPessoaBase<ClienteDTO>)!.GetByDoc(doc);
                 if (this.ProccessResult(clienteResult) && clienteResult.Value != null)
                 {
                     Entity = clienteResult.Value;

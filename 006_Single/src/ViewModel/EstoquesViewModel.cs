@@ -190,7 +190,7 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
         IsActive = true;
         try
         {
-            Result<ItemEstoqueDTO> result = await akr.Save(SelectedItem);
+            Result<ItemEstoqueDTO> result = await Controller.Save(SelectedItem);
             if (this.ProccessResult(result))
             {
                 SelectedItem = result.Value;
@@ -261,7 +261,7 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
         {
             // The spread sends a copy of the list, so clearing Alteracoes below does not touch
             // what was passed to the call.
-            Result<bool> result = await (akr as ItemEstoqueController)!.SaveMovimentosEstoque([.. Alteracoes]);
+            Result<bool> result = await (Controller as ItemEstoqueController)!.SaveMovimentosEstoque([.. Alteracoes]);
             if (this.ProccessResult(result))
             {
                 // Pending changes are cleared only on success. After a failed save they stay
@@ -295,7 +295,7 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
             return;
         }
 
-        Result<bool> result = await (akr as ItemEstoqueController)!.CancelarMovimentoEstoque(movimentoEstoque.Id);
+        Result<bool> result = await (Controller as ItemEstoqueController)!.CancelarMovimentoEstoque(movimentoEstoque.Id);
         if (this.ProccessResult(result))
         {
             if (SelectedItem is not null)
@@ -969,7 +969,7 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
     {
         CurrentPageMovimentos = page;
 
-        Result<SearchedInfo<MovimentoEstoqueDTO>> result = await (akr as ItemEstoqueController)!.GetMovimentosItem(new SearchMovimentoEstoqueInfo()
+        Result<SearchedInfo<MovimentoEstoqueDTO>> result = await (Controller as ItemEstoqueController)!.GetMovimentosItem(new SearchMovimentoEstoqueInfo()
         {
             Take = 5,
             IdItem = SelectedItem?.Id,

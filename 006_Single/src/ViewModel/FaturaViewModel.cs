@@ -205,7 +205,7 @@ namespace Single.ViewModel
 
             // The report needs the full invoice, so it is loaded again by id instead of using the
             // grid row.
-            var resultado = await this.akr.Get(fatura.Id);
+            var resultado = await this.Controller.Get(fatura.Id);
 
             if (this.ProccessResult(resultado))
             {
