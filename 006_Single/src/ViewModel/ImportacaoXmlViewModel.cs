@@ -102,8 +102,8 @@ public class ImportacaoXmlViewModel : ViewModelBase
             {
                 // A counterpart that exists as a person but not yet as a supplier is saved as a
                 // supplier, so supplier-product links can reference it.
-                var nxt = await ApiHandler.FornecedoresController().GetByCodigo(EmitenteDestinatario.Codigo ?? default);
-                if (nxt.Value is null)
+                var fornecedorResult = await ApiHandler.FornecedoresController().GetByCodigo(EmitenteDestinatario.Codigo ?? default);
+                if (fornecedorResult.Value is null)
                     await ApiHandler.FornecedoresController().Save(new FornecedorDTO(EmitenteDestinatario), false);
             }
 
@@ -374,11 +374,11 @@ public class ImportacaoXmlViewModel : ViewModelBase
                 IdProduto = Produto?.Id
             };
 
-            var nxt = (await ApiHandler.ProdutosController().AddFornecedorProduto(info)).Value;
-            if (nxt != null)
+            var fornecedorProduto = (await ApiHandler.ProdutosController().AddFornecedorProduto(info)).Value;
+            if (fornecedorProduto != null)
             {
-                SelectedProduto.FornecedorProdutoId = nxt?.Id;
-                SelectedProduto.SyncedProduto = nxt?.Produto;
+                SelectedProduto.FornecedorProdutoId = fornecedorProduto?.Id;
+                SelectedProduto.SyncedProduto = fornecedorProduto?.Produto;
                 SelectedProduto.Synced = true;
             }
         }
@@ -629,21 +629,21 @@ public class ImportacaoXmlViewModel : ViewModelBase
             // When the company issued the invoice, cProd is its own product code, looked up
             // numerically. A null code becomes 0, and a non-numeric code makes long.Parse throw.
             long codigo = long.Parse(produtoXml.Codigo ?? "0");
-            var nxt = await ApiHandler.ProdutosController().GetByCodigo(codigo);
-            produtoXml.SyncedProduto = nxt.Value;
+            var produtoResult = await ApiHandler.ProdutosController().GetByCodigo(codigo);
+            produtoXml.SyncedProduto = produtoResult.Value;
         }
         else if(EmitenteDestinatario is not null)
         {
             // For received invoices, the item is matched through the supplier's own code for that
             // product. Without a known counterpart, the row stays unsynced.
-            var nxt = await ApiHandler.ProdutosController().GetFornecedorProduto(new FornecedorProdutoInfo
+            var fornecedorProdutoResult = await ApiHandler.ProdutosController().GetFornecedorProduto(new FornecedorProdutoInfo
             {
                 Codigo = produtoXml.Codigo,
                 IdFornecedor = EmitenteDestinatario.Id
             });
 
-            produtoXml.SyncedProduto = nxt.Value?.Produto;
-            produtoXml.FornecedorProdutoId = nxt.Value?.Id;
+            produtoXml.SyncedProduto = fornecedorProdutoResult.Value?.Produto;
+            produtoXml.FornecedorProdutoId = fornecedorProdutoResult.Value?.Id;
         }
     }
 
