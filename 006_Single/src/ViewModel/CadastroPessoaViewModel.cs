@@ -65,20 +65,20 @@ namespace Single.ViewModel
 
             // The document is copied through the property, so a non-blank value on load also goes
             // through LoadByDoc, which returns early unless inserting.
-            DocIdentificacao = ((PessoaDTO)Entity)?.DocIdentificacao;
+            DocIdentificacao = Entity?.DocIdentificacao;
             // A record counts as being inserted when its Id is still the empty Guid.
-            Inserting = ((EntityIdDTO)Entity)?.Id == Guid.Empty;
+            Inserting = Entity?.Id == Guid.Empty;
         }
 
         protected override void SetTitle()
         {
-            if (((EntityDTO)Entity)?.IsNew == true)
+            if (Entity?.IsNew == true)
             {
                 Title = "Novo Cadastro";
             }
             else
             {
-                Title = ((PessoaDTO)Entity)?.Fantasia;
+                Title = Entity?.Fantasia;
             }
         }
 
@@ -118,12 +118,12 @@ namespace Single.ViewModel
 
             // The backing field is written directly because going through the DocIdentificacao
             // setter would start LoadByDoc again for a record that has just been loaded.
-            docIdentificacao = ((PessoaDTO)Entity)?.DocIdentificacao;
+            docIdentificacao = Entity?.DocIdentificacao;
 
-            if (((PessoaDTO)Entity)?.Telefones != null)
+            if (Entity?.Telefones != null)
             {
                 Telefones = [];
-                foreach (var telefone in ((PessoaDTO)Entity).Telefones)
+                foreach (var telefone in Entity.Telefones)
                 {
                     // Entries are de-duplicated by Id while the observable list is rebuilt from
                     // the entity.
@@ -134,10 +134,10 @@ namespace Single.ViewModel
                 }
             }
 
-            if (((PessoaDTO)Entity)?.Emails != null)
+            if (Entity?.Emails != null)
             {
                 Emails = [];
-                foreach (var email in ((PessoaDTO)Entity).Emails)
+                foreach (var email in Entity.Emails)
                 {
                     if (!Emails.Any(x => x.Id == email.Id))
                     {
@@ -146,24 +146,24 @@ namespace Single.ViewModel
                 }
             }
 
-            if (((PessoaDTO)Entity)?.Endereco != null)
+            if (Entity?.Endereco != null)
             {
                 // The backing field is set directly so that loading a stored address does not
                 // trigger the postal code lookup, which could overwrite the saved street,
                 // district, state or city.
-                cep = ((PessoaDTO)Entity).Endereco.CEP;
-                Bairro = ((PessoaDTO)Entity).Endereco.Bairro;
-                Logradouro = ((PessoaDTO)Entity).Endereco.Logradouro;
-                Uf = ((PessoaDTO)Entity).Endereco.UF;
-                Cidade = ((PessoaDTO)Entity).Endereco.Cidade;
-                Complemento = ((PessoaDTO)Entity).Endereco.Complemento;
-                Numero = ((PessoaDTO)Entity).Endereco.Numero;
+                cep = Entity.Endereco.CEP;
+                Bairro = Entity.Endereco.Bairro;
+                Logradouro = Entity.Endereco.Logradouro;
+                Uf = Entity.Endereco.UF;
+                Cidade = Entity.Endereco.Cidade;
+                Complemento = Entity.Endereco.Complemento;
+                Numero = Entity.Endereco.Numero;
 
                 RaisePropertyChanged(nameof(Cep));
             }
             else
             {
-                ((PessoaDTO)Entity).Endereco = new EnderecoDTO();
+                Entity.Endereco = new EnderecoDTO();
 
                 RaisePropertyChanged(nameof(Cep));
                 RaisePropertyChanged(nameof(Bairro));
@@ -241,7 +241,7 @@ namespace Single.ViewModel
 
                 // If no record of this specific type exists for the document, the general person
                 // register is tried next, and its data is copied into the new entity.
-                if (((EntityDTO)Entity)?.IsNew == true)
+                if (Entity?.IsNew == true)
                 {
                     var pessoa = (await ApiHandler.PessoasController().GetByDoc(doc)).Value;
                     if (pessoa != null)
@@ -252,7 +252,7 @@ namespace Single.ViewModel
             }
 
             // Busca CNPJ
-            if (doc.IsCnpj() && ((EntityDTO)Entity)?.IsNew == true && ((PessoaDTO)Entity).PessoaId == Guid.Empty)
+            if (doc.IsCnpj() && Entity?.IsNew == true && Entity.PessoaId == Guid.Empty)
             {
                 // The public CNPJ service is only queried when nothing was found locally. That
                 // means the entity is still new and has no PessoaId linked to an existing person.
@@ -269,18 +269,18 @@ namespace Single.ViewModel
             // int.Parse throws if CodigoStr is not a plain integer, and this method has no catch.
             if (!string.IsNullOrWhiteSpace(pessoaDTO.CodigoStr))
             {
-                ((EntityDTO)Entity).Codigo = int.Parse(pessoaDTO.CodigoStr);
+                Entity.Codigo = int.Parse(pessoaDTO.CodigoStr);
             }
-            ((PessoaDTO)Entity).PessoaId = pessoaDTO.Id;
-            ((PessoaDTO)Entity).Nome = pessoaDTO.Nome;
-            ((PessoaDTO)Entity).Fantasia = pessoaDTO.Fantasia;
-            ((PessoaDTO)Entity).DocIdentificacao = pessoaDTO.DocIdentificacao;
-            ((PessoaDTO)Entity).DocRegistro = pessoaDTO.DocRegistro;
-            ((PessoaDTO)Entity).IndicadorIe = pessoaDTO.IndicadorIe;
-            ((PessoaDTO)Entity).Emails = pessoaDTO.Emails;
-            ((PessoaDTO)Entity).Telefones = pessoaDTO.Telefones;
-            ((EntityDTO)Entity).DataCadastro = pessoaDTO.DataCadastro;
-            ((PessoaDTO)Entity).Endereco = pessoaDTO.Endereco;
+            Entity.PessoaId = pessoaDTO.Id;
+            Entity.Nome = pessoaDTO.Nome;
+            Entity.Fantasia = pessoaDTO.Fantasia;
+            Entity.DocIdentificacao = pessoaDTO.DocIdentificacao;
+            Entity.DocRegistro = pessoaDTO.DocRegistro;
+            Entity.IndicadorIe = pessoaDTO.IndicadorIe;
+            Entity.Emails = pessoaDTO.Emails;
+            Entity.Telefones = pessoaDTO.Telefones;
+            Entity.DataCadastro = pessoaDTO.DataCadastro;
+            Entity.Endereco = pessoaDTO.Endereco;
 
             // SetEntity rebuilds the phones, e-mails and address fields from the entity that was
             // just filled.
@@ -289,7 +289,7 @@ namespace Single.ViewModel
             // This writes the field rather than the property so that copying in a found record
             // does not start a new lookup by the same document. The notification is raised by hand
             // instead.
-            docIdentificacao = ((PessoaDTO)Entity).DocIdentificacao;
+            docIdentificacao = Entity.DocIdentificacao;
             RaisePropertyChanged(nameof(DocIdentificacao));
         }
 
@@ -363,20 +363,20 @@ namespace Single.ViewModel
                 // date.
                 if (Inserting)
                 {
-                    ((EntityDTO)Entity).DataCadastro = DateTime.Now;
+                    Entity.DataCadastro = DateTime.Now;
                 }
-                ((PessoaDTO)Entity).Telefones = Telefones?.ToList();
-                ((PessoaDTO)Entity).Emails = Emails?.ToList();
+                Entity.Telefones = Telefones?.ToList();
+                Entity.Emails = Emails?.ToList();
 
-                ((PessoaDTO)Entity).Endereco.CEP = Cep;
-                ((PessoaDTO)Entity).Endereco.Bairro = Bairro;
-                ((PessoaDTO)Entity).Endereco.Logradouro = Logradouro;
-                ((PessoaDTO)Entity).Endereco.UF = Uf;
-                ((PessoaDTO)Entity).Endereco.Cidade = Cidade;
-                ((PessoaDTO)Entity).Endereco.Complemento = Complemento;
-                ((PessoaDTO)Entity).Endereco.Numero = Numero;
+                Entity.Endereco.CEP = Cep;
+                Entity.Endereco.Bairro = Bairro;
+                Entity.Endereco.Logradouro = Logradouro;
+                Entity.Endereco.UF = Uf;
+                Entity.Endereco.Cidade = Cidade;
+                Entity.Endereco.Complemento = Complemento;
+                Entity.Endereco.Numero = Numero;
 
-                ((PessoaDTO)Entity).DocIdentificacao = DocIdentificacao;
+                Entity.DocIdentificacao = DocIdentificacao;
 
                 // The second argument is true for an update and false for an insert.
                 Result<T> result = await _controller.Save(Entity, !Inserting);
@@ -435,10 +435,10 @@ namespace Single.ViewModel
         public List<string> Naturezas { get; set; }
         public string Natureza
         {
-            get => ((PessoaDTO)Entity)?.Natureza?.GetDescriptionFromEnum();
+            get => Entity?.Natureza?.GetDescriptionFromEnum();
             set
             {
-                ((PessoaDTO)Entity).Natureza = value.GetEnumFromDescription<NaturezaPessoa>();
+                Entity.Natureza = value.GetEnumFromDescription<NaturezaPessoa>();
                 // Changing the nature clears the document, because a CPF and a CNPJ are not
                 // interchangeable.
                 DocIdentificacao = string.Empty;
@@ -447,28 +447,28 @@ namespace Single.ViewModel
         }
         public DateTime? DataNascimento
         {
-            get => ((PessoaDTO)Entity)?.DataNascimento;
+            get => Entity?.DataNascimento;
             set
             {
-                ((PessoaDTO)Entity).DataNascimento = value;
+                Entity.DataNascimento = value;
                 RaisePropertyChanged(nameof(DataNascimento));
             }
         }
         public string Nome
         {
-            get => ((PessoaDTO)Entity)?.Nome;
+            get => Entity?.Nome;
             set
             {
-                ((PessoaDTO)Entity).Nome = value;
+                Entity.Nome = value;
                 RaisePropertyChanged(nameof(Nome));
             }
         }
         public string Fantasia
         {
-            get => ((PessoaDTO)Entity)?.Fantasia;
+            get => Entity?.Fantasia;
             set
             {
-                ((PessoaDTO)Entity).Fantasia = value;
+                Entity.Fantasia = value;
                 RaisePropertyChanged(nameof(Fantasia));
             }
         }
@@ -495,17 +495,17 @@ namespace Single.ViewModel
         public List<string> IndicadoresIe { get; set; }
         public string IndicadorIe
         {
-            get => ((PessoaDTO)Entity)?.IndicadorIe?.GetDescriptionFromEnum();
+            get => Entity?.IndicadorIe?.GetDescriptionFromEnum();
             set
             {
-                ((PessoaDTO)Entity).IndicadorIe = value.GetEnumFromDescription<IndicadorIe>();
+                Entity.IndicadorIe = value.GetEnumFromDescription<IndicadorIe>();
                 // Only these two indicators set DocRegistro automatically. Any other value leaves
                 // what the user typed.
-                if (((PessoaDTO)Entity).IndicadorIe == Dominio.Enumerations.IndicadorIe.Isento)
+                if (Entity.IndicadorIe == Dominio.Enumerations.IndicadorIe.Isento)
                 {
                     DocRegistro = "ISENTO";
                 }
-                else if (((PessoaDTO)Entity).IndicadorIe == Dominio.Enumerations.IndicadorIe.NaoContribuinte)
+                else if (Entity.IndicadorIe == Dominio.Enumerations.IndicadorIe.NaoContribuinte)
                 {
                     DocRegistro = "NÃO CONTRIBUINTE";
                 }
@@ -515,10 +515,10 @@ namespace Single.ViewModel
         }
         public string DocRegistro
         {
-            get => ((PessoaDTO)Entity)?.DocRegistro;
+            get => Entity?.DocRegistro;
             set
             {
-                ((PessoaDTO)Entity).DocRegistro = value;
+                Entity.DocRegistro = value;
                 RaisePropertyChanged(nameof(DocRegistro));
             }
         }
@@ -710,10 +710,10 @@ namespace Single.ViewModel
 
         public string Observacao
         {
-            get => ((PessoaDTO)Entity)?.Observacao;
+            get => Entity?.Observacao;
             set
             {
-                ((PessoaDTO)Entity).Observacao = value;
+                Entity.Observacao = value;
                 RaisePropertyChanged(nameof(Observacao));
             }
         }
@@ -721,10 +721,10 @@ namespace Single.ViewModel
         public List<string> CodigoRegimesTributario { get; set; }
         public string CodigoRegimeTributario
         {
-            get => ((PessoaDTO)Entity)?.CodigoRegimeTributario?.GetDescriptionFromEnum();
+            get => Entity?.CodigoRegimeTributario?.GetDescriptionFromEnum();
             set
             {
-                ((PessoaDTO)Entity).CodigoRegimeTributario = value.GetEnumFromDescription<CodigoRegimeTributario>();
+                Entity.CodigoRegimeTributario = value.GetEnumFromDescription<CodigoRegimeTributario>();
                 RaisePropertyChanged(nameof(CodigoRegimeTributario));
             }
         }
@@ -732,10 +732,10 @@ namespace Single.ViewModel
         public List<string> RegimesTributario { get; set; }
         public string RegimeTributario
         {
-            get => ((PessoaDTO)Entity)?.RegimeTributario?.GetDescriptionFromEnum();
+            get => Entity?.RegimeTributario?.GetDescriptionFromEnum();
             set
             {
-                ((PessoaDTO)Entity).RegimeTributario = value.GetEnumFromDescription<RegimeTributario>();
+                Entity.RegimeTributario = value.GetEnumFromDescription<RegimeTributario>();
                 RaisePropertyChanged(nameof(RegimeTributario));
             }
         }
