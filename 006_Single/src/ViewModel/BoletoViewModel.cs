@@ -303,7 +303,7 @@ namespace Single.ViewModel
                 Entidade = EntidadeRelatorio.Boleto,
                 FormatoRelatorio = FormatoRelatorio.Pdf,
                 Tipo = TipoRelatorio.Entidade,
-                Entity = (EntityIdDTO)itemTituloFluxo.ItemTitulo,
+                Entity = itemTituloFluxo.ItemTitulo,
             });
         }
 

@@ -129,7 +129,7 @@ namespace Single.ViewModel
             get
             {
                 if (!string.IsNullOrWhiteSpace(Session.Usuario?.ImagemProfile))
-                    return (string)Session.Usuario.ImagemProfile;
+                    return Session.Usuario.ImagemProfile;
 
                 return (string)App.Current.Resources["UserImage"];
             }
@@ -152,7 +152,7 @@ namespace Single.ViewModel
             get
             {
                 if (!string.IsNullOrWhiteSpace(Session.Usuario?.ImagemProfile))
-                    return (string)Session.Usuario.ImagemProfile;
+                    return Session.Usuario.ImagemProfile;
 
                 return (string)App.Current.Resources["UserImageOpen"];
             }

@@ -131,7 +131,7 @@ namespace Single.ViewModel
             }
             // Initial label, replaced by the countdown text while the timer runs.
             ConsultarDFeContent = "Consultar Todas";
-            var ult = await (ManifestacaoDestinatarioController as ManifestacaoDestinatarioController).UltimaConsulta();
+            var ult = await ManifestacaoDestinatarioController.UltimaConsulta();
             if (this.ProccessResult(ret))
             {
                 _ultimaConsulta = ult.Value;
@@ -600,7 +600,7 @@ namespace Single.ViewModel
             // documents or without; any other failure makes the command available again.
             _ultimaConsulta = DateTime.Now;
             ConsultaDFeCommand?.NotifyCanExecuteChanged();
-            var ret = await (ManifestacaoDestinatarioController as ManifestacaoDestinatarioController).UltNSU();
+            var ret = await ManifestacaoDestinatarioController.UltNSU();
             if (this.ProccessResult(ret))
             {
                 var ret2 = await _nfeHelper.NfeDistDFeInteresse($"{ret.Value}");

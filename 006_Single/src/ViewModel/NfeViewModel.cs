@@ -1,5 +1,4 @@
 using ApiClient;
-using ApiClient.Controllers;
 using CommunityToolkit.Mvvm.Input;
 using Dominio.Attributes;
 using Dominio.DTO;
@@ -628,7 +627,7 @@ namespace Single.ViewModel
                     var search = GetSearchNfeInfo();
                     search.Page = i;
                     _currentPageAll = i;
-                    var result = await ((MovimentoController)ApiHandler.MovimentoController()).SearchNfe(search);
+                    var result = await ApiHandler.MovimentoController().SearchNfe(search);
 
                     if (result.ProccessResult())
                         foreach (var item in result.Value.Items ?? [])

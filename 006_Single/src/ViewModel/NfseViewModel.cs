@@ -1,5 +1,4 @@
 using ApiClient;
-using ApiClient.Controllers;
 using ApiClient.Exceptions;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
@@ -460,7 +459,7 @@ namespace Single.ViewModel
             try
             {
                 Lock(true);
-                var lotes = (await (ApiHandler.ServicoController() as ServicoController).GetLotesProcessamento()).Value;
+                var lotes = (await ApiHandler.ServicoController().GetLotesProcessamento()).Value;
                 for (int i = 0; i < lotes.Count; i++)
                 {
                     // Pause of 2000 ms between queries, none before the first; ten batches take at
