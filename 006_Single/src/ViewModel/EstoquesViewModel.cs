@@ -75,8 +75,7 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
             Result<List<string>> gruposResult = await ApiHandler.ProdutosController().GetGrupos();
             if (this.ProccessResult(gruposResult))
             {
-                List<string> grupos1 = gruposResult.Value;
-                Grupos = new ObservableCollection<string>(grupos1);
+                Grupos = new ObservableCollection<string>(gruposResult.Value);
                 // The leading empty entry gives the group picker a blank choice.
                 Grupos.Insert(0, string.Empty);
             }
@@ -394,7 +393,7 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
 
     protected override ISearchInfo GetSearchInfo()
     {
-        SearchItemEstoqueInfo searchInfo = new()
+        return new SearchItemEstoqueInfo()
         {
             Search = SearchText,
             IdEstoque = Estoque?.Id,
@@ -405,8 +404,6 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
             Codigo = !string.IsNullOrWhiteSpace(Codigo) ? Convert.ToInt64(Codigo) : null,
             OrderBy = OrderBy.QuantidadeCrescente
         };
-
-        return searchInfo;
     }
 
     protected override void SelectItem(ItemEstoqueDTO? item)

@@ -359,7 +359,7 @@ namespace Single.ViewModel
         }
         protected override ISearchInfo GetSearchInfo()
         {
-            var searchInfo = new SearchFaturaInfo()
+            return new SearchFaturaInfo()
             {
                 Meses = [.. (Meses ?? [])],
                 IdCliente = Cliente?.Id,
@@ -369,8 +369,6 @@ namespace Single.ViewModel
                 NfseEnviada = NfseEnviada ? true : null,
                 GrupoCliente = this.GrupoCliente,
             };
-
-            return searchInfo;
         }
         #endregion
 

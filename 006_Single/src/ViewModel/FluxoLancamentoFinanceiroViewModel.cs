@@ -59,7 +59,7 @@ namespace Single.ViewModel
         {
             // Enum filters pass the backing fields, not the description strings, so an empty
             // dropdown entry reaches the search as null.
-            SearchLancamentoFinanceiroInfo searchLancamentoFinancieroInfo = new()
+            return new SearchLancamentoFinanceiroInfo()
             {
                 DataLancamentoInicio = DataLancamentoInicio,
                 DataLancamentoFinal = DataLancamentoFinal,
@@ -80,7 +80,6 @@ namespace Single.ViewModel
                 ValorMinimo = ValorMinimo,
                 ValorMaximo = ValorMaximo
             };
-            return searchLancamentoFinancieroInfo;
         }
         private TipoLancamentoFinanceiroDTO tipoLancamentoFinanceiro;
         public TipoLancamentoFinanceiroDTO TipoLancamentoFinanceiro

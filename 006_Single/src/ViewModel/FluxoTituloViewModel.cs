@@ -84,7 +84,7 @@ namespace Single.ViewModel
 
         protected override ISearchInfo GetSearchInfo()
         {
-            SearchTituloInfo searchTituloInfo = new()
+            return new SearchTituloInfo()
             {
                 DataEmissaoFinal = DataEmissaoFinal,
                 DataEmissaoInicio = DataEmissaoInicio,
@@ -108,7 +108,6 @@ namespace Single.ViewModel
                 Vencidos = Vencidos,
                 OrderBy = Dominio.Info.OrderBy.Asc,
             };
-            return searchTituloInfo;
         }
 
         protected override async Task<Result<SearchedInfo<ItemTituloFluxoDTO>>> GetItems()

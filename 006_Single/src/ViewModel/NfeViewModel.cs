@@ -565,7 +565,7 @@ namespace Single.ViewModel
             if (Rejeitadas)
                 autorizada = false;
 
-            SearchNfeInfo search = new()
+            return new SearchNfeInfo()
             {
                 Chave = Chave,
                 Codigo = Codigo,
@@ -582,8 +582,6 @@ namespace Single.ViewModel
                 Take = 50,
                 OrderBy = OrderBy.Descending
             };
-
-            return search;
         }
 
         private async Task SearchNfe()

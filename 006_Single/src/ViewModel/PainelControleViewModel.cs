@@ -223,7 +223,7 @@ public class PainelControleViewModel : BuscaBaseViewModel<EmpresaDTO>
 
     protected override ISearchInfo GetSearchInfo()
     {
-        var search = new SearchEmpresaInfo()
+        return new SearchEmpresaInfo()
         {
             Search = SearchText,
             Status = Status,
@@ -234,8 +234,6 @@ public class PainelControleViewModel : BuscaBaseViewModel<EmpresaDTO>
             Take = 50,
             RemoveGrupoSingle = !IsSuperUser
         };
-
-        return search;
     }
 
     protected override async Task<Dominio.Results.Result<SearchedInfo<EmpresaDTO>>> GetItems()
