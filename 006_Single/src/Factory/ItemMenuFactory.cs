@@ -106,7 +106,7 @@ namespace Single.Factory
             var itemMenuGroup = new List<ItemMenuGroup>();
 
             // PESSOAS
-            var groupSocio = new ItemMenuGroup()
+            var groupPessoa = new ItemMenuGroup()
             {
                 Descricao = "Pessoas",
                 Items = new List<ItemMenu>
@@ -121,8 +121,8 @@ namespace Single.Factory
             // A group is marked selected exactly when none of its items is enabled; an empty item
             // list also counts as all disabled. Any item added to a group later must come before
             // this line, or it is left out of the rule.
-            groupSocio.IsSelected = groupSocio.Items.All(x => !x.IsEnabled);
-            itemMenuGroup.Add(groupSocio);
+            groupPessoa.IsSelected = groupPessoa.Items.All(x => !x.IsEnabled);
+            itemMenuGroup.Add(groupPessoa);
 
             // PRODUTOS
             var groupProduto = new ItemMenuGroup()
@@ -294,7 +294,7 @@ namespace Single.Factory
         {
             var itemMenuGroup = new List<ItemMenuGroup>();
 
-            var groupPessoa = new ItemMenuGroup()
+            var groupTitulo = new ItemMenuGroup()
             {
                 Descricao = "Títulos",
                 Items = new List<ItemMenu>
@@ -305,7 +305,7 @@ namespace Single.Factory
 
                 }
             };
-            itemMenuGroup.Add(groupPessoa);
+            itemMenuGroup.Add(groupTitulo);
 
             var groupBoleto = new ItemMenuGroup()
             {
