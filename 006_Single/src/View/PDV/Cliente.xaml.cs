@@ -36,10 +36,10 @@ namespace Single.View.PDV
             DataContext = App.Current.Services?.GetService<ClientePdvViewModel>();
 
             // Size follows the primary screen, e.g. 1080 high gives 1080 * 0.537 = 579.96.
-            var scUltraThinHeight = SystemParameters.PrimaryScreenHeight;
+            var screenHeight = SystemParameters.PrimaryScreenHeight;
             var sWidth = SystemParameters.PrimaryScreenWidth;
 
-            Height = scUltraThinHeight * 0.537;
+            Height = screenHeight * 0.537;
             Width = sWidth * 0.427;
 
             // Deferred to Render priority so the search box exists on screen before it is cleared

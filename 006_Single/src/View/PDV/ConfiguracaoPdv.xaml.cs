@@ -41,11 +41,11 @@ namespace Single.View.PDV
             DataContext = App.Current.ServicesDialog?.GetService<CadastroConfiguracaoPdvViewModel>();
             (DataContext as CadastroConfiguracaoPdvViewModel).IsDialog = true;
 
-            var scUltraWideHeight = SystemParameters.PrimaryScreenHeight;
+            var screenHeight = SystemParameters.PrimaryScreenHeight;
             var sWidth = SystemParameters.PrimaryScreenWidth;
 
             // For example, a 1920 x 1080 screen gives 540 x 768.
-            var scHeight = scUltraWideHeight * 0.50;
+            var scHeight = screenHeight * 0.50;
             var scWidth = sWidth * 0.40;
 
             Height = scHeight;

@@ -37,11 +37,11 @@ namespace Single.View.PDV
 
             DataContext = App.Current.Services?.GetService<FecharCaixaViewModel>();
 
-            var scUltraWideHeight = SystemParameters.PrimaryScreenHeight;
+            var screenHeight = SystemParameters.PrimaryScreenHeight;
             var sWidth = SystemParameters.PrimaryScreenWidth;
 
             // For example, a 1920 x 1080 screen gives 637.2 x 1159.68.
-            Height = scUltraWideHeight * 0.59;
+            Height = screenHeight * 0.59;
             Width = sWidth * 0.604;
 
             // Focus waits for Render so the close button is part of the visual tree.

@@ -15,10 +15,10 @@ namespace Single.View.PDV
         {
             InitializeComponent();
 
-            var scUltraWideHeight = SystemParameters.PrimaryScreenHeight;
+            var screenHeight = SystemParameters.PrimaryScreenHeight;
             var sWidth = SystemParameters.PrimaryScreenWidth;
 
-            var scHeight = scUltraWideHeight * 0.75; 
+            var scHeight = screenHeight * 0.75; 
             var scWidth = sWidth * 0.40;
 
             MaxHeight = scHeight;
