@@ -13,15 +13,15 @@ public partial class BaixaTitulo : Window
     {
         InitializeComponent();
 
-        var ah = SystemParameters.PrimaryScreenHeight;
-        var aw = SystemParameters.PrimaryScreenWidth;
+        var screenHeight = SystemParameters.PrimaryScreenHeight;
+        var screenWidth = SystemParameters.PrimaryScreenWidth;
         // The window takes 60% of the primary screen height and 85% of its width, e.g. 1080 x 1920
         // gives 648 x 1632.
-        var wh = ah * 0.6;
-        var ww = aw * 0.85;
+        var height = screenHeight * 0.6;
+        var width = screenWidth * 0.85;
 
-        Height = wh;
-        Width = ww;
+        Height = height;
+        Width = width;
         // Focus starts on the settlement type so the keyboard flow can begin at once.
         cbTipoBaixa.Focus();
     }
