@@ -199,16 +199,16 @@ namespace Single.View.Relatorios
                 var relatorio = (RelatorioDTO)entityDTO;
                 // This searches across every group, so only one report in the whole list stays
                 // checked, not one per group.
-                var relatoriologadapaciente = ListaRelatorios?.SelectMany(x => x.Relatorios)?
+                var relatorioChecked = ListaRelatorios?.SelectMany(x => x.Relatorios)?
                     .Where(x => x.Id != relatorio.Id && x.IsChecked)
                     .FirstOrDefault();
 
-                if (relatoriologadapaciente == null)
+                if (relatorioChecked == null)
                 {
                     return;
                 }
 
-                relatoriologadapaciente.SetCheckedNonInvoke(false);
+                relatorioChecked.SetCheckedNonInvoke(false);
             }
         }
 
