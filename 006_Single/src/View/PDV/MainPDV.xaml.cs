@@ -90,7 +90,7 @@ namespace Single.View.PDV
         void CheckItem(int index)
         {
             var container = items.ItemContainerGenerator.ContainerFromIndex(index);
-            var toggle = container.FindVisualChild<Button>() as Button;
+            var toggle = container.FindVisualChild<Button>();
             if (toggle != null)
             {
                 // Clears the previous check first so at most one item is checked at a time.
