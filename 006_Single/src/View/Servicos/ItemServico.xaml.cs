@@ -18,8 +18,7 @@ namespace Single.View.Servicos
             InitializeComponent();
             var heightmax = SystemParameters.PrimaryScreenHeight;
             // 52% of screen width and 35% of screen height, so 1920x1080 gives roughly 998x378.
-            var widthmax = SystemParameters.PrimaryScreenWidth * 0.52;
-            var width = widthmax;
+            var width = SystemParameters.PrimaryScreenWidth * 0.52;
             var height = heightmax * 0.35;
             Height = height;
             Width = width;
