@@ -562,7 +562,7 @@ namespace Single.View.Gerencial
 
             // The margin goes out through the messenger on every size change, so whoever shows the
             // title text picks it up there.
-            var send = WeakReferenceMessenger.Default.Send(new MarginTitleBarTextMsg(margin));
+            WeakReferenceMessenger.Default.Send(new MarginTitleBarTextMsg(margin));
         }
     }
 }
