@@ -261,7 +261,7 @@ namespace Single.View.Relatorios
             {
                 if (entityDTO is RelatorioEntidade relatorioEntidade)
                 {
-                    _entidadeChecked = (RelatorioEntidade)entityDTO;
+                    _entidadeChecked = relatorioEntidade;
                     foreach (var item in Relatorios ?? [])
                     {
                         item.IsChecked = false;
