@@ -17,6 +17,14 @@ namespace Dominio.Extensions
             return data;
         }
 
+        /// <summary>
+        /// The given day of a month; a day past the month's end becomes its last day (31 is 30 in April).
+        /// </summary>
+        public static DateTime DataNoMes(int ano, int mes, int dia)
+        {
+            return new DateTime(ano, mes, Math.Min(dia, DateTime.DaysInMonth(ano, mes)));
+        }
+
         public static DateTime GetLastDayOfMonth(this DateTime data)
         {
             return new DateTime(data.Year, data.Month, DateTime.DaysInMonth(data.Year, data.Month));

@@ -119,12 +119,12 @@ namespace Dominio.Extensions
                 // Otherwise it falls due next month. A due day beyond the month's length becomes the month's last day.
                 if (titulo.DataEmissao!.Value.Day < fatura.Cartao!.DiaFechamento)
                 {
-                    dataBase = new DateTime(titulo.DataEmissao.Value.Year, titulo.DataEmissao.Value.Month, Math.Min(fatura.Cartao.DiaVencimento, DateTime.DaysInMonth(titulo.DataEmissao.Value.Year, titulo.DataEmissao.Value.Month))).GetNextValidDate(true);
+                    dataBase = DateExtensions.DataNoMes(titulo.DataEmissao.Value.Year, titulo.DataEmissao.Value.Month, fatura.Cartao.DiaVencimento).GetNextValidDate(true);
                 }
                 else
                 {
                     DateTime mesSeguinte = titulo.DataEmissao.Value.AddMonths(1);
-                    dataBase = new DateTime(mesSeguinte.Year, mesSeguinte.Month, Math.Min(fatura.Cartao.DiaVencimento, DateTime.DaysInMonth(mesSeguinte.Year, mesSeguinte.Month))).GetNextValidDate(true);
+                    dataBase = DateExtensions.DataNoMes(mesSeguinte.Year, mesSeguinte.Month, fatura.Cartao.DiaVencimento).GetNextValidDate(true);
                 }
 
                 for (int i = 1; i <= parcelasTotal; i++)

@@ -184,7 +184,7 @@ namespace Single.ModelView
             var dtvenc = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(1);
             // The first candidate is one month ahead. With a May date and day 10 it starts at June
             // 10, before GetNextValidDate adjusts it.
-            var primeiraOpcao = DataNoMes(dtvenc.Year, dtvenc.Month, diaVencimento).GetNextValidDate();
+            var primeiraOpcao = DateExtensions.DataNoMes(dtvenc.Year, dtvenc.Month, diaVencimento).GetNextValidDate();
 
             var dataVencimento = primeiraOpcao;
             for (int i = 12; i > 0; i--)
@@ -195,18 +195,13 @@ namespace Single.ModelView
                 // The date is rebuilt from the original day on each step, so an adjustment by
                 // GetNextValidDate does not carry into earlier months.
                 var newDate = new DateTime(dataVencimento.Year, dataVencimento.Month, 1).AddMonths(-1);
-                dataVencimento = DataNoMes(newDate.Year, newDate.Month, diaVencimento).GetNextValidDate();
+                dataVencimento = DateExtensions.DataNoMes(newDate.Year, newDate.Month, diaVencimento).GetNextValidDate();
             }
 
             // Meses[0] is the latest month still free. When every month is taken, DataVencimento
             // stays unchanged.
             if (Meses.Count > 0)
                 DataVencimento = Meses[0];
-        }
-
-        private static DateTime DataNoMes(int ano, int mes, int dia)
-        {
-            return new DateTime(ano, mes, Math.Min(dia, DateTime.DaysInMonth(ano, mes)));
         }
 
         private void CheckItem()
