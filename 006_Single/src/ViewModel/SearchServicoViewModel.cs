@@ -170,9 +170,8 @@ namespace Single.ViewModel
         }
 
         /// <summary>
-        /// Codigo is kept in the view model but never sent to the server, so changing it only
-        /// reruns the same query. The emission dates map to DataInicio and DataFinal. Pages hold 30
-        /// rows, cancelled orders are excluded, and results are ordered by key.
+        /// The emission dates map to DataInicio and DataFinal. Pages hold 30 rows, cancelled orders
+        /// are excluded, and results are ordered by key.
         /// </summary>
         protected override ISearchInfo GetSearchInfo()
         {
@@ -181,6 +180,7 @@ namespace Single.ViewModel
                 IdCliente = SelectedCliente?.Id,
                 IdNaturezaServico = NaturezaServico?.Id,
                 IdFuncionario = SelectedFuncionario?.Id,
+                Codigo = codigo,
                 DataInicio = DataEmissaoInicio,
                 DataFinal = DataEmissaoFinal,
                 Page = CurrentPage,
