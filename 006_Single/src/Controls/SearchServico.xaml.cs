@@ -103,6 +103,13 @@ public partial class SearchServico : SearchInfoControl
             Funcionario = funcionario.Value;
         }
 
+        if(servicoInfo.IdProduto != null)
+        {
+            Result<ProdutoDTO> produto = await ApiHandler.ProdutosController().Get((Guid)servicoInfo.IdProduto);
+
+            Produto = produto.Value;
+        }
+
         // Blank or whitespace saved groups leave the current selection alone instead of selecting
         // the empty entry.
         if (!string.IsNullOrWhiteSpace(servicoInfo.GrupoCliente))
