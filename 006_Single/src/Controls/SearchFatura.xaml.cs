@@ -148,9 +148,12 @@ namespace Single.Controls
                 GrupoCliente = info.GrupoCliente;
 
             // SomenteGeradas takes priority over SomenteAGerar; when neither is true, Todas is
-            // selected. NfseEnviada is not restored from the info.
+            // selected. NfseEnviada is restored with Geradas, the only state that keeps it.
             if (info.SomenteGeradas ?? false)
+            {
                 Geradas = true;
+                NfseEnviada = info.NfseEnviada ?? false;
+            }
 
             else if (info.SomenteAGerar ?? false)
                 NaoGeradas = true;
