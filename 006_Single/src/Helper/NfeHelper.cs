@@ -424,12 +424,11 @@ public class NfeHelper
         finally { }
     }
 
-    public async Task<Result<bool>> ManifestacaoDestinatario(TipoEventoNfe tipoEvento, string chave)
+    public async Task<Result<bool>> ManifestacaoDestinatario(TipoEventoNfe tipoEvento, string chave, string? justificativa = null)
     {
         var config = GetConfiguracaoServico(ModeloDocumentoFiscal.NFe);
 
-        string? justificativa = null;
-        if (tipoEvento == TipoEventoNfe.OperacaoNaoRealizada)
+        if (tipoEvento == TipoEventoNfe.OperacaoNaoRealizada && string.IsNullOrWhiteSpace(justificativa))
         {
             justificativa = DialogHelper.Justificativa(OperacaoJustificativa.OperacaoNaoRealizada, null);
 

@@ -467,7 +467,7 @@ namespace Single.ViewModel
             {
                 return;
             }
-            var ret = await _nfeHelper.ManifestacaoDestinatario(TipoEventoNfe.OperacaoNaoRealizada, SelectedManifestacao?.Chave);
+            var ret = await _nfeHelper.ManifestacaoDestinatario(TipoEventoNfe.OperacaoNaoRealizada, SelectedManifestacao?.Chave, justificativa);
             if (this.ProccessResult(ret))
             {
                 _keepCurrentPage = true;
