@@ -62,13 +62,12 @@ namespace Single.ViewModel
                 }
 
                 Entity = result.Value;
+
+                Inserting = false;
+
+                Notification("Salvo com sucesso!");
             }
 
-            // The success message and the end of inserting mode happen even when ProccessResult
-            // rejects the result.
-            Inserting = false;
-
-            Notification("Salvo com sucesso!");
             return Entity;
         }
 
