@@ -49,23 +49,29 @@ namespace Single.ViewModel
             var result = await _controller.Save(Entity, !Inserting);
             if (this.ProccessResult(result))
             {
+                var clientesVinculados = true;
+
                 // Filler rows are only padding for the grid and are never sent to the back end.
                 if (ContratosCliente?.Where(x => !x.Filler)?.Any() ?? false)
                 {
                     // Clients are linked to the returned contract, which carries any id the back
                     // end assigned to a new record.
-                    await (_controller as ContratoController).AddClientes(new ContratoInfo
+                    var resultClientes = await (_controller as ContratoController).AddClientes(new ContratoInfo
                     {
                         ContratosCliente = [.. ContratosCliente.Where(x => !x.Filler)],
                         Contrato = result.Value
                     });
+                    clientesVinculados = this.ProccessResult(resultClientes);
                 }
 
                 Entity = result.Value;
 
                 Inserting = false;
 
-                Notification("Salvo com sucesso!");
+                // The contract is saved even when linking its clients fails; that error then
+                // replaces the success message.
+                if (clientesVinculados)
+                    Notification("Salvo com sucesso!");
             }
 
             return Entity;

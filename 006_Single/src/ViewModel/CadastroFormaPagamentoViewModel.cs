@@ -114,7 +114,7 @@ namespace Single.ViewModel
 
             // Sends the full list of non-filler type ids, so the back end receives the whole set
             // of links for this method.
-            await (_controller as FormaPagamentoController).LinkTipoPagamento(new FormaPagamentoTipoPagamentoInfo
+            var resultTipos = await (_controller as FormaPagamentoController).LinkTipoPagamento(new FormaPagamentoTipoPagamentoInfo
             {
                 IdFormaPagamento = Entity.Id,
                 IdsTipoPagamento = TiposPagamento?.Where(x => !x.Filler)?.Select(x => x.Id)?.ToList()
@@ -124,6 +124,13 @@ namespace Single.ViewModel
             if (!Entity.Padrao.GetValueOrDefault())
             {
                 Inserting = false;
+            }
+
+            // The method is saved even when linking its types fails; that error then replaces the
+            // success message.
+            if (!this.ProccessResult(resultTipos))
+            {
+                return Entity;
             }
 
             Notification("Salvo com sucesso!");
