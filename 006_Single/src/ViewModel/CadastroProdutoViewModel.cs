@@ -329,19 +329,20 @@ namespace Single.ViewModel
                 // In local mode with no file chosen, the method returns without leaving edit mode.
                 if (!string.IsNullOrWhiteSpace(SelectedImagem))
                 {
-                    Imagem = SelectedImagem;
-
-                    var extensao = Path.GetExtension(Imagem);
+                    var extensao = Path.GetExtension(SelectedImagem);
 
                     // The upload key has the form company document without special characters,
                     // then "/Produtos/", then the product Id and the extension. For example,
                     // "12345678000199/Produtos/42" followed by the extension.
                     var path = $"{Session.Empresa?.DocIdentificacao.RemoveSpecialChars()}/Produtos/{Entity?.Id}.{extensao}";
 
-                    var retorno = await new AmazonHelper().UploadFile(path, Dominio.Enumerations.FileType.Imagem, File.ReadAllBytes(Imagem));
+                    var retorno = await new AmazonHelper().UploadFile(path, Dominio.Enumerations.FileType.Imagem, File.ReadAllBytes(SelectedImagem));
 
-                    // If the upload fails, edit mode stays open so the user can retry.
+                    // If the upload fails, edit mode stays open so the user can retry. Otherwise
+                    // the product keeps the uploaded file's address, which any machine can show.
                     if (!this.ProccessResult(retorno)) return;
+
+                    Imagem = retorno.Value;
                 }
                 else
                 {
