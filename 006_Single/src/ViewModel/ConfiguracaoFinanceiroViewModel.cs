@@ -40,8 +40,8 @@ namespace Single.ViewModel
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
                 TipoLancamento = TipoLancamento.Debito
             };
-            // Interest and late-fee lookups are limited to current-account types. All four of them
-            // filter on credit entries.
+            // Interest and late-fee lookups are limited to current-account types. The receivable
+            // ones filter on credit entries and the payable ones on debit entries.
             SearchTipoLancamentoFinanceiroJurosAReceber = new SearchTipoLancamentoFinanceiroInfo
             {
                 Page = 1,
@@ -56,7 +56,7 @@ namespace Single.ViewModel
                 Take = 50,
                 Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
-                TipoLancamento = TipoLancamento.Credito
+                TipoLancamento = TipoLancamento.Debito
             };
             SearchTipoLancamentoFinanceiroMoraAReceber = new SearchTipoLancamentoFinanceiroInfo
             {
@@ -72,7 +72,7 @@ namespace Single.ViewModel
                 Take = 50,
                 Status = SearchEntityStatus.Ativo,
                 OperacaoFinanceiraCom = OperacaoFinanceiraCom.ContaBancaria,
-                TipoLancamento = TipoLancamento.Credito
+                TipoLancamento = TipoLancamento.Debito
             };
             // Card fees and bank slip fees are both charged against the current account, so their
             // lookups offer debit types.
