@@ -304,11 +304,11 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
                     // The compound assignment changes Quantidade, and the new value also becomes
                     // the baseline. Because the two are equal, no pending movement is generated
                     // for this item.
-                    SelectedItem.SetQuantidadeDelWithoutInvoke(SelectedItem.Quantidade += movimentoEstoque.Quantidade);
+                    SelectedItem.SetQuantidadeDelWithoutInvoke(SelectedItem.Quantidade -= movimentoEstoque.Quantidade);
                 }
                 else
                 {
-                    SelectedItem.SetQuantidadeDelWithoutInvoke(SelectedItem.Quantidade -= movimentoEstoque.Quantidade);
+                    SelectedItem.SetQuantidadeDelWithoutInvoke(SelectedItem.Quantidade += movimentoEstoque.Quantidade);
                 }
             }
             // Reloads the movements list from page 1 so the cancelled movement's new state is
