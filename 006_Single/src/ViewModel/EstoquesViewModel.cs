@@ -301,14 +301,16 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
             {
                 if (movimentoEstoque.Natureza == NaturezaMovimento.Entrada)
                 {
-                    // The compound assignment changes Quantidade, and the new value also becomes
-                    // the baseline. Because the two are equal, no pending movement is generated
-                    // for this item.
-                    SelectedItem.SetQuantidadeDelWithoutInvoke(SelectedItem.Quantidade -= movimentoEstoque.Quantidade);
+                    // The baseline moves first and by the same amount as Quantidade, so the
+                    // edit raised by Quantidade keeps the gap between the two: no pending
+                    // movement is generated for the cancellation itself.
+                    SelectedItem.SetQuantidadeDelWithoutInvoke(SelectedItem.QuantidadeDel - movimentoEstoque.Quantidade);
+                    SelectedItem.Quantidade -= movimentoEstoque.Quantidade;
                 }
                 else
                 {
-                    SelectedItem.SetQuantidadeDelWithoutInvoke(SelectedItem.Quantidade += movimentoEstoque.Quantidade);
+                    SelectedItem.SetQuantidadeDelWithoutInvoke(SelectedItem.QuantidadeDel + movimentoEstoque.Quantidade);
+                    SelectedItem.Quantidade += movimentoEstoque.Quantidade;
                 }
             }
             // Reloads the movements list from page 1 so the cancelled movement's new state is
