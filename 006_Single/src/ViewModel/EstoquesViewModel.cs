@@ -403,7 +403,7 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
             Page = CurrentPage,
             Grupo = Grupo,
             Localizacao = Localizacao,
-            Codigo = !string.IsNullOrWhiteSpace(Codigo) ? Convert.ToInt64(Codigo) : null,
+            Codigo = long.TryParse(Codigo, out long codigoItem) ? codigoItem : null,
             OrderBy = OrderBy.QuantidadeCrescente
         };
     }
