@@ -96,12 +96,12 @@ namespace Single.ViewModel
             {
                 foreach (var item in items)
                 {
-                    // The item is marked cancelled locally before the request, and the server
-                    // result is not checked, so the grid can show cancellations the server
-                    // rejected.
-                    item.Cancelar();
+                    // The item is marked cancelled locally only when the server accepts the
+                    // request; a failure is shown and the item keeps its state.
+                    var result = await ApiHandler.BaixaTituloController().Cancelar(item.Id);
 
-                    await ApiHandler.BaixaTituloController().Cancelar(item.Id);
+                    if (ProccessResult(result))
+                        item.Cancelar();
 
                     item.IsChecked = false;
                 }
