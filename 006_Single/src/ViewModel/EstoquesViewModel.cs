@@ -337,8 +337,8 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
             }
             if (DialogHelper.YesOrNo("Tem certeza que deseja zerar todo o Estoque?"))
             {
-                // Locks the UI while zeroing. It is unlocked only after success or in the catch,
-                // so a failed result that throws nothing leaves it locked.
+                // Locks the UI while zeroing. It is unlocked once the answer arrives, whether or
+                // not it succeeded, or in the catch.
                 WeakReferenceMessenger.Default.Send(new LockMsg(true));
                 // Pending changes are discarded before zeroing, since they were computed against
                 // quantities that are about to be replaced.
@@ -350,8 +350,8 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
                 if (this.ProccessResult(result))
                 {
                     Search();
-                    WeakReferenceMessenger.Default.Send(new LockMsg(false));
                 }
+                WeakReferenceMessenger.Default.Send(new LockMsg(false));
             }
         }
         catch (Exception)
