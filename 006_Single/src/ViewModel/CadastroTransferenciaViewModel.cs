@@ -299,8 +299,8 @@ public class CadastroTransferenciaViewModel : CadastroBaseViewModel<Transferenci
     {
         if (!DialogHelper.YesOrNo("Deseja realmente cancelar a Transferência?")) return;
 
+        if (!ProccessResult(await ((TransferenciaController)_controller).Cancelar(Entity.Id))) return;
         Entity.Cancelar();
-        await ((TransferenciaController)_controller).Cancelar(Entity.Id);
         RaisePropertyChanged(nameof(Cancelado));
     }
 

@@ -321,22 +321,24 @@ namespace Single.ViewModel
             if (DialogHelper.YesOrNo(msg) == false)
                 return;
 
+            Result<bool> result;
             if (Entity.Transferencia != null)
             {
-                await ApiHandler.TransferenciaController().Cancelar(Entity.Transferencia.Id);
+                result = await ApiHandler.TransferenciaController().Cancelar(Entity.Transferencia.Id);
             }
             else if (Entity.ItemBaixa != null)
             {
-                await ApiHandler.BaixaTituloController().Cancelar(Entity.ItemBaixa.Id);
+                result = await ApiHandler.BaixaTituloController().Cancelar(Entity.ItemBaixa.Id);
             }
 
             else
             {
-                await (this._controller as LancamentoFinanceiroController).Cancelar(Entity.Id);
+                result = await (this._controller as LancamentoFinanceiroController).Cancelar(Entity.Id);
             }
 
-            // Set locally after the call, whether or not the API reported success.
-            Cancelado = true;
+            // Set locally only when the API accepted the cancellation; a failure is shown.
+            if (ProccessResult(result))
+                Cancelado = true;
         }
 
         private async void OpenOrigem()
