@@ -11,12 +11,11 @@ namespace Single.View.Cadastros
     public partial class CadastroTemplateEmail : CadastroBase<TemplateEmailDTO>
     {
         /// <summary>
-        /// Only the parameterless path hooks Loaded, so the editor is filled from the view model's
-        /// Html only when this constructor is used.
+        /// Both constructors hook Loaded (through the dialog one), so the editor is filled from the
+        /// view model's Html in the page and in the dialog alike.
         /// </summary>
         public CadastroTemplateEmail() : this(false)
         {
-            this.Loaded += CadastroTemplateEmail_Loaded;
         }
 
         private void CadastroTemplateEmail_Loaded(object sender, RoutedEventArgs e)
@@ -35,7 +34,7 @@ namespace Single.View.Cadastros
                 btnAbrir.Visibility = Visibility.Visible;
             }
             SetDataContext();
-            
+            this.Loaded += CadastroTemplateEmail_Loaded;
         }
 
         /// <summary>
