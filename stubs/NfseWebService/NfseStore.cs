@@ -1,6 +1,7 @@
 // Stand-in for the municipal NFS-e web services: keeps in memory the lots and NFS-e received and
 // answers each operation from them. A lot is processed as soon as it is received: every RPS in it
-// becomes an NFS-e with the next number and a verification code derived from its content.
+// becomes an NFS-e with the next number and a verification code derived from its content, unless
+// one of its RPS was already turned into an NFS-e; then the lot is processed with error.
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
@@ -19,7 +20,7 @@ namespace NfseWebService
         private readonly Dictionary<string, Nota> _notas = new();
         private int _ultimoNumero;
 
-        private record Lote(int NumeroLote, DateTime DataRecebimento, List<Nota> Notas);
+        private record Lote(int NumeroLote, DateTime DataRecebimento, List<Nota> Notas, XElement RpsRepetido);
 
         private class Nota
         {
@@ -43,8 +44,10 @@ namespace NfseWebService
             lock (_lock)
             {
                 var protocolo = Guid.NewGuid().ToString("N");
+                var declaracoes = lote.Descendants(N + "InfDeclaracaoPrestacaoServico").ToList();
+                var repetido = declaracoes.FirstOrDefault(d => _notas.Values.Any(n => Rps(n.Declaracao) == Rps(d)));
                 var recebido = new Lote((int)lote.Element(N + "NumeroLote"), DateTime.Now,
-                    lote.Descendants(N + "InfDeclaracaoPrestacaoServico").Select(Emitir).ToList());
+                    repetido == null ? declaracoes.Select(Emitir).ToList() : [], repetido?.Element(N + "Rps")?.Element(N + "IdentificacaoRps"));
                 _lotes[protocolo] = recebido;
                 return new XElement(N + "EnviarLoteRpsResposta",
                     new XElement(N + "NumeroLote", recebido.NumeroLote),
@@ -64,6 +67,14 @@ namespace NfseWebService
                 if (protocolo == null || !_lotes.TryGetValue(protocolo, out var lote))
                 {
                     return Erro("ConsultarLoteRpsResposta", "E2", $"Lote de protocolo {protocolo} não encontrado.");
+                }
+
+                if (lote.RpsRepetido != null)
+                {
+                    return new XElement(N + "ConsultarLoteRpsResposta",
+                        new XElement(N + "Situacao", 3), // processado com erro
+                        new XElement(N + "ListaMensagemRetornoLote", new XElement(N + "MensagemRetorno",
+                            new XElement(lote.RpsRepetido), new XElement(N + "Codigo", "E10"), new XElement(N + "Mensagem", "RPS já informado."))));
                 }
 
                 return new XElement(N + "ConsultarLoteRpsResposta",
@@ -141,6 +152,8 @@ namespace NfseWebService
                     new XElement("p", $"Situação: {situacao}"))).ToString();
             }
         }
+
+        private static string Rps(XElement declaracao) => string.Join("|", declaracao.Element(N + "Rps")?.Element(N + "IdentificacaoRps")?.Elements().Select(e => e.Value) ?? []);
 
         private static string Valor(XElement elemento, params string[] caminho)
         {

@@ -98,6 +98,11 @@ public class ProvidersTests(NfseWebServiceFixture fixture) : IClassFixture<NfseW
         Assert.Equal(rps.Select(n => $"{n}"), consulta.ListaNfse.Select(c => c.Nfse.InfNfse.DeclaracaoPrestacaoServico.InfDeclaracaoPrestacaoServico.Rps.IdentificacaoRps.Numero));
         var (primeira, segunda) = (consulta.ListaNfse[0].Nfse.InfNfse, consulta.ListaNfse[1].Nfse.InfNfse);
 
+        // A lot that repeats an RPS already turned into an NFS-e is processed with error, and the reply says why.
+        var repetido = await provider.ConsultarLoteRps((await provider.EnviarLoteRps(8, [Dps(config, rps[0])])).Protocolo);
+        Assert.Equal(SituacaoLote.ProcessadoComErro, repetido.Situacao);
+        Assert.Equal("Erro: E10 - RPS já informado.", string.Join("\n", repetido.ListaMensagemRetornoLote));
+
         var novoRps = ProximoRps();
         var substituicao = await provider.SubstituirNfse(Dps(config, novoRps), primeira.Numero);
         var substituidora = substituicao.RetSubstituicao.NfseSubstituidora.CompNfse.Nfse.InfNfse;

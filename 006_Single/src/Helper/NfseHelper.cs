@@ -146,9 +146,11 @@ namespace Single.Helper
                     Protocolo = protocolo,
                 };
 
-                if(consulta.ListaMensagemRetorno != null && consulta.ListaMensagemRetorno.Count > 0)
+                // The lot's own messages (one per rejected RPS) count as errors too.
+                var mensagens = (consulta.ListaMensagemRetorno ?? []).Concat(consulta.ListaMensagemRetornoLote ?? []).ToList();
+                if(mensagens.Count > 0)
                 {
-                    info.Erro = string.Join("\n", consulta.ListaMensagemRetorno);
+                    info.Erro = string.Join("\n", mensagens);
 
                     if(info.Erro?.Contains("Erro: E178") == true) // Erro E178, lote gerado em outro provedor
                     {

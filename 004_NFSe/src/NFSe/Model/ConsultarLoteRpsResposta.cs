@@ -22,7 +22,7 @@ public class ConsultarLoteRpsResposta
     public List<MensagemRetorno> ListaMensagemRetorno { get; set; }
 
     /// <summary>
-    /// Messages that apply to the lot, read as plain strings.
+    /// Messages that apply to the lot, each naming the RPS it concerns; that identification is not read.
     /// </summary>
-    public List<string> ListaMensagemRetornoLote { get; set; }
+    public List<MensagemRetorno> ListaMensagemRetornoLote { get; set; }
 }
