@@ -20,7 +20,8 @@ namespace Single.View.Cadastros
 
         private void CadastroTemplateEmail_Loaded(object sender, RoutedEventArgs e)
         {
-            // The editor text is set by hand and not bound, so it is copied in once on load.
+            // The editor text is set by hand and not bound, so it is copied in on load and again
+            // whenever the record changes (Anterior, Próximo, Novo), which refreshes every binding.
             avalonTxt.Text = (DataContext as CadastroTemplateEmailViewModel).Html;
         }
 
@@ -35,6 +36,10 @@ namespace Single.View.Cadastros
             }
             SetDataContext();
             this.Loaded += CadastroTemplateEmail_Loaded;
+            (DataContext as CadastroTemplateEmailViewModel).PropertyChanged += (s, e) =>
+            {
+                if (string.IsNullOrEmpty(e.PropertyName)) CadastroTemplateEmail_Loaded(s, null);
+            };
         }
 
         /// <summary>
