@@ -14,6 +14,7 @@ using Single.Extensions;
 using Single.Helper;
 using Single.Model;
 using Single.Model.Enumerations;
+using Single.ModelView;
 using Single.Pdv;
 using Single.Services;
 using SingleApi;
@@ -170,7 +171,7 @@ namespace Single.Tests
         }
 
         [Fact]
-        public void ToNfe_WritesIssuerRecipientItemTaxesAndTotals()
+        public async Task ToNfe_WritesIssuerRecipientItemTaxesAndTotals()
         {
             var nfe = Movimento(1).ToNfe(Configuracao)!;
             var xml = XDocument.Parse(nfe.ObterXmlString());
@@ -194,10 +195,17 @@ namespace Single.Tests
             Assert.Equal(300m, Valor("total", "ICMSTot", "vNF"));
 
             // Read back as the XML import does.
-            var det = new NFe.Classes.NFe().CarregarDeXmlString(xml.ToString(SaveOptions.DisableFormatting)).infNFe.det.First();
+            var lida = new NFe.Classes.NFe().CarregarDeXmlString(xml.ToString(SaveOptions.DisableFormatting));
+            var det = lida.infNFe.det.First();
             Assert.Equal(CstICMS.TribIntegralmente_00, Single.Extensions.MovimentoExtensions.GetCstICMS(det));
             Assert.Equal(10m, det.imposto.IPI!.TipoIPI.GetIpiValue());
             Assert.Equal(5m, det.imposto.IPI.TipoIPI.GetIpiPercent());
+
+            // Imported as an entry, the item takes the product's inbound ICMS code.
+            var produto = Produto();
+            produto.ConfiguracaoFiscal.TributacaoICMS.CstEntrada = CstICMS.ST_90;
+            var entrada = await lida.ToMovimento(new NaturezaOperacaoDTO { NaturezaMovimento = NaturezaMovimento.Entrada }, new PessoaDTO { Nome = "Fornecedor" }, Empresa(), [new ProdutoXmlView { NItem = 1, Quantidade = 2, SyncedProduto = produto }], []);
+            Assert.Equal(CstICMS.ST_90, entrada.Itens[0].ItemMovimentoFiscal.Icms.Cst);
         }
 
         [Fact]

@@ -389,7 +389,7 @@ namespace Single.Extensions
 
         /// <summary>
         /// The ICMS values come from the XML, while the CSTs come from the product's fiscal setup.
-        /// An entry takes the product's outbound (Saida) codes and an exit takes its inbound ones,
+        /// An entry takes the product's inbound (Entrada) codes and an exit takes its outbound ones,
         /// with fallbacks when these are unset.
         /// </summary>
         private static void ItemTributacao(ItemMovimentoDTO item, NFe.Classes.Informacoes.Detalhe.det det, NaturezaMovimento naturezaMovimento, CodigoRegimeTributario regimeTributario)
@@ -413,17 +413,17 @@ namespace Single.Extensions
             if (naturezaMovimento == NaturezaMovimento.Entrada)
             {
                 if (regimeTributario == CodigoRegimeTributario.SimplesNacional)
-                    item.ItemMovimentoFiscal.Icms.Cst = item.Produto.ConfiguracaoFiscal?.TributacaoICMS?.CsosnSaida ?? CstICMS.EmbutidoSimples_102;
+                    item.ItemMovimentoFiscal.Icms.Cst = item.Produto.ConfiguracaoFiscal?.TributacaoICMS?.CsosnEntrada ?? CstICMS.EmbutidoSimples_102;
                 else
-                    item.ItemMovimentoFiscal.Icms.Cst = item.Produto.ConfiguracaoFiscal?.TributacaoICMS?.CstSaida ?? CstICMS.ST_60;
+                    item.ItemMovimentoFiscal.Icms.Cst = item.Produto.ConfiguracaoFiscal?.TributacaoICMS?.CstEntrada ?? CstICMS.ST_60;
             }
 
             if (naturezaMovimento == NaturezaMovimento.Saida)
             {
                 if (regimeTributario == CodigoRegimeTributario.SimplesNacional)
-                    item.ItemMovimentoFiscal.Icms.Cst = item.Produto.ConfiguracaoFiscal?.TributacaoICMS?.CsosnEntrada ?? CstICMS.EmbutidoSimples_102;
+                    item.ItemMovimentoFiscal.Icms.Cst = item.Produto.ConfiguracaoFiscal?.TributacaoICMS?.CsosnSaida ?? CstICMS.EmbutidoSimples_102;
                 else
-                    item.ItemMovimentoFiscal.Icms.Cst = item.Produto.ConfiguracaoFiscal?.TributacaoICMS?.CstEntrada ?? CstICMS.ST_60;
+                    item.ItemMovimentoFiscal.Icms.Cst = item.Produto.ConfiguracaoFiscal?.TributacaoICMS?.CstSaida ?? CstICMS.ST_60;
             }
 
             // With no IPI group in the XML, only entries receive a default IPI with CST 49. An
