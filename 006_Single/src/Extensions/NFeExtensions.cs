@@ -359,8 +359,8 @@ public static partial class NFeExtensions
                 // credit card. Each matching item replaces fat but appends its instalments to the
                 // same dup list.
                 if (movimento.MovimentoFiscal.ModeloDocumentoFiscal != ModeloDocumentoFiscal.NFCe &&
-                    item.FormaPagamento.CondicaoPagamento == CondicaoPagamento.APrazo &&
-                    item.TipoPagamento.ModalidadePagamento != ModalidadePagamento.CartaoDeCredito)
+                    item.FormaPagamento?.CondicaoPagamento == CondicaoPagamento.APrazo &&
+                    item.TipoPagamento?.ModalidadePagamento != ModalidadePagamento.CartaoDeCredito)
                 {
                     nfe.infNFe.cobr ??= new NFe.Classes.Informacoes.Cobranca.cobr();
                     nfe.infNFe.cobr.fat ??= new NFe.Classes.Informacoes.Cobranca.fat();
