@@ -355,10 +355,11 @@ public static partial class NFeExtensions
             foreach (var item in itens ?? new())
             {
 
-                // Billing (cobr) is built only for non-NFC-e, deferred (PRAZO) items not paid by
-                // credit card. Each matching item replaces fat but appends its instalments to the
-                // same dup list.
+                // Billing (cobr) is built only for non-NFC-e, deferred (PRAZO) items with a title,
+                // not paid by credit card. Each matching item replaces fat but appends its
+                // instalments to the same dup list.
                 if (movimento.MovimentoFiscal.ModeloDocumentoFiscal != ModeloDocumentoFiscal.NFCe &&
+                    item.Titulo != null &&
                     item.FormaPagamento?.CondicaoPagamento == CondicaoPagamento.APrazo &&
                     item.TipoPagamento?.ModalidadePagamento != ModalidadePagamento.CartaoDeCredito)
                 {
