@@ -206,6 +206,13 @@ namespace Single.Tests
             produto.ConfiguracaoFiscal.TributacaoICMS.CstEntrada = CstICMS.ST_90;
             var entrada = await lida.ToMovimento(new NaturezaOperacaoDTO { NaturezaMovimento = NaturezaMovimento.Entrada }, new PessoaDTO { Nome = "Fornecedor" }, Empresa(), [new ProdutoXmlView { NItem = 1, Quantidade = 2, SyncedProduto = produto }], []);
             Assert.Equal(CstICMS.ST_90, entrada.Itens[0].ItemMovimentoFiscal.Icms.Cst);
+
+            // Payment items without a type or form, one of them deferred without its title, give no billing and a no-payment entry.
+            var semTipo = Movimento(1);
+            semTipo.Pagamento = new PagamentoDTO { Itens = [new ItemPagamentoDTO { Valor = 300 }, new ItemPagamentoDTO { FormaPagamento = new FormaPagamentoDTO { CondicaoPagamento = CondicaoPagamento.APrazo } }] };
+            var pag = XDocument.Parse(semTipo.ToNfe(Configuracao)!.ObterXmlString()).Root!.Element(Ns + "infNFe")!;
+            Assert.Null(pag.Element(Ns + "cobr"));
+            Assert.Equal("90", pag.Element(Ns + "pag")!.Element(Ns + "detPag")!.Element(Ns + "tPag")!.Value);
         }
 
         [Fact]

@@ -421,11 +421,12 @@ public static partial class NFeExtensions
 
             var ret = movimento.MovimentoFiscal.Nfe;
 
-            // Throws if no item produced a detPag, because detPag is then null.
+            // If no item produced a detPag, the single "no payment" entry is written instead.
+            pag.detPag ??= [new NFe.Classes.Informacoes.Pagamento.detPag { tPag = FormaPagamento.fpSemPagamento }];
             ret.IndicadorPagamento = (Dominio.Enumerations.IndicadorPagamento?)pag.detPag[0].indPag;
 
             // Change is summed over every payment item, including those skipped above.
-            pag.vTroco = itens.Sum(z => z.Troco);
+            pag.vTroco = itens?.Sum(z => z.Troco);
 
             nfe.infNFe.pag.Add(pag);
         }
