@@ -646,7 +646,8 @@ namespace Single.ViewModel
       }
       catch (Exception ex)
       {
-        return Entity;
+        Notification("Erro ao salvar", Messages.NotificationMsg.NotificationType.Error, ex.ToString());
+        return null;
       }
       finally
       {
