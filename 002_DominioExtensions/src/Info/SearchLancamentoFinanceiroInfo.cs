@@ -4,6 +4,7 @@ namespace Dominio.Info
 {
     public class SearchLancamentoFinanceiroInfo : SearchInfo
     {
+        public bool? Avulsos { get; set; }
         public bool? Cancelados { get; set; }
         public bool? OcultarDeTitulo { get; set; }
         public DateTime? DataLancamentoFinal { get; set; }

@@ -47,6 +47,7 @@ namespace Single.Controls
             // change is raised by hand once the loading ends.
             codigo = data.Codigo;
             Cancelados = data.Cancelados;
+            Avulsos = data.Avulsos;
             Origem = data.Origem?.GetDescriptionFromEnum();
             OcultarDeTitulo = data.OcultarDeTitulo;
             ValorMinimo = data.ValorMinimo;
@@ -97,6 +98,7 @@ namespace Single.Controls
                 OperacaoFinanceiraCom = this.operacaoFinanceiraCom,
                 Codigo = this.codigo,
                 Cancelados = Cancelados,
+                Avulsos = Avulsos,
                 Origem = this.origem,
                 OcultarDeTitulo = OcultarDeTitulo,
                 Carteira = Carteira?.ToStr,

@@ -72,6 +72,7 @@ namespace Single.ViewModel
                 Take = 100,
                 Codigo = codigo,
                 Cancelados = Cancelados,
+                Avulsos = Avulsos,
                 Origem = origem,
                 OrderBy = Dominio.Info.OrderBy.Data,
                 OcultarDeTitulo = OcultarDeTitulo,
