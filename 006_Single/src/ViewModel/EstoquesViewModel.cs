@@ -606,6 +606,12 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
         // The flag is set before the await, so the calculation state opens while the request is
         // still running.
         Result<decimal> result = await ApiHandler.ItemEstoqueController().CalcularPrecoCusto(SelectedItem.Id);
+        // A failed estimate is shown and not applied.
+        if (!this.ProccessResult(result))
+        {
+            CalculoPrecoCusto = false;
+            return;
+        }
         PrecoCustoEstimado = result.Value;
     }
 
@@ -631,6 +637,12 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
         }
         CalculoEstoqueMinimo = true;
         Result<decimal> result = await ApiHandler.ItemEstoqueController().CalcularEstoqueMinimo(SelectedItem.Id);
+        // A failed estimate is shown and not applied.
+        if (!this.ProccessResult(result))
+        {
+            CalculoEstoqueMinimo = false;
+            return;
+        }
         EstoqueMinimoEstimado = result.Value;
     }
 
@@ -642,6 +654,12 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
         }
         CalculoEstoqueMaximo = true;
         Result<decimal> result = await ApiHandler.ItemEstoqueController().CalcularEstoqueMaximo(SelectedItem.Id);
+        // A failed estimate is shown and not applied.
+        if (!this.ProccessResult(result))
+        {
+            CalculoEstoqueMaximo = false;
+            return;
+        }
         EstoqueMaximoEstimado = result.Value;
     }
 
