@@ -128,12 +128,8 @@ namespace Single.ViewModel
 
             // The method is saved even when linking its types fails; that error then replaces the
             // success message.
-            if (!this.ProccessResult(resultTipos))
-            {
-                return Entity;
-            }
-
-            Notification("Salvo com sucesso!");
+            if (this.ProccessResult(resultTipos))
+                Notification("Salvo com sucesso!");
             return Entity;
         }
 
