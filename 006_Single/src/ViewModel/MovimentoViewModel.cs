@@ -243,12 +243,17 @@ namespace Single.ViewModel
         return;
       }
 
+      // Raised before the server fetch, so further clicks return at the guard above while the
+      // movement is fetched, validated and sent. Each way out below lowers it again.
+      _sending = true;
+
       // Validation and sending use a fresh copy from the server, not the entity being edited.
       // Unsaved edits on screen are never sent.
       var mov = await _controller.Get(Entity.Id);
 
       if (!mov.ProccessResult(this))
       {
+        _sending = false;
         return;
       }
 
@@ -261,10 +266,6 @@ namespace Single.ViewModel
         Invalidate($"Movimento: {mov.Value.Codigo}", validateResult.Errors ?? new List<string>());
         return;
       }
-
-      // Raised only after validation passes, so a rejected validation never leaves the flag set.
-      // While it is set, further clicks return at the guard above.
-      _sending = true;
 
       try
       {
