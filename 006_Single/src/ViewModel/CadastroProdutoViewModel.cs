@@ -332,9 +332,10 @@ namespace Single.ViewModel
                     var extensao = Path.GetExtension(SelectedImagem);
 
                     // The upload key has the form company document without special characters,
-                    // then "/Produtos/", then the product Id and the extension. For example,
-                    // "12345678000199/Produtos/42" followed by the extension.
-                    var path = $"{Session.Empresa?.DocIdentificacao.RemoveSpecialChars()}/Produtos/{Entity?.Id}.{extensao}";
+                    // then "/Produtos/", then the product Id and the extension (which includes its
+                    // dot). A product not saved yet has no Id, so it takes a new unique one.
+                    var id = Entity?.IsNew == false ? Entity.Id : Guid.NewGuid();
+                    var path = $"{Session.Empresa?.DocIdentificacao.RemoveSpecialChars()}/Produtos/{id}{extensao}";
 
                     var retorno = await new AmazonHelper().UploadFile(path, Dominio.Enumerations.FileType.Imagem, File.ReadAllBytes(SelectedImagem));
 
