@@ -69,8 +69,10 @@ public class EstoquesViewModel : BuscaBaseViewModel<ItemEstoqueDTO>
             {
                 Estoques?.Add(estoque);
             }
-            // Setting Estoque triggers the first item search through its setter.
-            Estoque = Estoques?[0];
+            // Setting Estoque triggers the first item search through its setter. With no active
+            // warehouse there is nothing to search, and none is selected.
+            if (Estoques?.Count > 0)
+                Estoque = Estoques[0];
 
             Result<List<string>> gruposResult = await ApiHandler.ProdutosController().GetGrupos();
             if (this.ProccessResult(gruposResult))
