@@ -34,7 +34,7 @@ namespace ApiClient.Tests
         }
 
         [Fact]
-        public async Task NfeSearch_ByPerson_KeepsThatPersonsMovements()
+        public async Task NfeSearch_ByPersonAndSituation_KeepsThoseMovements()
         {
             await SignIn();
             var cliente = (await ApiHandler.ClientesController().Save(new ClienteDTO { Nome = "Destinatário" })).Value;
@@ -47,6 +47,12 @@ namespace ApiClient.Tests
             var found = (await ApiHandler.MovimentoController().SearchNfe(new SearchNfeInfo { EmitenteDestinatario = cliente.Id })).Value;
 
             Assert.Equal(cliente.Id, Assert.Single(found.Items).EmitenteDestinatario.Id);
+
+            // The situation filter keeps the cancelled movement, not the one never cancelled.
+            var cancelado = (await ApiHandler.MovimentoController().Save(new MovimentoDTO { EmitenteDestinatario = cliente, NaturezaOperacao = natureza })).Value;
+            await ApiHandler.MovimentoController().Cancelar(cancelado.Id);
+            found = (await ApiHandler.MovimentoController().SearchNfe(new SearchNfeInfo { EmitenteDestinatario = cliente.Id, SituacaoMovimento = SituacaoMovimento.Cancelado })).Value;
+            Assert.Equal(cancelado.Id, Assert.Single(found.Items).Id);
         }
 
         [Fact]

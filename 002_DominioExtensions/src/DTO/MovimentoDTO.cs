@@ -28,7 +28,7 @@ namespace Dominio.DTO
         public PessoaDTO Destinatario { get; set; }
         public PessoaDTO Emitente { get; set; }
         public PessoaDTO EmitenteDestinatario { get; set; }
-        public SituacaoMovimento SituacaoMovimento { get; set; }
+        public SituacaoMovimento? SituacaoMovimento { get; set; }
         public string Numero { get; set; }
         public string Observacao { get; set; }
         public CaixaDTO Caixa { get; set; }

@@ -81,6 +81,7 @@ namespace Single.Controls
                 // null.
                 ListaSituacao = EnumExtensions.GetEnumListDescriptions<SituacaoMovimento>(typeof(SituacaoMovimento));
                 ListaSituacao.Insert(0, string.Empty);
+                SituacaoMovimento = searchNfeInfo.SituacaoMovimento?.GetDescriptionFromEnum();
 
                 if (!searchNfeInfo.Autorizada.HasValue)
                     Todos = true;
@@ -165,6 +166,7 @@ namespace Single.Controls
                     Numero = Numero,
                     Codigo = codigo,
                     Cancelados = Cancelados,
+                    SituacaoMovimento = situacaoMovimento,
                     Autorizada = autorizada,
                     Chave = Chave
                 };

@@ -575,6 +575,8 @@ namespace Single.ViewModel
                 DataMovimentoFinal = DataMovimentoFinal,
                 EmitenteDestinatario = EmitenteDestinatario?.Id,
                 IdNaturezaOperacao = NaturezaOperacao?.Id == Guid.Empty ? null : NaturezaOperacao?.Id,
+                IdProduto = Produto?.Id,
+                SituacaoMovimento = situacaoMovimento,
                 NaturezaMovimento = NaturezaMovimento == null ? null : NaturezaMovimento.GetEnumFromDescription<NaturezaMovimento>(),
                 Numero = Numero,
                 Autorizada = autorizada,
