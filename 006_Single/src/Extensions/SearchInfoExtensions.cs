@@ -51,7 +51,7 @@ namespace Single.Extensions
                 SearchClienteInfo or SearchFornecedorInfo or SearchFuncionarioInfo or SearchSocioInfo or SearchPessoaInfo => new SearchPessoa(),
                 SearchProdutoInfo => new SearchProduto(),
                 SearchItemEstoqueInfo => new SearchEstoque(),
-                SearchMovimentoInfo or SearchNfeInfo => new SearchMovimento(),
+                SearchMovimentoInfo => new SearchMovimento(),
                 SearchServicoInfo or SearchNfseInfo => new SearchServico(),
                 SearchTituloInfo => new SearchTitulo(),
                 SearchBaixaTituloInfo => new SearchBaixaTitulo(),
